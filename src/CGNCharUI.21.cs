@@ -1,0 +1,18 @@
+using System;
+using XmlParsing;
+using TALDELOR;
+using UnityEngine;
+using JsonFx.Json;
+using P31RestKit;
+
+public partial class CGNCharUI : IDisposable
+{
+    #region MessageLock
+    /// <summary>
+    /// Callback that receives a ranking player together with an integer block value for that
+    /// player.
+    /// </summary>
+    public delegate void OnCheckMessageBlock
+    (CGNRankingPlayer player, int block);
+    #endregion
+}

@@ -1,0 +1,11 @@
+namespace LitJson
+{
+	/// <summary>
+	/// The object-based forms are internal; the typed generic forms are public.
+	/// </summary>
+	internal delegate void ExporterFunc ( object obj, JsonWriter writer );
+	public delegate void ExporterFunc<T> ( T obj, JsonWriter writer );
+	internal delegate object ImporterFunc ( object input );
+	public delegate TValue ImporterFunc<TJson, TValue> ( TJson input );
+	public delegate IJsonWrapper WrapperFactory ();
+}

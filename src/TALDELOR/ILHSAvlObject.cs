@@ -1,0 +1,10 @@
+namespace TALDELOR
+{
+	/// <summary>
+	/// Implementers provide Reset as well as Dispose.
+	/// </summary>
+	public interface ILHSAvlObject : System.IDisposable
+	{
+		void Reset();
+	}
+}
