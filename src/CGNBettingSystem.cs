@@ -22,9 +22,9 @@ public class CGNBettingSystem : IDisposable
         s_Singleton.Set(this);
 
         if(CGNCommon.s_Edition == CGNCommon.EEdition.ED_CHINA)
-            s_URL = "http://203.0.113.10/sc/";
+            s_URL = CGNCommon.s_ServerURL + "/sc/";
         else
-            s_URL = "http://203.0.113.10/sc/";
+            s_URL = CGNCommon.s_ServerURL + "/sc/";
         s_URL_GetBettingGroups = s_URL + "gettotogroup.php";
         s_URL_GetBettingInfos = s_URL + "gettotolist.php";
         s_URL_SetMyBetting = s_URL + "bettingtoto.php";

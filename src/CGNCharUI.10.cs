@@ -1,6 +1,4 @@
 using UnityEngine;
-using TALDELOR.Collections;
-using castlewar;
 using TALDELOR;
 
 public partial class CGNCharUI : System.IDisposable {
@@ -113,7 +111,7 @@ public partial class CGNCharUI : System.IDisposable {
         // While a popup covers the screen the list is not changed; the visible list is switched
         // again when the popup is closed.
         if(IsPopupShown()) return;
-        if(m_WindowType == EWindowType.WINDOW_MYITEMS) {
+        if(m_WindowType == EWindowType.WINDOW_EQUIP) {
             for(int i = 0; i < 5; i++) {
                 m_aMyItemListUIs[i].SetActive(false);
             }
@@ -324,9 +322,9 @@ public partial class CGNCharUI : System.IDisposable {
         m_LoginSelectionPanel.m_GameObject.SetActive(false);
         m_LoginTouchPanel.m_GameObject.SetActive(false);
         if(Application.platform == RuntimePlatform.IPhonePlayer) {
-            _ShowWeb("http://203.0.113.10/notice/index_ios.html");
+            _ShowWeb(CGNCommon.s_ServerURL + "/notice/index_ios.html");
         } else {
-            _ShowWeb("http://203.0.113.10/notice/index_android.html");
+            _ShowWeb(CGNCommon.s_ServerURL + "/notice/index_android.html");
         }
     }
 
@@ -386,13 +384,13 @@ public partial class CGNCharUI : System.IDisposable {
     void OnPrivacyPanelClick(GameObject obj) {
         CLHSSoundObject sound_obj = null;
         CLHSSoundObject.PlaySound(ref sound_obj, m_Owner.m_SoundManager, "sound/game/button/maket_menu", CGNSaveData.s_EffectVolume);
-        _ShowWeb("http://203.0.113.10/clause_user.html");
+        _ShowWeb(CGNCommon.s_ServerURL + "/clause_user.html");
     }
 
     void OnTOAPanelClick(GameObject obj) {
         CLHSSoundObject sound_obj = null;
         CLHSSoundObject.PlaySound(ref sound_obj, m_Owner.m_SoundManager, "sound/game/button/maket_menu", CGNSaveData.s_EffectVolume);
-        _ShowWeb("http://203.0.113.10/clause.html");
+        _ShowWeb(CGNCommon.s_ServerURL + "/clause.html");
     }
 
     public void

@@ -316,16 +316,6 @@ public partial class CGNCharUI : IDisposable
 		CLHSUtilFuncs.DestroyGameObject(ref m_SkillLotteryResultPanel);
 	}
 
-	public enum ESkillLotteryStatus
-	{
-		NONE,
-		START,
-		ROLLING,
-		RESULTING,
-		RESULT,
-		FINISHING,
-	}
-
 	private void UpdateSkillLotteryUI()
 	{
 		// Nothing advances while the lottery panel is hidden, and polling stops too.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 
-using EVDEVAN.ProjectMurph;
-using EVDEVAN.CommonPortable;
 using TALDELOR;
 
 
@@ -588,8 +586,8 @@ public partial class CGNCharUI : IDisposable
 			if (m_WindowType != EWindowType.WINDOW_SPECIAL)
 				return;
 
-			CLHSSoundObject p;
-			CLHSSoundObject.PlaySound(out p, m_Owner.m_SoundManager, (CLHSIndexedString)"sound/game/button/maket_buy", CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
+			CLHSSoundObject p = null;
+			CLHSSoundObject.PlaySound(ref p, m_Owner.m_SoundManager, (CLHSIndexedString)"sound/game/button/maket_buy", CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
 
 			CGNTeamManagerBase teammanbase = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 			// Potions are bought as permanent items. The server result comes back through the team
@@ -620,8 +618,8 @@ public partial class CGNCharUI : IDisposable
 				}
 			}
 
-			CLHSSoundObject p;
-			CLHSSoundObject.PlaySound(out p, m_Owner.m_SoundManager, (CLHSIndexedString)((CGNShopService.EService)m_CurrentService.m_ServiceType == CGNShopService.EService.SERVICE_HOT7 ? "sound/game/button/hot7_drinking" : "sound/game/button/maket_buy"), CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
+			CLHSSoundObject p = null;
+			CLHSSoundObject.PlaySound(ref p, m_Owner.m_SoundManager, (CLHSIndexedString)((CGNShopService.EService)m_CurrentService.m_ServiceType == CGNShopService.EService.SERVICE_HOT7 ? "sound/game/button/hot7_drinking" : "sound/game/button/maket_buy"), CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
 		}
 	}
 
@@ -657,8 +655,8 @@ public partial class CGNCharUI : IDisposable
 
 		if (outstr != null)
 		{
-			CLHSSoundObject p;
-			CLHSSoundObject.PlaySound(out p, m_Owner.m_SoundManager, (CLHSIndexedString)outstr, CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
+			CLHSSoundObject p = null;
+			CLHSSoundObject.PlaySound(ref p, m_Owner.m_SoundManager, (CLHSIndexedString)outstr, CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
 		}
 
 		CGNTeamManagerBase teammanbase = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;

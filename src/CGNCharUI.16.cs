@@ -172,7 +172,6 @@ public partial class CGNCharUI : System.IDisposable {
 			
 		m_StatDetailLabel.m_Component.text = CLHSOutStringManager.s_Singleton.GetOutString(detail);
 	}
-    CLHSNGUIMessageBox m_CharUIMessageBox = null;
 
     /// <summary>
     /// Dismissing the wait dialog discards the pending edits by copying the saved upgrade data

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TALDELOR;
-using JsonFx.Json;
 
 public partial class CGNCharUI : System.IDisposable
 {

@@ -2,14 +2,12 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using TALDELOR;
-using JsonFx.Json;
 
 //## IMPORT-REPLACER: Start
 using CSettingDic = System.Collections.Generic.Dictionary<System.String, System.Object>;
 //## IMPORT-REPLACER: End
 
 //## IMPORT-REPLACER: Start
-using TALDELORResManager = TALDELOR.CLHSResourceManagerBase;
 //## IMPORT-REPLACER: End
 
 public partial class CGNCharUI : IDisposable
@@ -425,14 +423,14 @@ public partial class CGNCharUI : IDisposable
 			if (m_Item.m_aGolds[0] > 0)
 			{
 				m_GoldIcon.m_Component.spriteName = "icon_money";
-				// The price shown is the OneYear entry; EType starts at 1, hence the minus one. A
-				// non-zero first gold price selects gold, otherwise the emblem price is shown.
-				m_ValueLabel.m_Component.text = m_Item.m_aGolds[(int)CGNShopItem.EType.OneYear - 1].ToString();
+				// The price shown is the one-year entry. A non-zero first gold price selects gold,
+				// otherwise the emblem price is shown.
+				m_ValueLabel.m_Component.text = m_Item.m_aGolds[(int)CGNShopBuyable.EDuration.DUR_1YEAR].ToString();
 			}
 			else
 			{
 				m_GoldIcon.m_Component.spriteName = "emblem";
-				m_ValueLabel.m_Component.text = m_Item.m_aEmblems[(int)CGNShopItem.EType.OneYear - 1].ToString();
+				m_ValueLabel.m_Component.text = m_Item.m_aEmblems[(int)CGNShopBuyable.EDuration.DUR_1YEAR].ToString();
 			}
 
 			// Wearing a discounted item first takes off whatever is on the same part.
@@ -474,6 +472,7 @@ public partial class CGNCharUI : IDisposable
 	{
 		public CGNShopItem m_Item;
 		public short m_Duration;
+		public int m_ChangedOrder;
 	}
 
 	private abstract partial class CItemListUIBase : CLHSNGUIListView
@@ -526,12 +525,12 @@ public partial class CGNCharUI : IDisposable
 			if (oneui.m_Item.m_aGolds[0] > 0)
 			{
 				oneui.m_GoldIcon.m_Component.spriteName = "icon_money";
-				oneui.m_ValueLabel.m_Component.text = oneui.m_Item.m_aGolds[(int)CGNShopItem.EType.OneYear - 1].ToString();
+				oneui.m_ValueLabel.m_Component.text = oneui.m_Item.m_aGolds[(int)CGNShopBuyable.EDuration.DUR_1YEAR].ToString();
 			}
 			else
 			{
 				oneui.m_GoldIcon.m_Component.spriteName = "emblem";
-				oneui.m_ValueLabel.m_Component.text = oneui.m_Item.m_aEmblems[(int)CGNShopItem.EType.OneYear - 1].ToString();
+				oneui.m_ValueLabel.m_Component.text = oneui.m_Item.m_aEmblems[(int)CGNShopBuyable.EDuration.DUR_1YEAR].ToString();
 			}
 		}
 		protected void Setup()

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using TALDELOR;
-using TALDELOR.PhotonExt;
 
 public partial class CGNCharUI : IDisposable {
 	public static TALDELOR.CLHSSingleton<CGNCharUI> s_Singleton = new TALDELOR.CLHSSingleton<CGNCharUI>();

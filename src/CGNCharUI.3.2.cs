@@ -1,9 +1,6 @@
 using System;
-using XmlParsing;
 using TALDELOR;
 using UnityEngine;
-using JsonFx.Json;
-using P31RestKit;
 
 public partial class CGNCharUI : IDisposable
 {

@@ -68,7 +68,7 @@ public partial class CGNCharUI : IDisposable
 	/// </summary>
 	public void ShowProperUI()
 	{
-		if(m_MyDataIsReceived && CGNGame.s_Singleton.m_Value.m_SaveData.m_Sex == CGNCommon.ESex.SEX_NONE)
+		if(m_MyDataIsReceived && CGNGame.s_Singleton.m_Value.m_SaveData.m_Sex == CGNSaveData.ESex.SEX_NONE)
 		{
 			ShowInitSettingUI();
 			return;

@@ -286,7 +286,7 @@ public partial class CGNCharUI : IDisposable
 					}
 
 					// 성별이 남자이면 입고 있는 아이템을 모두 해제한다
-					if(m_CurrentSaveData.m_Sex == CGNSaveData.ESex.MALE)
+					if(m_CurrentSaveData.m_Sex == CGNSaveData.ESex.SEX_MALE)
 					{
 						// Every slot is cleared to the "not to equip" item, with the same
 						// head/non-head variation rule as the upgrade branch.

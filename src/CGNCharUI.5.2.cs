@@ -1,5 +1,4 @@
 using System;
-using XmlParsing;
 using TALDELOR;
 using UnityEngine;
 

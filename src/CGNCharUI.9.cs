@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 using System;
-using JsonFx.Json;
 using TALDELOR;
 
 public partial class CGNCharUI : System.IDisposable {
@@ -86,7 +85,7 @@ public partial class CGNCharUI : System.IDisposable {
         // An inactive cancel button means first-time setup. An unset sex defaults to male before
         // sex and number are applied.
         if (!m_InitCancelButton.m_GameObject.activeInHierarchy) {
-            if (m_CurrentSaveData.m_Sex == CGNSaveData.ESex.SEX_NA)
+            if (m_CurrentSaveData.m_Sex == CGNSaveData.ESex.SEX_NONE)
                 m_CurrentSaveData.m_Sex = CGNSaveData.ESex.SEX_MALE;
 
             CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(
@@ -541,7 +540,7 @@ public partial class CGNCharUI : System.IDisposable {
 
             // An all-in-one item goes into every part list it has a template for, and into all
             // five when it is the default item. The same object then appears in several lists.
-            if (item.m_Part == CGNShopItem.EPart.ALLINONE) {
+            if (item.m_Part == CGNShopItem.EPart.PART_NONE) {
                 for (int j = 0; j < 5; ++j) {
                     if (item.IsSexEquipable(m_MyCharacter.m_Sex)) {
                         if (IsDefaultItem(item) || !string.IsNullOrEmpty(item.m_aPartTemplateNames[j]))
@@ -601,7 +600,7 @@ public partial class CGNCharUI : System.IDisposable {
             myitem.m_Item = item;
             myitem.m_Duration = duration;
 
-            if (item.m_Part == CGNShopItem.EPart.ALLINONE) {
+            if (item.m_Part == CGNShopItem.EPart.PART_NONE) {
                 for (int j = 0; j < 5; ++j) {
                     if (item.IsSexEquipable(m_MyCharacter.m_Sex)) {
                         if (IsDefaultItem(item) || !string.IsNullOrEmpty(item.m_aPartTemplateNames[j]))

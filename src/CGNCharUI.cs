@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JsonFx.Json;
 using TALDELOR;
 using ArabicSupport;
 
@@ -235,9 +234,9 @@ public partial class CGNCharUI : System.IDisposable
     /// </summary>
     public bool m_ShowGoldExchangeUIAfterBilling = false;
     /// <summary>
-    /// The screen to return to once a gold exchange finishes. NONE means no follow-up screen.
+    /// The screen to return to once a gold exchange finishes. null means no follow-up screen.
     /// </summary>
-    public ShowUIFuncType m_ShowingUIAfterGoldExchange = ShowUIFuncType.NONE;
+    public ShowUIFuncType m_ShowingUIAfterGoldExchange = null;
 
     /// <summary>
     /// -1 means no billing option has been picked from the game select.

@@ -11,6 +11,8 @@ public class CGNCommon
 		ED_ARAB,
 	};
 	public static EEdition		s_Edition = EEdition.ED_ARAB;
+	// 웹 서비스 주소: GAME_SERVER_URL (e.g. http://127.0.0.1:5123) points every web page and PHP call elsewhere
+	public static string		s_ServerURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://203.0.113.10";
 
 
 

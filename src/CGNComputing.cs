@@ -17,8 +17,12 @@ public class CGNComputing : IDisposable
 		STATUS_TOUCHGOAL,
 		STATUS_NOGOAL,
 		STATUS_CATCH,
-		STATUS_RESULTEND
+		STATUS_RESULTEND,
+		STATUS_SIGHTIN, STATUS_KICKDONE
 	}
+
+	// 충돌 type 비트: 공 1, 배경(SetCollisionDataForDefence) 2
+	public enum ECollideType { KEEPER_BODY = 0x00000004 }
 
 	// 계산할 총 시간
 	public StrTALDELORFixedPoint m_TotalComputingTime;
@@ -496,7 +500,7 @@ public class CGNComputing : IDisposable
 		m_RemainedComputingTime.SetData(0);
 	}
 	
-	public void Update(StrTALDELORFixedPoint untiltime, bool onlyphysics)
+	public void Update(StrTALDELORFixedPoint untiltime, bool onlyphysics = false)
 	{
 		if (m_CurrentKeeper == null)
 		{
@@ -861,6 +865,6 @@ public class CGNComputing : IDisposable
 
 	public StringBuilder m_Snapshot = new StringBuilder();
 	public StringBuilder m_OneRoundSnapshot = new StringBuilder();
-	public static Vector3 s_KickerStartPosition = new Vector3(0, 0, -11);
+	public static StrTALDELORFixedVector3 s_KickerStartPosition = new StrTALDELORFixedVector3(0, 0, -11);
 	public StrTALDELORFixedPoint m_NonBuffKickSpeed = StrTALDELORFixedPoint.s_Zero;
 }

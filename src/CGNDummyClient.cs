@@ -98,7 +98,7 @@ public class CGNDummyClient
 				m_CurrentStatus = EStatus.STATUS_INITSETTING;
 				if (m_StatusTime > m_RandomStatusTime_1)
 				{
-					CGNSaveData.ESex sex = Random.value < 0.5f ? CGNSaveData.ESex.MAN : CGNSaveData.ESex.WOMAN;
+					CGNSaveData.ESex sex = Random.value < 0.5f ? CGNSaveData.ESex.SEX_MALE : CGNSaveData.ESex.SEX_FEMALE;
 					// Random.value includes 1, so this gives 0 to 98 and rarely 99.
 					int number = (int)(Random.value * 99);
 					CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(manager.ApplyInitSetting(sex, number)));

@@ -41,7 +41,8 @@ public class CGNKeeper : CGNCharacter
 		STATUS_STANDING,
 		STATUS_STAND,
 		STATUS_RUNNING,
-		STATUS_RESULT
+		STATUS_RESULT,
+		STATUS_NONE, STATUS_NOTJOIN
 	}
 
 	public EStatus m_Status = EStatus.STATUS_READY;
@@ -886,7 +887,7 @@ public class CGNKeeper : CGNCharacter
 		if (stageclient.m_Status == CGNStageBase.EStatus.STATUS_RESULT
 		 || stageclient.m_Status == CGNStageBase.EStatus.STATUS_TOTALRESULT)
 		{
-			if (stageclient.m_StatusTime.GetFloat() > 1.5f)
+			if (stageclient.m_StatusTime > 1.5f)
 			{
 				gps = true;
 			}
@@ -896,7 +897,7 @@ public class CGNKeeper : CGNCharacter
 		m_Animator.SetBool(m_AnimParamID_Playing, true);
 		if (stageclient.m_Status == CGNStageBase.EStatus.STATUS_TOTALRESULT)
 		{
-			if (stageclient.m_StatusTime.GetFloat() > 1.5f)
+			if (stageclient.m_StatusTime > 1.5f)
 			{
 				bool k = (stageclient.m_TotalResult == CGNStageBase.ETotalResult.FIRSTWIN
 					&& this == stageclient.m_FirstKeeper)
@@ -1454,3 +1455,6 @@ public class CGNKeeper : CGNCharacter
 		UpdateInTeamSetting();
 	}
 }
+
+// 충돌 mask 비트: 키퍼는 공(type 1)과만 부딪힌다.
+public enum ECollideFlag { KEEPER = 0x00000001 }

@@ -95,7 +95,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 			if (st.m_Computing.m_CurrentKeeper == null) return;
 			if (st.m_Computing.m_CurrentKeeper.m_BodyGameObject != gameObject) return;
 			
-			if (st.m_Computing.m_CurrentKeeper.m_Status == CGNComputing.EKeeperStatus.STATUS_NOTJOIN) {
+			if (st.m_Computing.m_CurrentKeeper.m_Status == CGNKeeper.EStatus.STATUS_NOTJOIN) {
 				m_RightHandObj = null;
 				m_LeftHandObj = null;
 				m_HeadTarget = null;

@@ -1,7 +1,5 @@
 using System.Collections;
 using TALDELOR;
-using Constants;
-using FixedHandle;
 using UnityEngine;
 
 public class CGNMakeProtoData {

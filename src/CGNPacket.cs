@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
 
 //-----------------------------------------
 #region PACKET - CLIENT TO SERVER
@@ -236,6 +235,7 @@ public class CGNPacket
         /// number the server sends.
         /// </summary>
         RET_OK = 0,
+        SUCCESS = RET_OK,
         RET_DB_DISCONNECTED = 1,
         RET_RESEND = 2,
         RET_INVALID_ITEM = 3,
@@ -272,6 +272,7 @@ public class CGNPacket
         RET_USER_NOT_FOUND = 25,
         RET_SAUDI_UNSUBSCRIBED = 26,
         RET_SAUDI_ALREADYSUBSCRIBED = 27,
+        RET_ALREADY_PROCESSED = 28,     // the request (e.g. a mail reward) was handled before
 
     }
 
@@ -304,5 +305,22 @@ public class CGNPacket
         INFO_NONE = 0,
         INFO_2USERISJOINED = 1,         // 2 people is joined
     };
+
+    // 방 안의 패킷 type: operation codes between the clients and the room (game) server
+    public enum EPakcetType : byte
+    {
+        PACKET_USERDATA = 100, PACKET_USERINFO, PACKET_MYDATA, PACKET_MYITEMS, PACKET_BUYITEM, PACKET_SENDMYEQUIPMENTS,
+        PACKET_SENDMYSTATUS, PACKET_FINDNEW, PACKET_ID_CHANGE, PACKET_GAMEBEGIN, PACKET_ERROR, PACKET_RESULT, PACKET_ABANDON,
+        PACKET_STAGE_START, PACKET_STAGE_CHANGETEAM, PACKET_STAGE_END, PACKET_STAGE_TOTALRESULT, PACKET_KICKSETUP,
+        PACKET_KICKRELEASED, PACKET_DEFENCESETUP, PACKET_COMPUTE_KICKSTAGE, PACKET_COMPUTE_DEFENCESTAGE, PACKET_ONETIMEITEM_USE,
+        PACKET_ONETIMEITEM_USED, PACKET_GAMEGOLD_EXTRACT, PACKET_UNITDATA, PACKET_RIDICULE_MESSAGE, PACKET_REQUEST_REMATCH,
+        PACKET_CONFIRM_REMATCH, PACKET_EMOTICON,
+    }
+
+    // parameter keys beyond EPacketParam's last slot
+    public enum EField : byte
+    {
+        TARGET_ACCOUNT_UID = 105,
+    }
 }
 #endregion PACKET

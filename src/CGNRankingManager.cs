@@ -10,6 +10,7 @@ using Pathfinding.Serialization.JsonFx;
 
 public class CGNRankingManager : System.IDisposable
 {
+	public enum EType { LEAUGE_0_TOP, LEAUGE_1_TOP, LEAUGE_2_TOP, LEAUGE_3_TOP }	// 리그별 top 랭킹
 	public static TALDELOR.CLHSSingleton<CGNRankingManager> s_Singleton	= new TALDELOR.CLHSSingleton<CGNRankingManager>();
 
 	public static bool s_IsSocialEnabled = false;
@@ -384,11 +385,11 @@ public class CGNRankingManager : System.IDisposable
 
 		if (CGNCommon.s_Edition == CGNCommon.EEdition.ED_CHINA)
 		{						   
-			s_URL = "http://203.0.113.10/sc/";
+			s_URL = CGNCommon.s_ServerURL + "/sc/";
 		}
 		else
 		{
-			s_URL = "http://203.0.113.10/sc/";
+			s_URL = CGNCommon.s_ServerURL + "/sc/";
 		}
 	
 		s_URL_SetMyInfo = s_URL + "setrankinfo.php";

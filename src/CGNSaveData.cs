@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using JsonFx.Json;
 using TALDELOR;
 using System.Security.Cryptography;
 using ArabicSupport;
@@ -20,6 +19,7 @@ public class CGNSaveData : IDisposable, ILHSSerializable
 		BOSS3,
 	};
 
+	public enum EPart { EPART_BODY, EPART_HEAD, EPART_HAIR, EPART_GLOVES, EPART_SHOES, EPART_COUNT }	// m_aPartItemIndices 순서
 	public enum ESex
 	{
 		SEX_NONE	= 0,
@@ -126,6 +126,7 @@ public class CGNSaveData : IDisposable, ILHSSerializable
 	/// Inverse of DecodeMyItem. A negative duration sets the upper bits through wraparound: (1, -1)
 	/// gives 0xFFFF0001.
 	/// </summary>
+	public static short s_OwnMarker = -1;	// duration of an item owned for good
 	public static uint EncodeMyItem( ushort itemcode, short duration )
 	{
 		return (uint)( itemcode + ( duration << 16 ) );

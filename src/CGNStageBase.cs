@@ -29,7 +29,8 @@ public class CGNStageBase
 		STATUS_BEFORE_COMPUTE,		// Plays ended and waiting for judgement
 		STATUS_COMPUTE,	// Judgement done.
 		STATUS_RESULT,
-		STATUS_TOTALRESULT
+		STATUS_TOTALRESULT,
+		STATUS_NONE, STATUS_END, STATUS_IDLE, STATUS_BEFORE_START, STATUS_WAITINGPLAYERS
 	}
 
 	public EStatus
@@ -730,7 +731,7 @@ public class CGNStageBase
 		
 		// Check whether item id is within allowed range
 		CGNBuffBase.EType	itemtype = CGNShopItem.GetOneTimeItemBuffType(itemid);
-		if (itemtype == CGNBuffBase.EType.BE_NONE)
+		if (itemtype == CGNBuffBase.EType.BUFF_NONE)
 		{
 			return CGNPacket.EReturnCode.RET_INVALID_ITEM;
 		}
@@ -772,7 +773,7 @@ public class CGNStageBase
 	{
 		CGNBuffBase.EType	itemtype = CGNShopItem.GetOneTimeItemBuffType(itemid);
 
-		if (itemtype == CGNBuffBase.EType.BE_NONE)
+		if (itemtype == CGNBuffBase.EType.BUFF_NONE)
 		{
 			return;
 		}

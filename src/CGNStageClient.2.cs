@@ -80,7 +80,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 
                 // A press outside the ball's screen box returns before m_ScreenPushed is set, so
                 // the next touch event is treated as a fresh press again.
-                if (CLHSUtilFuncs.IsContains((Vector2)vballLTpos, vballRBpos, pos) == false)
+                if (CLHSUtilFuncs.IsContains((Vector2)vballLTpos, (Vector2)vballRBpos, pos) == false)
                     return;
             }
             else
@@ -369,7 +369,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
                         m_StatusTime > 10f * CLHSTime.s_TimeFactor)//10초면 BOSS 에 접속한다
                     {
                         Dictionary<byte, object> __receipt_data__ = new Dictionary<byte, object>();
-                        CLHSNetworkPlayerManagerBase.SendPacket(m_Addon.GetMyTeam(), PacketIDs.GTS_START_GAME_BOSS, __receipt_data__);
+                        CLHSNetworkPlayerManagerBase.SendPacket(m_Addon.GetMyTeam(), (byte)CGNPacket.EC2SPacket.PACKET_MOBPLAY, __receipt_data__);
                         m_BossPlayPacketSent = true;
                         return;
                     }

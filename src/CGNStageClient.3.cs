@@ -298,7 +298,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 				// comparing before and after.
 				bool winter0reached = ( achievement.m_CurrentData.m_TargetReachedCount == 0 );
 
-				achieveman.CheckAchievement( (int) CGNAchievementManager.EActionType.ACTION_RESULT_WIN,
+				achieveman.CheckAchievement( (int) CGNAchievementBase.ECode.CODE_WIN,
 					this, (int) standing.m_NumMultiplayGames, (int) standing.m_NumSerialWins );
 
 				if ( winter0reached && achievement.m_CurrentData.m_TargetReachedCount != 0
@@ -309,12 +309,12 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 			}
 			else if ( m_TotalFirstScore.m_TotalScore == m_TotalLastScore.m_TotalScore )
 			{
-				achieveman.CheckAchievement( (int) CGNAchievementManager.EActionType.ACTION_RESULT_DRAW,
+				achieveman.CheckAchievement( (int) CGNAchievementBase.ECode.CODE_DRAW,
 					this, (int) standing.m_NumMultiplayGames, (int) standing.m_NumSerialWins );
 			}
 			else
 			{
-				achieveman.CheckAchievement( (int) CGNAchievementManager.EActionType.ACTION_RESULT_LOSE,
+				achieveman.CheckAchievement( (int) CGNAchievementBase.ECode.CODE_LOSE,
 					this, (int) standing.m_NumMultiplayGames, (int) standing.m_NumSerialWins );
 
 				// Only an exact streak of three losses shows the discount, not every later loss.
@@ -467,7 +467,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
         dict[(byte) CGNPacket.EField.TARGET_ACCOUNT_UID] = otherteam.m_UserIndex;
         // The button is disabled before sending so only one complaint goes out per match.
         m_RidiculeComplaintButton.m_Component.isEnabled = false;
-		CLHSNetworkPlayerManagerBase.SendPacket( m_MyKeeper.m_Owner, (byte) CGNPacket.EOperation.OPER_RIDICULE_COMPLAINT, dict );
+		CLHSNetworkPlayerManagerBase.SendPacket( m_MyKeeper.m_Owner, (byte) CGNPacket.EC2SPacket.PACKET_RIDICULE_COMPLAINT, dict );
 	}
 
 	public void RematchReceived( CGNTeam sentteam, int code )
@@ -526,7 +526,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 	{
 		if ( ch == null || ch.m_MasterGameObject == null ) return;
 
-		var deleteffect = ch.m_MasterGameObject.transform.FindTransformRecursively( c_WinEffectName );
+		var deleteffect = CLHSUtilFuncs.FindTransformRecursively( ch.m_MasterGameObject.transform, c_WinEffectName );
 		if ( deleteffect != null )
 		{
 			var go = deleteffect.gameObject;
@@ -668,8 +668,8 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 			&& teamstat.m_UsedItems.Count >= m_GameSetting.m_NumFreeItems + teamstat.m_AddFreeOneItemUses
 			)
 		{
-			// Item ids are offset from ONETIMEITEM_BEGIN to index the saved stock array.
-			--saveinfo.m_aOneTimeItems[itemid - (short) CGNShopManager.EHardCodedShopItem.ONETIMEITEM_BEGIN];
+			// Item ids are offset from c_OneTimeStartID to index the saved stock array.
+			--saveinfo.m_aOneTimeItems[itemid - CGNShopItem.c_OneTimeStartID];
 		}
 
 		base.UseOneTimeItem( teamstat, itemid, round, inroundindex );
@@ -699,7 +699,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 		}
 
 		var bufftype = CGNShopItem.GetOneTimeItemBuffType( itemid );
-		if ( bufftype != CGNBuffBase.EType.INVALID )
+		if ( bufftype != CGNBuffBase.EType.BUFF_NONE )
 		{
 			// Buff types start at 1, so index 0 of the flag array matches the first valid type.
 			if ( teamstat == m_FirstKickTeam.m_Stat ) m_FirstScoreBoard.m_aBuffJustStarted[(int) bufftype - 1] = true;

@@ -208,6 +208,13 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 		SetupLight();
 	}
 	
+	// 결과 카메라: the goal mouth around the ball, from the kick side (fromkickside) or from behind the goal.
+	void SetupResultCamera(ref Vector3 cameraposition, ref Quaternion cameracode, ref bool updaterotation, bool fromkickside) {
+		cameraposition.Set((float)m_Computing.m_Ball.m_Position.x / 2, 1.5f, fromkickside ? -8.0f : 8.0f);
+		cameracode = Quaternion.Euler(5.0f, fromkickside ? 0.0f : 180.0f, 0.0f);
+		updaterotation = false;
+	}
+
 	public void SetVibrationForce(float force) {
 		// Keeps the strongest pending shake; a weaker request during an ongoing shake is ignored
 		// rather than resetting it.

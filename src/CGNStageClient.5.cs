@@ -1,5 +1,4 @@
 using System;
-using JsonFx.Json;
 using UnityEngine;
 using TALDELOR;
 
@@ -706,7 +705,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 			m_KickPowerCommentLabel.m_Component.text = m_KickPowerComment_KickStringString;
 			
 			// show tutorial panel
-			if(m_GameType == EGameType.GameType_Story && m_KickTutorialShown == false)
+			if(m_GameType == EGameType.GAME_TRAINING && m_KickTutorialShown == false)
 			{
 				// During the first kick tutorial in story mode item use is blocked, and the panel
 				// is shown only once per stage.

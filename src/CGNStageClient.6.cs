@@ -75,7 +75,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
         m_GuideMessageLabel.m_Component.text = (IsThereUsableItem()) ? m_GuideMessageLabel_UseItem : m_GuideMessageLabel_NoUsableItem;
         // The defence tutorial shows only once per stage in single play, and while it is up item
         // use is blocked.
-        if (s_TutorialEnabled && m_GameType == EGameType.GAMETYPE_SINGLE && !m_DefenceTutorialShown)
+        if (s_TutorialEnabled && m_GameType == EGameType.GAME_TRAINING && !m_DefenceTutorialShown)
         {
             s_NoItemUse = true;
             m_DefenceTutorialPanel.m_GameObject.SetActive(true);
@@ -144,7 +144,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
         }
     }
 
-    public void ShowScreenChangeEffect(float pretime, float delaytime, float posttime, bool nomsg)
+    public void ShowScreenChangeEffect(float pretime, float delaytime, float posttime, bool nomsg = false)
     {
         // While a transition is running, a second one is never stacked. Only the hold time of the
         // running one is extended.
@@ -279,7 +279,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
         }
         // A missing result or RESULT_NONE means the kick has not happened yet, so its mark stays
         // hidden.
-        if (result == null || result.m_ServerResult1 == CGNComputing.EResult.RESULT_NONE)
+        if (result == null || result.m_ServerResult1 == CGNComputing.EStatus.STATUS_NONE)
         {
             if (spr != null)
                 spr.Hide();

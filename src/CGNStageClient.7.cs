@@ -1,5 +1,3 @@
-using AS;
-using JSON;
 using TALDELOR;
 using System;
 using UnityEngine;

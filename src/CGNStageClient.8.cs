@@ -1,7 +1,6 @@
 using UnityEngine;
 using TALDELOR;
 using System;
-using AOT;
 
 // 게임의 클라이언트 스테이지 객체 입니다.
 public partial class CGNStageClient : CGNStageBase, IDisposable

@@ -37,7 +37,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			var stage = s_Singleton.m_Value;
 			var ancher = CLHSUtilFuncs.FindTransformRecursively( stage.m_UIRoot.gameObject.transform, "ScoreTextAnchor" ).gameObject;
 			var obj = CLHSUtilFuncs.LoadResource<GameObject>( "GUI/BattleScoreBuffPanel" );
-			m_BuffPanel = (GameObject)Instantiate(obj);
+			m_BuffPanel = (GameObject)UnityEngine.Object.Instantiate(obj);
 			CLHSUtilFuncs.AttachToParentWithoutTransformChange(ancher,m_BuffPanel);
 			CLHSNGUIFuncs.ChangeAllStringsWithOutStrings( m_BuffPanel );
 			CLHSNGUIFuncs.AddOrChangeALLGUIText(m_BuffPanel,stage.m_UICamera.GetComponent<UICamera>(),CLHSNGUIFuncs.s_CurrentGUIFont);

@@ -28,12 +28,12 @@ public class CGNStageClientAddonNetwork : CGNStageClient.CStageAddon
 	{
 		// Sets the shared static setup time for network play; this affects every reader of
 		// s_SetupTime, not just this instance.
-		s_SetupTime = 5.0f;
+		CGNStageClient.s_SetupTime = 5.0f;
 	}
 
 	public override void Start()
 	{
-		CGNTeamManagerBase teammgr_base = CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		CGNTeamManagerBase teammgr_base = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		teammgr_base.ConnectToServer(CGNTeamManagerBase.EMode.MODE_GAME);
 	}
 	public override void Dispose()
@@ -114,28 +114,28 @@ public class CGNStageClientAddonNetwork : CGNStageClient.CStageAddon
 	/// </summary>
 	public override int GetNumTeams()
 	{
-		CGNTeamManagerBase teammgr_base = CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		CGNTeamManagerBase teammgr_base = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		if(teammgr_base == null) return 0;
 
 		return teammgr_base.GetNumActivePlayers();
 	}
 	public override CGNTeam GetTeam(long userindex)
 	{
-		CGNTeamManagerBase teammgr_base = CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		CGNTeamManagerBase teammgr_base = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		if(teammgr_base == null) return null;
 
 		return (CGNTeam)teammgr_base.GetPlayer(userindex);
 	}
 	public override CGNTeam GetTeamWithIndex(int index)
 	{
-		CGNTeamManagerBase teammgr_base = CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		CGNTeamManagerBase teammgr_base = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		if(teammgr_base == null) return null;
 
 		return (CGNTeam)teammgr_base.GetActivePlayerWithIndex(index);
 	}
 	public override CGNTeam GetMyTeam()
 	{
-		CGNTeamManagerBase teammgr_base = CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		CGNTeamManagerBase teammgr_base = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		if(teammgr_base == null) return null;
 
 		return (CGNTeam)teammgr_base.m_MyPlayer;

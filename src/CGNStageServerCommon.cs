@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using TALDELOR;
-using JsonFx.Json;
 
 /// <summary>
 /// Builds computer-controlled opponents and applies daily event bonuses. The nickname and taunt

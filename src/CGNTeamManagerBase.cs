@@ -11,6 +11,14 @@ using TALDELOR;
 
 public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 {
+	// 방 안의 이벤트: each is sent under the code the other player receives it with
+	public enum EEventCode : byte
+	{
+		KICK_SETUP = (byte)CGNPacket.EPakcetType.PACKET_KICKSETUP, DEFENCE_SETUP = (byte)CGNPacket.EPakcetType.PACKET_DEFENCESETUP,
+		ROUND_RESULT = (byte)CGNPacket.EPakcetType.PACKET_RESULT, USE_ONETIMEITEM = (byte)CGNPacket.EPakcetType.PACKET_ONETIMEITEM_USE,
+		REMATCH = (byte)CGNPacket.EPakcetType.PACKET_REQUEST_REMATCH, SHOW_EMOTICON = (byte)CGNPacket.EPakcetType.PACKET_EMOTICON,
+		SHOW_RIDICULE_MESSAGE = (byte)CGNPacket.EPakcetType.PACKET_RIDICULE_MESSAGE,
+	}
 	protected List<string>      m_ServerIPs         = new List<string>();
 	protected Dictionary<byte, object> m_EmptyParameters = new Dictionary<byte, object>();
 
@@ -324,7 +332,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			// Random matches check the game counter. A special counter code opens a one-player
 			// room named after the UID; the league code opens an unnamed, visible, open two-player
 			// room for others to join.
-			if (speccode != CGNSaveData.EGameCounterCode.LEAGUE)
+			if (speccode != CGNSaveData.EGameCounterCode.NONE)
 			{
 				PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Special_", false, false, 1, m_CustomRoomProperties, null);
 			}

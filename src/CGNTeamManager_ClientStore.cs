@@ -18,9 +18,9 @@ public class CGNTeamManager_ClientStore : CGNTeamManagerBase {
     public CGNTeamManager_ClientStore()
     {
         if (CGNCommon.s_Edition == CGNCommon.EEdition.ED_CHINA)
-            s_URL = "http://203.0.113.10/sc/";
+            s_URL = CGNCommon.s_ServerURL + "/sc/";
         else
-            s_URL = "http://203.0.113.10/sc/";
+            s_URL = CGNCommon.s_ServerURL + "/sc/";
 
         s_URL_CheckSaveData = s_URL + "checkuserdata.php";
         s_URL_GetMsgList = s_URL + "getmsglistonly.php";
@@ -357,7 +357,7 @@ public class CGNTeamManager_ClientStore : CGNTeamManagerBase {
     public override IEnumerator ChangeBackNumber(int backnumber)
     {
         CGNSaveData sd = CGNGame.s_Singleton.m_Value.m_SaveData;
-        CGNShopService service = CGNShopItemManager.s_Singleton.m_Value.GetShopService((int)CGNShopService.EService.SERVICE_CHANGE_BACKNUMBER);
+        CGNShopService service = CGNShopItemManager.s_Singleton.m_Value.GetShopService((int)CGNShopService.EService.SERVICE_CHANGEBACKNUMBER);
 
         if ((int)sd.m_Gold < service.m_aGolds[0])
         {

@@ -127,7 +127,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 			m_BuyItemPacketParameters[(byte)(CLHSPacket.EParameterCode.COMMON_EXTRATITLE__ET1)] = m_NumItemBuy;
 			m_BuyItemPacketParameters[(byte)(CLHSPacket.EParameterCode.COMMON_EXTRATITLE__ET2)] = (int)m_BuyDuration;
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.BUYITEM,
+				(byte)CGNRuleManager.EPacketID.BUYITEM,
 				m_BuyItemPacketParameters);
 		}
 		else if (m_CurrentMode == EMode.MODE_SENDMYEQUIPS)
@@ -136,7 +136,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 			// Each body part goes in its own slot, ET0 + i. This relies on the parameter codes
 			// after ET0 being free and consecutive for COUNT entries. The (byte) cast means ET0 +
 			// COUNT must stay under 256.
-			for (int i = 0; i < (int)CGNChar.EParts.COUNT; ++i)
+			for (int i = 0; i < (int)CGNSaveData.EPart.EPART_COUNT; ++i)
 			{
 				// Index and variation are each cut to short before encoding. A larger value loses
 				// its high bits.
@@ -152,7 +152,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 				CGNCharUI.s_Singleton.m_Value.ShowWaitingSendMyEquipsDlg();
 			}
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.SENDMYEQUIPS,
+				(byte)CGNRuleManager.EPacketID.SENDMYEQUIPS,
 				m_MyEquipsPacketParameters);
 		}
 		else if (m_CurrentMode == EMode.MODE_APPLYUPGRADE)
@@ -165,7 +165,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 				CGNCharUI.s_Singleton.m_Value.ShowWaitingApplyUpgradeDlg();
 			}
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.APPLYUPGRADE,
+				(byte)CGNRuleManager.EPacketID.APPLYUPGRADE,
 				m_ApplyUpgradePacketParameters);
 		}
 		else if (m_CurrentMode == EMode.MODE_INITSETTING)
@@ -178,7 +178,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 				CGNCharUI.s_Singleton.m_Value.ShowInitSettingDlg();
 			}
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.INITSETTING,
+				(byte)CGNRuleManager.EPacketID.INITSETTING,
 				m_InitSettingPacketParameters);
 		}
 		else if (m_CurrentMode == EMode.MODE_RESETUPGRADE)
@@ -192,7 +192,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 			// Reset requests carry no arguments. The server decides the result and returns the new
 			// values.
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.RESETUPGRADE,
+				(byte)CGNRuleManager.EPacketID.RESETUPGRADE,
 				m_EmptyParameters);
 		}
 		else if (m_CurrentMode == EMode.MODE_CHANGEBACKNUMBER)
@@ -203,13 +203,13 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 				CGNCharUI.s_Singleton.m_Value.ShowInitSettingDlg();
 			}
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.CHANGEBACKNUMBER,
+				(byte)CGNRuleManager.EPacketID.CHANGEBACKNUMBER,
 				m_ChangeBackNumberPacketParameters);
 		}
 		else if (m_CurrentMode == EMode.MODE_RESETSEX)
 		{
 			TALDELOR.CLHSNetworkPlayerManagerBase.SendPacket(null,
-				(short)CGNRuleManager.EPacketID.RESETSEX,
+				(byte)CGNRuleManager.EPacketID.RESETSEX,
 				m_EmptyParameters);
 		}
 	}
@@ -259,7 +259,7 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 					if (_retcode == CGNPacket.EReturnCode.SUCCESS)
 					{
 						CGNSaveData data = CGNGame.s_Singleton.m_Value.m_SaveData;
-						for (int i = 0; i < (int)CGNChar.EParts.COUNT; ++i)
+						for (int i = 0; i < (int)CGNSaveData.EPart.EPART_COUNT; ++i)
 						{
 							short _index, _variation;
 							CGNShopItem.DecodePartEquip(out _index,

@@ -53,11 +53,11 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 	{
 		if (CGNCommon.s_Edition == CGNCommon.EEdition.ED_CHINA)
 		{
-			CGNTeamManager_WebStore.s_URL = "http://203.0.113.10/sc/";
+			CGNTeamManager_WebStore.s_URL = CGNCommon.s_ServerURL + "/sc/";
 		}
 		else
 		{
-			CGNTeamManager_WebStore.s_URL = "http://203.0.113.10/sc/";
+			CGNTeamManager_WebStore.s_URL = CGNCommon.s_ServerURL + "/sc/";
 		}
 		CGNTeamManager_WebStore.s_URL_BasicInfo = CGNTeamManager_WebStore.s_URL + "basicinfo4.php";
 		CGNTeamManager_WebStore.s_URL_ResetSex = CGNTeamManager_WebStore.s_URL + "resetsex.php";

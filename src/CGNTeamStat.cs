@@ -327,7 +327,7 @@ public class CGNTeamStat
     public TALDELOR.StrTALDELORFixedPoint GetSkillBonus(CGNSkillBase.ESkillType skilltype)
     {
         // Out-of-range skill types return a neutral multiplier of one, not an index error.
-        if (skilltype == CGNSkillBase.ESkillType.SKILL_NONE || skilltype > CGNSkillBase.ESkillType.SKILL_KEEPERSPEED)
+        if (skilltype == CGNSkillBase.ESkillType.SKILL_NONE || skilltype > CGNSkillBase.ESkillType.NUM_SKILLS)
             return StrTALDELORFixedPoint.s_One;
 
         return m_aSkillBonuses[(int)skilltype - 1];
@@ -335,7 +335,7 @@ public class CGNTeamStat
 
     public int GetSkillLevel(CGNSkillBase.ESkillType skilltype)
     {
-        if (skilltype == CGNSkillBase.ESkillType.SKILL_NONE || skilltype > CGNSkillBase.ESkillType.SKILL_KEEPERSPEED)
+        if (skilltype == CGNSkillBase.ESkillType.SKILL_NONE || skilltype > CGNSkillBase.ESkillType.NUM_SKILLS)
             return 0;
 
         return m_SkillLevel[(int)skilltype - 1];

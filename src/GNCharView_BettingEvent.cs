@@ -30,14 +30,14 @@ public class GNCharView_BettingEvent : MonoBehaviour {
         {
             // UIButton.current is read now, because it is only set during the NGUI callback and is
             // gone by the time the queue runs.
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BettingDetailClicked, UIButton.current.gameObject);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BettingDetailClicked, (object)UIButton.current.gameObject);
         }
     }
     public void OnBettingGroupDetailClick()
     {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BettingGroupDetailClicked, UIButton.current.gameObject);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BettingGroupDetailClicked, (object)UIButton.current.gameObject);
         }
     }
     public void OnBettingCloseClick()
@@ -58,7 +58,7 @@ public class GNCharView_BettingEvent : MonoBehaviour {
     {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BetItemRegistClicked, UIButton.current);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BetItemRegistClicked, (object)UIButton.current);
         }
     }
     public void OnBettingItemValueSubmitted()
@@ -66,7 +66,7 @@ public class GNCharView_BettingEvent : MonoBehaviour {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
             // Passes the input that submitted, read while UIInput.current is still set.
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BetItemValueSubmitted, UIInput.current);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.BetItemValueSubmitted, (object)UIInput.current);
         }
     }
     public void OnBettingRewardClick()

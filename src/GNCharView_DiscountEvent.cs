@@ -88,7 +88,7 @@ public class GNCharView_DiscountEvent : MonoBehaviour {
         }
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.EquipDiscountPreviousClicked, UIButton.current.gameObject);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.EquipDiscountPreviousClicked, (object)UIButton.current.gameObject);
         }
     }
     public void OnEquipDiscountNextClick()
@@ -99,7 +99,7 @@ public class GNCharView_DiscountEvent : MonoBehaviour {
         }
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.EquipDiscountNextClicked, UIButton.current.gameObject);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.EquipDiscountNextClicked, (object)UIButton.current.gameObject);
         }
     }
     public void OnEquipDiscountBuyClick()

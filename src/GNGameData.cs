@@ -251,6 +251,9 @@ public class CGNShopItem : CGNShopBuyable, ILHSIDObject
 	public bool                            m_UsableInDefence;
 	public UIAtlas                         m_UIAtlas;
 	public bool                            m_Owned;
+	public int                             m_ItemPrice;	// 정렬용 가격과 그 화폐("gold", "emblem")
+	public string                          m_ItemPriceType;
+	public enum EAttribute { ATTR_DELETED = 1 }	// m_Attr 비트: 삭제된 아이템은 목록과 구매에서 빠진다
 
 	public struct StrOption
 	{
@@ -935,4 +938,13 @@ public class CGNSkillEXPUp : CGNSkillBase
 	public override void UnlockSkill(CGNSaveData savedata)
 	{
 	}
+}
+
+// 이모티콘 코드: 0은 없음, 1부터 CGNShopItemManager.m_aEmoticons
+public enum EEmoticon { EMOTICON_NONE }
+
+// 메인 게임 아이템: the achievement reward slot whose count is shown
+public class CGNMainGameItem
+{
+	public enum EType { DISCOUNT_ITEM }
 }

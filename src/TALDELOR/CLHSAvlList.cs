@@ -51,7 +51,7 @@ namespace TALDELOR
 			}
 		}
 
-		public T CreateObject(object param)
+		public T CreateObject(object param = null)
 		{
 			if (m_AvlList.Count == 0)
 			{

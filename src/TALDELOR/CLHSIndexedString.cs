@@ -81,7 +81,7 @@ namespace TALDELOR
             if ((object)istr2 == null) return true;
             return istr1.m_Index != istr2.m_Index;
         }
-        public static explicit operator CLHSIndexedString(string str)
+        public static implicit operator CLHSIndexedString(string str)
         {
             return new CLHSIndexedString(str);
         }

@@ -112,7 +112,7 @@ public class CLHSMail : ILHSSerializable
 		{
 			m_SenderNickname = s_AES256.AESDecrypt256(encryptsendernick);			
 		}
-		ser.SerialDateTime(ref m_Date);
+		ser.SerializeYMD(ref m_Date);
 		ser.AddArray(ref m_Parameters);
 		ser.Add(ref m_Image1.m_URL)
 		   .Add(ref m_Image2.m_URL);

@@ -86,7 +86,7 @@ namespace TALDELOR
 
 		private CLHSUIDialog.EModalResult m_Result;
 
-		public static CLHSNGUIMessageBox ShowMessage( string str, CLHSNGUIMessageBox.StrParam param, ResultFunc resultfunc, CLHSNGUIMessageBox.CloseCheckFunc closecheckfunc )
+		public static CLHSNGUIMessageBox ShowMessage( string str, CLHSNGUIMessageBox.StrParam param, ResultFunc resultfunc = null, CLHSNGUIMessageBox.CloseCheckFunc closecheckfunc = null )
 		{
 			if( s_MessagePanelPrefab == null )
 				s_MessagePanelPrefab = CLHSUtilFuncs.LoadResource<GameObject>( "GUI/MessagePanel" );
@@ -161,7 +161,7 @@ namespace TALDELOR
 			if( m_Parameter.m_Height < 100.0f )
 				m_Parameter.m_Height = 100.0f;
 
-			m_MessagePanel = (GameObject)Instantiate( s_MessagePanelPrefab );
+			m_MessagePanel = (GameObject)UnityEngine.Object.Instantiate( s_MessagePanelPrefab );
 			CLHSUtilFuncs.AttachToParentWithoutTransformChange( m_Parameter.m_UIRoot.gameObject, m_MessagePanel );
 			if( param.m_UICamera != null )
 				CLHSNGUIFuncs.SetUICameraToAllAnchors( m_MessagePanel, param.m_UICamera );

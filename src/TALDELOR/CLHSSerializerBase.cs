@@ -587,7 +587,7 @@ namespace TALDELOR
         /// The date is stored as seconds since DateTime.MinValue in a double. Precision is limited
         /// by the double, so ticks finer than the double can hold are lost. Kind is not stored.
         /// </summary>
-        public void SerialDateTimeFast(ref DateTime date)
+        public void SerializeYMD(ref DateTime date)
         {
             if (m_IsLoading)
             {

@@ -627,6 +627,13 @@ namespace TALDELOR
 			m_ButtonRect = _DrawRect;
 			_ActualRect = m_OriginalActualRect;
 		}
+
+		// While the list is shown the actual rect also covers the list box under the button.
+		private void AdjustRect(ref Rect actualrect, ref Rect originalrect)
+		{
+			actualrect = originalrect;
+			actualrect.height += _ListBox.m_Rect.height;
+		}
 	
 		public override void ProcessGUI()
 		{

@@ -119,7 +119,7 @@ namespace TALDELOR
         /// </summary>
         public static void PlaySound(ref CLHSSoundObject sobj,
             CLHSSoundManager sman, CLHSIndexedString soundresname,
-            float volume, bool loop, bool pauseWhenEnd, float delay, float pan)
+            float volume, bool loop = false, bool pauseWhenEnd = false, float delay = 0f, float pan = 0f)
         {
             if (sobj != null)
             {

@@ -1,0 +1,185 @@
+// Stand-in for UnityEngine's sound and animation types (engine not available here): they keep state and play for the clip's length in game time, silently.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum AnimatorCullingMode { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+	public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
+
+	public sealed class AudioClip : Object
+	{
+		public float length { get; set; }
+		public int samples { get { return (int)(length * frequency); } }
+		public int channels { get { return 1; } }
+		public int frequency { get { return 44100; } }
+		public bool isReadyToPlay { get { return true; } }
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+
+	public sealed class AudioSource : Behaviour, IAnimated
+	{
+		[NonSerialized] bool m_Playing;
+		public AudioClip clip { get; set; }
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public float pan { get; set; }
+		public float panLevel { get; set; } = 1f;
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public int priority { get; set; } = 128;
+		public AudioRolloffMode rolloffMode { get; set; }
+		public float time { get; set; }
+		public bool isPlaying { get { return m_Playing; } }
+		public void Play() { m_Playing = clip != null; time = 0f; Engine.Track(this, true); }
+		public void Play(ulong delay) { Play(); }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
+		public void Pause() { m_Playing = false; }
+		public void Stop() { m_Playing = false; time = 0f; }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
+		void IAnimated.Tick(float dt)
+		{
+			if (!m_Playing || !enabled) return;
+			time += dt * pitch;
+			float len = clip != null ? clip.length : 0f;
+			if (time >= len) { if (loop && len > 0f) time %= len; else Stop(); }
+		}
+		internal override void EngineEnable(bool on) { Engine.Track(this, on); if (on && playOnAwake && clip != null) Play(); if (!on) m_Playing = false; }
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		public float length { get; set; }
+		public float frameRate { get; set; } = 30f;
+		public WrapMode wrapMode { get; set; }
+	}
+
+	[Serializable]
+	public sealed class AnimationState
+	{
+		internal string m_Name;
+		internal AnimationClip m_Clip;
+		public string name { get { return m_Name; } set { m_Name = value; } }
+		public AnimationClip clip { get { return m_Clip; } }
+		public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
+		public float time { get; set; }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public float speed { get; set; } = 1f;
+		public float weight { get; set; } = 1f;
+		public int layer { get; set; }
+		public bool enabled { get; set; }
+		public WrapMode wrapMode { get; set; }
+	}
+
+	/// <summary>View args: `Animation(Login=2.5)` adds a clip "Login" 2.5 s long (the first clip is the default one).</summary>
+	public sealed class Animation : Behaviour, IEnumerable, IViewArgs, IAnimated
+	{
+		List<AnimationState> m_States = new List<AnimationState>();
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+		public bool animatePhysics { get; set; }
+		public AnimationState this[string name] { get { return m_States.Find(s => s.m_Name == name); } }
+		public void AddClip(AnimationClip c, string newName)
+		{
+			RemoveClip(newName);
+			m_States.Add(new AnimationState { m_Name = newName, m_Clip = c, wrapMode = c.wrapMode });
+			if (clip == null) clip = c;
+		}
+		public void RemoveClip(string name) { m_States.RemoveAll(s => s.m_Name == name); }
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.m_Clip : null; }
+		public int GetClipCount() { return m_States.Count; }
+		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+		public bool Play() { return Play(PlayMode.StopSameLayer); }
+		public bool Play(PlayMode mode) { AnimationState s = m_States.Find(x => x.m_Clip == clip && clip != null); return s != null && Play(s.m_Name, mode); }
+		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
+		public bool Play(string name, PlayMode mode)
+		{
+			AnimationState s = this[name];
+			if (s == null) { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
+			foreach (AnimationState o in m_States) if (o != s) { o.enabled = false; o.time = 0f; }
+			s.enabled = true;
+			Engine.Track(this, true);
+			return true;
+		}
+		public void CrossFade(string name) { Play(name); }
+		public void CrossFade(string name, float fadeLength) { Play(name); }
+		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
+		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; } }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
+		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
+		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
+		public void Sample() { }
+		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+		public void SetViewArg(string key, string value) { AddClip(new AnimationClip { m_Name = key, length = float.Parse(value, CultureInfo.InvariantCulture) }, key); }
+		void IAnimated.Tick(float dt)
+		{
+			if (!enabled) return;
+			foreach (AnimationState s in m_States)
+			{
+				if (!s.enabled) continue;
+				s.time += dt * s.speed;
+				if (s.time < s.length) continue;
+				WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				if (w == WrapMode.Loop || w == WrapMode.PingPong) { if (s.length > 0f) s.time %= s.length; }
+				else if (w == WrapMode.ClampForever) s.time = s.length;
+				else { s.enabled = false; s.time = 0f; }
+			}
+		}
+		internal override void EngineEnable(bool on) { Engine.Track(this, on); if (on && playAutomatically && clip != null) Play(); }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal int m_NameHash;
+		public int nameHash { get { return m_NameHash; } }
+	}
+
+	/// <summary>Keeps parameters and IK settings; without a state machine the current state's hash is 0.</summary>
+	public sealed class Animator : Behaviour
+	{
+		Dictionary<int, object> m_Params = new Dictionary<int, object>();
+		public float speed { get; set; } = 1f;
+		public bool applyRootMotion { get; set; }
+		public AnimatorCullingMode cullingMode { get; set; }
+		public static int StringToHash(string name)
+		{
+			uint crc = 0xFFFFFFFFu;
+			foreach (char ch in name ?? "") { crc ^= (byte)ch; for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1)); }
+			return (int)~crc;
+		}
+		public void SetBool(string name, bool v) { m_Params[StringToHash(name)] = v; }
+		public void SetBool(int id, bool v) { m_Params[id] = v; }
+		public void SetFloat(string name, float v) { m_Params[StringToHash(name)] = v; }
+		public void SetFloat(int id, float v) { m_Params[id] = v; }
+		public void SetInteger(string name, int v) { m_Params[StringToHash(name)] = v; }
+		public void SetInteger(int id, int v) { m_Params[id] = v; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
+		public void SetIKPosition(AvatarIKGoal goal, Vector3 v) { }
+		public void SetIKPositionWeight(AvatarIKGoal goal, float w) { }
+		public void SetIKRotation(AvatarIKGoal goal, Quaternion q) { }
+		public void SetIKRotationWeight(AvatarIKGoal goal, float w) { }
+		public void SetLookAtPosition(Vector3 v) { }
+		public void SetLookAtWeight(float w) { }
+		public void SetLookAtWeight(float w, float body) { }
+		public void SetLookAtWeight(float w, float body, float head) { }
+		public void SetLookAtWeight(float w, float body, float head, float eyes) { }
+		public void SetLookAtWeight(float w, float body, float head, float eyes, float clamp) { }
+	}
+}
