@@ -1,4 +1,3 @@
-using UnityEngine;
 using System;
 using System.Collections.Generic;
 using TALDELOR;
@@ -87,8 +86,10 @@ public class CGNRankingPlayer
 	// Up/down sprite and the size of the move, or "NEW" for a first rank; nothing for no rank.
 	public static void CheckRankingChangeAndUpdateUI(int ranking, CLHSUIComponent<UILabel> label, CLHSUIComponent<UISprite> up, CLHSUIComponent<UISprite> down, bool isNew, int diff)
 	{
+		string text = ranking <= 0 ? string.Empty : isNew ? "NEW" : diff != 0 ? Math.Abs(diff).ToString() : string.Empty;
+		label.m_Component.text = text;
+		label.m_GameObject.SetActive(text.Length > 0);
 		up.m_GameObject.SetActive(ranking > 0 && !isNew && diff > 0);
 		down.m_GameObject.SetActive(ranking > 0 && !isNew && diff < 0);
-		label.m_Component.text = ranking <= 0 ? string.Empty : isNew ? "NEW" : diff != 0 ? Math.Abs(diff).ToString() : string.Empty;
 	}
 }

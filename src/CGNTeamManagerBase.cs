@@ -330,7 +330,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			CGNSaveData.AnalizeGameCounter(out code, out speccode, out dummy, (int)das.m_GameCounter);
 
 			// Random matches check the game counter. A special counter code opens a one-player
-			// room named after the UID; the league code opens an unnamed, visible, open two-player
+			// room named after the UID; the normal code (NONE) opens an unnamed, visible, open two-player
 			// room for others to join.
 			if (speccode != CGNSaveData.EGameCounterCode.NONE)
 			{

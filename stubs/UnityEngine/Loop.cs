@@ -132,7 +132,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		internal static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static readonly List<Component> s_Animated = new List<Component>();
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> s_Methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly object s_Skip = new object();
 
 		internal static IEnumerable<GameObject> LiveObjects() { foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed) yield return go; }
@@ -147,14 +147,13 @@ namespace UnityEngine
 		internal static MethodInfo FindMethod(Type t, string name, object value)
 		{
 			MethodInfo[] cands;
-			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(t, name);
-			if (!s_Methods.TryGetValue(key, out cands))
+			if (!s_Methods.TryGetValue((t, name), out cands))
 			{
 				List<MethodInfo> l = new List<MethodInfo>();
 				for (Type b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
 					foreach (MethodInfo m in b.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) l.Add(m);
-				s_Methods[key] = cands = l.ToArray();
+				s_Methods[(t, name)] = cands = l.ToArray();
 			}
 			MethodInfo zero = null, one = null;
 			foreach (MethodInfo m in cands)

@@ -1,0 +1,107 @@
+// The engine's and the first scene's part: starts the web service's stand-in, makes the root object with
+// the first scene's components, runs frames and carries out the typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public sealed class GameHost : IDisposable
+{
+	TextWriter m_Out;
+	GameServer.WebServer m_Server;
+	public bool m_Ended;
+
+	public GameHost(TextWriter output) { m_Out = output; }
+
+	public static string FindRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (dir != null && !File.Exists(Path.Combine(dir, "Game.slnx")))
+			dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+		return dir ?? Directory.GetCurrentDirectory();
+	}
+
+	public void Start(string userFolder)
+	{
+		string root = FindRoot();
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+		{
+			m_Server = GameServer.WebServer.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Server.BaseUrl);
+		}
+		// The web service prices a purchase with the game's own shop list.
+		GameServer.WebServer.s_PriceLookup = (id, dur) =>
+		{
+			CGNShopItemManager shop = CGNShopItemManager.s_Singleton.m_Value;
+			CGNShopItem item = shop == null ? null : shop.GetShopItem(id);
+			if (item == null || item.m_Attr.IsAttrSet((uint)CGNShopItem.EAttribute.ATTR_DELETED) || dur < 0 || dur >= item.m_aGolds.Length)
+				return (-1, -1);
+			return (item.m_aGolds[dur], item.m_aEmblems[dur]);
+		};
+		EngineLoop.Setup(root, string.IsNullOrEmpty(userFolder) ? Path.Combine(root, "Assets", "UserData", "player") : userFolder);
+
+		new GameObject("ECPNManager").AddComponent<ECPNManager>();
+		GameObject game = new GameObject("Game");
+		game.AddComponent<CGNGame>();
+		game.AddComponent<CGNWebView>();
+		game.AddComponent<PhotonView>();
+		game.AddComponent<CGNTeamManager_WebStore>();
+		EngineLoop.RunFrame();
+	}
+
+	public void Execute(string line)
+	{
+		string[] w = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#"))
+			return;
+		string rest = w.Length > 1 ? w[1] : string.Empty;
+		try
+		{
+			switch (w[0])
+			{
+				case "wait": EngineLoop.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+				case "click":
+					if (!UIHostCommands.Click(rest))
+						m_Out.WriteLine("! " + rest + " is disabled");
+					EngineLoop.RunFrame();
+					break;
+				case "type":
+					string[] t = rest.Split(' ', 2);
+					UIHostCommands.Type(t[0], t.Length > 1 ? t[1] : string.Empty);
+					EngineLoop.RunFrame();
+					break;
+				case "drag":
+					string[] d = rest.Split(' ');
+					int n = d.Length;
+					string name = string.Join(" ", d, 0, n - 2);
+					if (!UIHostCommands.Drag(name, float.Parse(d[n - 2], CultureInfo.InvariantCulture), float.Parse(d[n - 1], CultureInfo.InvariantCulture), EngineLoop.RunFrame))
+						m_Out.WriteLine("! " + name + " is disabled");
+					EngineLoop.RunFrame();
+					break;
+				case "key":
+					if (rest != "escape")
+						throw new ArgumentException("unknown key " + rest);
+					EngineLoop.KeyDown(KeyCode.Escape);
+					EngineLoop.RunFrame();
+					EngineLoop.RunFrame();
+					break;
+				case "show": UIHostCommands.Show(m_Out); break;
+				case "quit": m_Ended = true; break;
+				default: m_Out.WriteLine("! unknown command " + w[0]); break;
+			}
+		}
+		catch (Exception e) when (e is InvalidOperationException || e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+		{
+			m_Out.WriteLine("! " + e.Message);
+		}
+		m_Ended |= EngineLoop.QuitRequested;
+		m_Out.Flush();
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Shutdown();
+		if (m_Server != null)
+			m_Server.Dispose();
+	}
+}
