@@ -76,10 +76,13 @@ public class CGNRankingPlayer
 		m_Point7.RandomEncrypt();
 	}
 
-	// "PT7": the friend's overall score (the leagues' points weighted 1, 5, 25, 125).
+	// The friend's overall score: league points PT70..PT73 weighted 1, 5, 25, 125, as SetMyOverallScore weighs the player's own.
 	public void SetOverallScore(Dictionary<string, object> info)
 	{
-		m_Point7 = Convert.ToInt32(info["PT7"].ToString());
+		int score = 0;
+		for (int league = 3; league >= 0; --league)
+			score = score * 5 + Convert.ToInt32(info["PT7" + league].ToString());
+		m_Point7 = score;
 		m_Point7.RandomEncrypt();
 	}
 
