@@ -283,11 +283,11 @@ public class NetworkingPeer : PhotonPeer
 					continue;
 				try
 				{
-					m.Invoke(o, m.GetParameters().Length == 1 ? new object[] { arg } : null);
+					UnityEngine.Engine.CallMethod(m, o, arg);
 				}
-				catch (TargetInvocationException e)
+				catch (Exception e)
 				{
-					UnityEngine.Debug.LogError(method + ": " + e.InnerException);
+					UnityEngine.Debug.LogError(method + ": " + e);
 				}
 				break;
 			}

@@ -168,19 +168,34 @@ namespace UnityEngine
 		{
 			try
 			{
-				object[] args = null;
-				if (mi.GetParameters().Length == 1)
-				{
-					Type pt = mi.GetParameters()[0].ParameterType;
-					args = new object[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
-				}
-				object r = mi.Invoke(mb, args);
-				IEnumerator e = r as IEnumerator;
+				IEnumerator e = CallMethod(mi, mb, value) as IEnumerator;
 				if (e != null && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) StartCoroutine(mb, e, mi.Name);
 			}
 			catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
 			catch (Exception ex) { Debug.LogException(ex); }
 		}
+		// Calls through a delegate, not MethodInfo.Invoke, so the game's code sees no reflection frames on its stack (as under
+		// the engine, whose own frames are native).
+		static readonly Dictionary<MethodInfo, Func<object, object, object>> s_Invokers = new Dictionary<MethodInfo, Func<object, object, object>>();
+		internal static object CallMethod(MethodInfo mi, object target, object arg)
+		{
+			Func<object, object, object> f;
+			if (!s_Invokers.TryGetValue(mi, out f))
+			{
+				List<Type> ts = new List<Type> { mi.DeclaringType };
+				foreach (ParameterInfo p in mi.GetParameters()) ts.Add(p.ParameterType);
+				string kind = (mi.ReturnType == typeof(void) ? "Act" : "Fun") + (ts.Count - 1);
+				if (mi.ReturnType != typeof(void)) ts.Add(mi.ReturnType);
+				MethodInfo make = typeof(Engine).GetMethod(kind, BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(ts.ToArray());
+				s_Invokers[mi] = f = (Func<object, object, object>)make.Invoke(null, new object[] { mi });
+			}
+			return f(target, arg);
+		}
+		static A Arg<A>(object a) { return a == null ? default(A) : (A)a; }
+		static Func<object, object, object> Act0<T>(MethodInfo mi) { Action<T> d = mi.CreateDelegate<Action<T>>(); return (o, a) => { d((T)o); return null; }; }
+		static Func<object, object, object> Act1<T, A>(MethodInfo mi) { Action<T, A> d = mi.CreateDelegate<Action<T, A>>(); return (o, a) => { d((T)o, Arg<A>(a)); return null; }; }
+		static Func<object, object, object> Fun0<T, R>(MethodInfo mi) { Func<T, R> d = mi.CreateDelegate<Func<T, R>>(); return (o, a) => d((T)o); }
+		static Func<object, object, object> Fun1<T, A, R>(MethodInfo mi) { Func<T, A, R> d = mi.CreateDelegate<Func<T, A, R>>(); return (o, a) => d((T)o, Arg<A>(a)); }
 		internal static bool Call(MonoBehaviour mb, string name, object value = null)
 		{
 			MethodInfo mi = FindMethod(mb.GetType(), name, value);

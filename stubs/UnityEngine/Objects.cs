@@ -295,7 +295,7 @@ namespace UnityEngine
 		{
 			System.Reflection.MethodInfo mi = Engine.FindMethod(GetType(), methodName, value);
 			if (mi == null || !typeof(IEnumerator).IsAssignableFrom(mi.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			IEnumerator e = (IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 0 ? null : new object[] { value });
+			IEnumerator e = (IEnumerator)Engine.CallMethod(mi, this, value);
 			return Engine.StartCoroutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_Method == methodName); }
