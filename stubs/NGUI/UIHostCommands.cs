@@ -65,6 +65,9 @@ public static class UIHostCommands
 	public static void Show(TextWriter w)
 	{
 		foreach (Transform root in Roots()) ShowTree(w, root, 0);
+		foreach (string drawn in GUI.s_Drawn) w.WriteLine("[gui] " + drawn.Replace("\n", "\\n"));
+		foreach (UniWebView web in UnityEngine.Object.FindObjectsOfType(typeof(UniWebView)))
+			if (web.isShown) w.WriteLine("[web] " + web.url + " " + System.Text.RegularExpressions.Regex.Replace(web.pageText ?? "", "<[^>]*>|\\s+", " ").Trim());
 	}
 
 	static void ShowTree(TextWriter w, Transform t, int indent)

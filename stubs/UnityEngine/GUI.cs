@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's immediate-mode GUI (engine not available here): GUI/GUILayout keep state and draw nothing; no control is ever clicked.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -149,24 +150,29 @@ namespace UnityEngine
 		public static int depth { get; set; }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static string tooltip { get; set; } = "";
-		public static void Label(Rect r, string text) { }
-		public static void Label(Rect r, string text, GUIStyle style) { }
-		public static void Label(Rect r, GUIContent content) { }
-		public static void Label(Rect r, GUIContent content, GUIStyle style) { }
-		public static void Label(Rect r, Texture image) { }
-		public static void Box(Rect r, string text) { }
-		public static void Box(Rect r, string text, GUIStyle style) { }
-		public static void Box(Rect r, GUIContent content) { }
-		public static void DrawTexture(Rect r, Texture image) { }
-		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode) { }
-		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
-		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
-		public static bool Button(Rect r, string text) { return false; }
-		public static bool Button(Rect r, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect r, GUIContent content) { return false; }
-		public static bool Button(Rect r, GUIContent content, GUIStyle style) { return false; }
-		public static bool Button(Rect r, Texture image) { return false; }
-		public static bool Button(Rect r, Texture image, GUIStyle style) { return false; }
+		// What the last OnGUI pass drew (texts and texture names), for the host's show.
+		public static readonly List<string> s_Drawn = new List<string>();
+		static void Drawn(string text) { if (!string.IsNullOrEmpty(text)) s_Drawn.Add(text); }
+		static void Drawn(GUIContent c) { if (c != null) Drawn(c.text); }
+		static void Drawn(Texture t) { if (t != null) Drawn("<" + t.name + ">"); }
+		public static void Label(Rect r, string text) { Drawn(text); }
+		public static void Label(Rect r, string text, GUIStyle style) { Drawn(text); }
+		public static void Label(Rect r, GUIContent content) { Drawn(content); }
+		public static void Label(Rect r, GUIContent content, GUIStyle style) { Drawn(content); }
+		public static void Label(Rect r, Texture image) { Drawn(image); }
+		public static void Box(Rect r, string text) { Drawn(text); }
+		public static void Box(Rect r, string text, GUIStyle style) { Drawn(text); }
+		public static void Box(Rect r, GUIContent content) { Drawn(content); }
+		public static void DrawTexture(Rect r, Texture image) { Drawn(image); }
+		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode) { Drawn(image); }
+		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode, bool alphaBlend) { Drawn(image); }
+		public static void DrawTexture(Rect r, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { Drawn(image); }
+		public static bool Button(Rect r, string text) { Drawn(text); return false; }
+		public static bool Button(Rect r, string text, GUIStyle style) { Drawn(text); return false; }
+		public static bool Button(Rect r, GUIContent content) { Drawn(content); return false; }
+		public static bool Button(Rect r, GUIContent content, GUIStyle style) { Drawn(content); return false; }
+		public static bool Button(Rect r, Texture image) { Drawn(image); return false; }
+		public static bool Button(Rect r, Texture image, GUIStyle style) { Drawn(image); return false; }
 		public static bool Toggle(Rect r, bool value, string text) { return value; }
 		public static bool Toggle(Rect r, bool value, string text, GUIStyle style) { return value; }
 		public static bool Toggle(Rect r, bool value, GUIContent content) { return value; }

@@ -54,6 +54,7 @@ namespace UnityEngine
 			Engine.CallAll("LateUpdate");
 			Engine.CallAll("OnRenderObject");
 			Event.current = new Event { type = EventType.Repaint, mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) };
+			GUI.s_Drawn.Clear();
 			Engine.CallAll("OnGUI");
 			Event.current = null;
 			Engine.ResumeWaiting(typeof(WaitForEndOfFrame));
