@@ -8,7 +8,7 @@ using UnityEngine;
 public sealed class GameHost : IDisposable
 {
 	TextWriter m_Out;
-	GameServer.WebServer m_Server;
+	public GameServer.WebServer m_Server;
 	public bool m_Ended;
 
 	public GameHost(TextWriter output) { m_Out = output; }

@@ -22,6 +22,8 @@ public sealed class GameRun : IDisposable
 	readonly Context m_Context = new Context();
 	readonly StringWriter m_Out = new StringWriter();
 	readonly object m_Host;
+	// Delegates, not MethodInfo.Invoke: the game's error log walks its stack and expects no reflection frames there.
+	readonly Action<string> m_Execute;
 	public readonly string m_UserFolder;
 
 	/// <summary>A new player unless userFolder names an earlier run's; serverUrl names a server already running.</summary>
@@ -33,7 +35,8 @@ public sealed class GameRun : IDisposable
 		m_Host = Activator.CreateInstance(host, (TextWriter)m_Out);
 		if (beforeStart != null)
 			beforeStart(this);
-		host.GetMethod("Start").Invoke(m_Host, new object[] { m_UserFolder });
+		m_Execute = (Action<string>)Delegate.CreateDelegate(typeof(Action<string>), m_Host, "Execute");
+		((Action<string>)Delegate.CreateDelegate(typeof(Action<string>), m_Host, "Start"))(m_UserFolder);
 	}
 
 	/// <summary>Types the lines and returns what the program printed for them.</summary>
@@ -41,7 +44,7 @@ public sealed class GameRun : IDisposable
 	{
 		m_Out.GetStringBuilder().Clear();
 		foreach (string line in lines)
-			m_Host.GetType().GetMethod("Execute").Invoke(m_Host, new object[] { line });
+			m_Execute(line);
 		return m_Out.ToString();
 	}
 
@@ -50,13 +53,40 @@ public sealed class GameRun : IDisposable
 		return m_Context.LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name, true);
 	}
 
-	/// <summary>The test's own call into the run: reads or sets a static field.</summary>
+	/// <summary>The test's own call into the run: reads (or sets, given a value) a static field.</summary>
 	public object Static(string assembly, string type, string field, object value = null)
 	{
-		FieldInfo f = TypeOf(assembly, type).GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+		const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+		Type t = TypeOf(assembly, type);
+		FieldInfo f = t.GetField(field, any);
+		if (f == null)
+			return t.GetProperty(field, any).GetValue(null);
 		if (value != null)
 			f.SetValue(null, value);
 		return f.GetValue(null);
+	}
+
+	/// <summary>Reads a chain of fields and properties, "a.b.c", from a static of the run.</summary>
+	public object Get(string assembly, string type, string path)
+	{
+		int dot = path.IndexOf('.');
+		object first = Static(assembly, type, dot < 0 ? path : path.Substring(0, dot));
+		return dot < 0 ? first : Walk(first, path.Substring(dot + 1));
+	}
+
+	/// <summary>Reads a chain of fields and properties from the program itself ("m_Server.State...").</summary>
+	public object Host(string path) { return Walk(m_Host, path); }
+
+	public static object Walk(object o, string path)
+	{
+		foreach (string name in path.Split('.'))
+		{
+			const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+			Type t = o.GetType();
+			FieldInfo f = t.GetField(name, any);
+			o = f != null ? f.GetValue(o) : t.GetProperty(name, any).GetValue(o);
+		}
+		return o;
 	}
 
 	public void Dispose()

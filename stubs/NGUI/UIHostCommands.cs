@@ -101,7 +101,7 @@ public static class UIHostCommands
 			tags += listener.enabled ? ", tap" : ", tap disabled";
 		UILabel label = go.GetComponent<UILabel>();
 		string text = label != null && label.enabled && !string.IsNullOrEmpty(label.text) ? "\"" + OneLine(label.text) + "\"" : null;
-		if (tags.Length == 0) return text;
+		if (tags.Length == 0) return text != null ? go.name + " " + text : null;
 		return go.name + " [" + tags.Substring(2) + "]" + (text != null ? " " + text : "");
 	}
 
@@ -128,7 +128,7 @@ public static class UIHostCommands
 		return roots;
 	}
 
-	// The active object of that name. Several: one not disabled (see IsDisabled), then the highest depth
+	// The active object of that name (or path, see Named). Several: one not disabled (see IsDisabled), then the highest depth
 	// of its nearest UIPanel, then the last in hierarchy order (the one added last).
 	static GameObject Find(string name)
 	{
@@ -139,7 +139,7 @@ public static class UIHostCommands
 		foreach (Transform root in Roots()) Collect(root, all);
 		foreach (Transform t in all)
 		{
-			if (t.name != name) continue;
+			if (!Named(t, name)) continue;
 			if (!t.gameObject.activeInHierarchy) { inactive = true; continue; }
 			bool on = !IsDisabled(t.gameObject);
 			int depth = PanelDepth(t);
@@ -147,6 +147,15 @@ public static class UIHostCommands
 		}
 		if (best == null) throw new InvalidOperationException(inactive ? "'" + name + "' is not active" : "no object named '" + name + "'");
 		return best;
+	}
+
+	// "Name", or "Parent/Name" where the object's ancestors up the path bear the names before it.
+	static bool Named(Transform t, string path)
+	{
+		string[] names = path.Split('/');
+		for (int i = names.Length - 1; i >= 0; --i, t = t.parent)
+			if (t == null || t.name != names[i]) return false;
+		return true;
 	}
 
 	static void Collect(Transform t, List<Transform> list)

@@ -1,0 +1,118 @@
+// J1 to J4: the start, the login, the first-time setup and the locker room, typed as a player would.
+using System.Collections;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class StartTests
+{
+	public static readonly string[] s_GuestToLockerRoom =
+	{
+		"wait 8", "click NoLogin", "wait 1", "click WebCloseButton", "wait 1", "click TouchPanel", "wait 3",
+	};
+
+	public static GameRun NewPlayerInLockerRoom(string serverUrl = null)
+	{
+		GameRun run = new GameRun(serverUrl: serverUrl);
+		run.Do(s_GuestToLockerRoom);
+		run.Do("click ConfirmButton", "wait 3");
+		return run;
+	}
+
+	[Fact]
+	public void J1_TheLogoThenTheSceneWithTheLoginScreen()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string logo = run.Do("wait 1", "show");
+			Assert.Contains("[gui] <popcorn logo>", logo);
+			Assert.DoesNotContain("LoginPanel", logo);
+			string login = run.Do("wait 7", "show");
+			Assert.Contains("OptionPanel", login);
+			Assert.Contains("NoLogin [button]", login);
+			Assert.DoesNotContain("CRITICAL", login);
+		}
+	}
+
+	[Fact]
+	public void J2_GuestSeesTheNoticeThenTouchesToStart_FacebookUserGetsItsId()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string notice = run.Do("wait 8", "click NoLogin", "wait 1", "show");
+			Assert.Contains("[web] ", notice);
+			Assert.Contains("Welcome to the league!", notice);
+			// The touch is ignored while the notice page is open.
+			Assert.Contains("LoginPanel", run.Do("click TouchPanel", "show"));
+			string inside = run.Do("click WebCloseButton", "wait 1", "click TouchPanel", "wait 3", "show");
+			Assert.DoesNotContain("LoginPanel", inside);
+			Assert.Contains("CharInitSettingPanel", inside);
+			Assert.StartsWith("_AD_", (string)run.Static("Game", "TALDELOR.CLHSCommonDatum", "s_UID"));
+		}
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 8", "click FacebookLogin", "wait 2");
+			Assert.Equal("_FB_100000000000001", (string)run.Static("Game", "TALDELOR.CLHSCommonDatum", "s_UID"));
+		}
+	}
+
+	static GameServer.CPlayer OnlyPlayer(GameServer.WebServer server)
+	{
+		return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_"));
+	}
+
+	[Fact]
+	public void J3_ANewPlayerSetsUpOnceAndASecondStartFindsTheSamePlayer()
+	{
+		using (GameServer.WebServer server = GameServer.WebServer.Start())
+		{
+			string folder;
+			long index;
+			using (GameRun run = new GameRun(serverUrl: server.BaseUrl))
+			{
+				folder = run.m_UserFolder;
+				run.Do(s_GuestToLockerRoom);
+				Assert.Contains("CharInitSettingPanel", run.Do("show"));
+				string number = run.Do("click 10UpButton", "click 1UpButton", "click 1UpButton", "click 1DownButton", "show");
+				Assert.Contains("BackNumber10Label \"1\"", number);
+				Assert.Contains("BackNumber1Label \"1\"", number);
+				Assert.DoesNotContain("CharInitSettingPanel", run.Do("click ConfirmButton", "wait 3", "show"));
+				GameServer.CPlayer player = OnlyPlayer(server);
+				Assert.Equal(1, player.m_Sex);
+				Assert.Equal(11, player.m_BackNumber);
+				index = player.m_Index;
+			}
+			Assert.True(File.Exists(Path.Combine(folder, "files", "SAVE", "UserData_" + index + ".dat")));
+			using (GameRun again = new GameRun(folder, server.BaseUrl))
+			{
+				again.Do(s_GuestToLockerRoom);
+				string room = again.Do("show");
+				Assert.Contains("CharPanel", room);
+				Assert.DoesNotContain("CharInitSettingPanel", room);
+				Assert.Equal(index, OnlyPlayer(server).m_Index);
+			}
+		}
+	}
+
+	[Fact]
+	public void J4_TheLockerRoomShowsWhatTheServerHoldsAndItsTabsAndStatView()
+	{
+		using (GameServer.WebServer server = GameServer.WebServer.Start())
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
+		{
+			GameServer.CPlayer player = OnlyPlayer(server);
+			string room = run.Do("show");
+			Assert.Contains("CharGoldText \"" + player.m_Gold + "\"", room);
+			Assert.Contains("EmblemText \"" + player.m_Emblem + "\"", room);
+			Assert.Contains("ProfileButton [button] \"" + player.Level + "\"", room);
+			Assert.Contains("SpecialCheck [toggle on]", room);
+			string equip = run.Do("click EquipCheck", "wait 1", "show");
+			Assert.Contains("EquipCheck [toggle on]", equip);
+			Assert.Contains("SpecialCheck [toggle off]", equip);
+			Assert.Contains("ItemNameLabel [tap] \"Basic Kit\"", equip);
+			Assert.Contains("\"Equipped\"", equip);
+			Assert.DoesNotContain("KickPowerLabel", equip);
+			Assert.Contains("KickPowerLabel \"20 + ", run.Do("click StatViewPanel", "wait 1", "show"));
+		}
+	}
+}
