@@ -13,12 +13,14 @@ public sealed class GameHost : IDisposable
 
 	public GameHost(TextWriter output) { m_Out = output; }
 
-	public static string FindRoot()
+	// The repository: above the program's folder, or else above this source file (a build kept elsewhere).
+	public static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string source = "")
 	{
-		string dir = AppContext.BaseDirectory;
-		while (dir != null && !File.Exists(Path.Combine(dir, "Game.slnx")))
-			dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-		return dir ?? Directory.GetCurrentDirectory();
+		foreach (string start in new[] { AppContext.BaseDirectory, source })
+			for (string dir = start; !string.IsNullOrEmpty(dir); dir = Path.GetDirectoryName(dir))
+				if (File.Exists(Path.Combine(dir, "Game.slnx")))
+					return dir;
+		return Directory.GetCurrentDirectory();
 	}
 
 	public void Start(string userFolder)

@@ -164,12 +164,6 @@ namespace Prime31
 			return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", url }, { "is_silhouette", false } } } };
 		}
 
-		static string RepoRoot()
-		{
-			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-				if (File.Exists(Path.Combine(dir.FullName, "Game.slnx")))
-					return dir.FullName;
-			return Directory.GetCurrentDirectory();
-		}
+		static string RepoRoot() { return Path.GetDirectoryName(UnityEngine.Application.dataPath); }
 	}
 }
