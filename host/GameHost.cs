@@ -9,6 +9,7 @@ public sealed class GameHost : IDisposable
 {
 	TextWriter m_Out;
 	public GameServer.WebServer m_Server;
+	public GameServer.RoomServer m_Rooms;
 	public bool m_Ended;
 
 	public GameHost(TextWriter output) { m_Out = output; }
@@ -29,6 +30,7 @@ public sealed class GameHost : IDisposable
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
 		{
 			m_Server = GameServer.WebServer.Start();
+			m_Rooms = GameServer.RoomServer.Start(m_Server);
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Server.BaseUrl);
 		}
 		// The web service prices a purchase with the game's own shop list.
@@ -87,6 +89,15 @@ public sealed class GameHost : IDisposable
 					EngineLoop.RunFrame();
 					EngineLoop.RunFrame();
 					break;
+				case "pause":
+					// Away for SECONDS: the game's clock (CLHSTime, UTC plus an offset in hours) moves on, and the web service's if started here.
+					float away = float.Parse(rest, CultureInfo.InvariantCulture);
+					EngineLoop.Pause(true);
+					TALDELOR.CLHSTime.s_DateTimeOffset += away / 3600f;
+					if (m_Server != null) { Func<DateTime> now = GameServer.WebServer.s_Now; GameServer.WebServer.s_Now = () => now().AddSeconds(away); }
+					EngineLoop.Pause(false);
+					EngineLoop.RunFrame();
+					break;
 				case "show": UIHostCommands.Show(m_Out); break;
 				case "quit": m_Ended = true; break;
 				default: m_Out.WriteLine("! unknown command " + w[0]); break;
@@ -105,5 +116,7 @@ public sealed class GameHost : IDisposable
 		EngineLoop.Shutdown();
 		if (m_Server != null)
 			m_Server.Dispose();
+		if (m_Rooms != null)
+			m_Rooms.Dispose();
 	}
 }

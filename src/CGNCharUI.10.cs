@@ -201,9 +201,9 @@ public partial class CGNCharUI : System.IDisposable {
         CItemListUIBase.CItemOneUI buyui = m_aShopItemListUIs[(int)m_PartType-1].GetContainsItemUI((Object)obj);
         if(buyui == null) return;
         // The clicked row is selected first so the list highlights the item being bought; the
-        // direct buy button always buys the unlimited duration.
+        // option dialog then offers 7 days, 30 days or unlimited.
         m_aShopItemListUIs[(int)m_PartType-1].UIClicked(buyui.m_IndexInList, false);
-        SendBuyPacket(buyui.m_Item, CGNShopBuyable.EDuration.DUR_INFINITE);
+        ShowBuyOptionDLG(buyui);
     }
 
     void

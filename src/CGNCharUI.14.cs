@@ -553,7 +553,7 @@ public partial class CGNCharUI : IDisposable
 		
 		CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 		CGNTeamManagerBase teammanager = CLHSNetworkPlayerManagerBase.s_Singleton.m_Value as CGNTeamManagerBase;
-		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(teammanager.InviteFriend(id, info.m_OtherID, savedata.m_NickName, savedata.m_NickFont), false));
+		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(teammanager.InviteFriend(id, info.m_ID, savedata.m_NickName, savedata.m_NickFont), false));
 	}
 
 	/// <summary>

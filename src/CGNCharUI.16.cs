@@ -305,6 +305,8 @@ public partial class CGNCharUI : System.IDisposable {
 	}
 	public void PointClicked()
 	{
+		if(!m_UpgradeCheck.m_Component.value)
+			m_UpgradeCheck.m_Component.value = true;
 		UpgradeActivated();
 	}
 	

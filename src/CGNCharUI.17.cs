@@ -319,7 +319,7 @@ public partial class CGNCharUI : System.IDisposable
                 m_DetailButton = CLHSUIComponent<UIButton>.CreateUIComponent(templGameObject, "BettingButton");
                 // The detail button keeps both the shared detail handler and the row listener
                 // added below.
-                m_DetailButton.m_Component.onClick.Add(new EventDelegate(m_Owner.m_Owner.m_BettingEvent.GetComponent<GNCharViewNGUIEvent>(), "OnBettingDetailClick"));
+                m_DetailButton.m_Component.onClick.Add(new EventDelegate(m_Owner.m_Owner.m_BettingEvent.GetComponent<GNCharView_BettingEvent>(), "OnBettingDetailClick"));
                 m_BGSprite = CLHSUIComponent<UISprite>.CreateUIComponent(templGameObject, "BettingOneBG");
 
                 CLHSNGUIFuncs.AddOrChangeALLGUIText(templGameObject, m_Owner.m_ListViewCamera.GetComponent<UICamera>(), CLHSNGUIFuncs.s_CurrentGUIFont);

@@ -30,7 +30,7 @@ public partial class CGNCharUI : IDisposable
 				m_TitleLabel = CLHSUIComponent<UILabel>.CreateUIComponent(go, "BettingGroupTitleLabel");
 				m_GamesLabel = CLHSUIComponent<UILabel>.CreateUIComponent(go, "GamesLabel");
 				m_GroupButton = CLHSUIComponent<UIButton>.CreateUIComponent(go, "BettingGroupButton", true);
-				m_GroupButton.m_Component.onClick.Add(new EventDelegate(m_Owner.m_Owner.m_BettingGroupEvent.GetComponent<GNCharViewNGUIEvent>(), "OnBettingGroupDetailClick"));
+				m_GroupButton.m_Component.onClick.Add(new EventDelegate(m_Owner.m_Owner.m_BettingGroupEvent.GetComponent<GNCharView_BettingEvent>(), "OnBettingGroupDetailClick"));
 				m_BGSprite = CLHSUIComponent<UISprite>.CreateUIComponent(go, "Background");
 
 				CLHSNGUIFuncs.AddOrChangeALLGUIText(go, m_Owner.m_ListViewCamera.GetComponent<UICamera>(), CLHSNGUIFuncs.s_CurrentGUIFont);

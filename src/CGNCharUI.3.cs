@@ -201,6 +201,11 @@ public partial class CGNCharUI : IDisposable
 							m_SkillSystemCheck.m_Component.value = true;
 						SkillSystemActivated();
 						break;
+					case EWindowType.WINDOW_UPGRADE:
+						if(!m_UpgradeCheck.m_Component.value)
+							m_UpgradeCheck.m_Component.value = true;
+						UpgradeActivated();
+						break;
 				}
 			}
 		}
@@ -230,6 +235,11 @@ public partial class CGNCharUI : IDisposable
 					if(!m_SkillSystemCheck.m_Component.value)
 						m_SkillSystemCheck.m_Component.value = true;
 					SkillSystemActivated();
+					break;
+				case EWindowType.WINDOW_UPGRADE:
+					if(!m_UpgradeCheck.m_Component.value)
+						m_UpgradeCheck.m_Component.value = true;
+					UpgradeActivated();
 					break;
 			}
 		}
@@ -563,10 +573,10 @@ public partial class CGNCharUI : IDisposable
 				UpdateUIs();
 				SetupStatValueLabels();
 				SetupAllCountableServiceUIs();
-				// A nonzero m_GameSelectBilling opens gold exchange (1) or billing (2) and skips
-				// the notice, lottery and daily bonus chain for this showing. Any other nonzero
-				// value opens nothing and still skips it.
-				if(m_GameSelectBilling != 0)
+				// m_GameSelectBilling 1 or 2 (set when the game select lacked gold or emblems) opens
+				// gold exchange or billing and skips the notice, lottery and daily bonus chain for
+				// this showing; -1 (nothing picked) and 0 (handled) run the chain.
+				if(m_GameSelectBilling > 0)
 				{
 					if(m_GameSelectBilling == 1)
 						ShowGoldExchangeUI();

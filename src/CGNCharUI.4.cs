@@ -603,6 +603,23 @@ public partial class CGNCharUI : IDisposable
 
 	public void UpgradeActivated()
 	{
+		m_WindowType = EWindowType.WINDOW_UPGRADE;
+		if(IsPopupShown())
+		{
+			return;
+		}
+
+		m_UpgradePanel.SetActive(true);
+		m_PartsPanel.m_GameObject.SetActive(false);
+		m_SpecialPanel.SetActive(false);
+		m_SkillSystemPanel.SetActive(false);
+
+		HideItemList();
+
+		m_ProfileButton.m_GameObject.SetActive(true);
+		m_MyCharViewPanel.m_GameObject.SetActive(true);
+
+		SetupUpgradeDetailLabel();
 	}
 
 	public void StoreActivated()

@@ -688,6 +688,12 @@ public partial class CGNCharUI : IDisposable
 	{
         // 참여하기 클릭을 했을때
         ShowBettingGroupUI();
+
+        // The groups are fetched anew each time; GetBettingGroupsSuccess redraws the open panel.
+        CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(
+            CLHSFrameworkBase.FrameworkCoroutine(
+            CGNBettingSystem.s_Singleton.m_Value.GetBettingGroups(),
+            false));
 	}
 
     // callback function : betting group detail button clicked

@@ -432,11 +432,10 @@ public partial class CGNCharUI : IDisposable
         }
         else if (m_ShowingUIAfterPurchase == new ShowUIFuncType(ShowPaymentBonusUI) || m_ShowingUIAfterPurchase == new ShowUIFuncType(ShowPaymentDiscountUI))
         {
+            // A bought offer is not shown again.
+            m_ShowingUIAfterPurchase = null;
             if (CGNRankingManager.s_IsSocialEnabled && m_Facebook != null && m_Facebook.IsSessionOpened())
-            {
-                m_ShowingUIAfterPurchase = null;
                 ShowRankingOrFriendUI();
-            }
             else
                 BillingCloseClicked();
         }
@@ -587,8 +586,7 @@ public partial class CGNCharUI : IDisposable
         if (itemcode <= 0 || num <= 0)
             return;
 
-        // Rows are never cleared here, so rows left over from an earlier reward keep their text
-        // when fewer rows are filled this time.
+        // ShowReward clears the rows first, so none keeps an earlier reward's text.
         if (index >= m_aRewardUIs.Length)
             return;
 
@@ -607,6 +605,8 @@ public partial class CGNCharUI : IDisposable
         HideUIsForPopup();
         m_RewardPanel.SetActive(true);
         m_RewardGoldLabel.m_Component.text = gold.ToString();
+        for (int ii = 0; ii < m_aRewardUIs.Length; ++ii)
+            m_aRewardUIs[ii].m_RewardTitleLabel.m_Component.text = m_aRewardUIs[ii].m_NumRewardLabel.m_Component.text = string.Empty;
         int index = 0;
         if (items != null)
         {

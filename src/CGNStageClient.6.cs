@@ -475,7 +475,13 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
             {
                 ShowScoreBoards();
                 UpdateMarkSprites();
+                // The last kick's result and the total result come in one frame, so the numbers are set here too.
+                m_FirstScoreBoard.m_ScoreLabel.SetScore(m_TotalFirstScore);
+                m_LastScoreBoard.m_ScoreLabel.SetScore(m_TotalLastScore);
             }
+            // Hidden for the last kick's replay; Back and Restart look for it on the total result.
+            if (m_Owner.m_QuitDialog == null)
+                m_Owner.m_OptionPanel.m_GameObject.SetActive(true);
             m_KickerTargetView.SetActive(false);
             m_KeeperTargetView.SetActive(false);
             m_ReplayMessagePanel.m_GameObject.SetActive(false);

@@ -286,9 +286,9 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 				PhotonNetwork.JoinRandomRoom(m_CustomRoomProperties, 0);
 				break;
 			case CGNStageBase.EGameType.GAME_FRIENDMATCH: 
-				// A friend match creates a hidden room named after this user's UID. The friend is
-				// told about it later, from RoomJoined, through FriendMatchCreate.
-				PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Match_", false, true, 1, m_CustomRoomProperties, null);
+				// A friend match creates a hidden room for two named after this user's UID. The friend
+				// is told about it later, from RoomJoined, through FriendMatchCreate.
+				PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Match_", false, true, 2, m_CustomRoomProperties, null);
 				break;
 			}
 		}
@@ -412,6 +412,14 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
 		if (this.m_CurrentMode == EMode.MODE_GAME)
 		{
+			// In the room the stage waits for its match; the wait is what sends for the boss after 10 s (CGNStageClient.2.cs).
+			CGNStageClient waitingstage = CGNStageClient.s_Singleton.m_Value;
+			if (waitingstage != null && waitingstage.m_Status == CGNStageBase.EStatus.STATUS_TEAMSETTING)
+			{
+				waitingstage.m_Status = CGNStageBase.EStatus.STATUS_BEFORE_START;
+				waitingstage.m_StatusTime = 0;
+			}
+
 			// master不是本位時, 刪除連線中視窗.
 			if (m_MasterPlayer != m_MyPlayer)
 			{
@@ -456,6 +464,15 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 		CGNSaveData das = CGNGame.s_Singleton.m_Value.m_SaveData;
 		Dictionary<byte, object> parameters = new Dictionary<byte, object>();
 		parameters[(byte)4] = CLHSCommonDatum.s_HardwareID;
+
+		// A store's connection reports no game type: the answer to its user data starts the store's
+		// packet (SessionIDReiceived).
+		if (this.m_CurrentMode != EMode.MODE_GAME)
+		{
+			parameters[(byte)53] = das.m_FixedPaySubscribed;
+			SendPacket(null, (int)CGNPacket.EPakcetType.PACKET_USERDATA, parameters);
+			return;
+		}
 
 		CGNStageClient stgClient = CGNStageClient.s_Singleton.m_Value;
 		// Without a stage there is no game type to report, so the client leaves instead of sending
@@ -523,6 +540,13 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			case (byte)CGNPacket.EPakcetType.PACKET_FINDNEW:
 			case (byte)CGNPacket.EPakcetType.PACKET_MYDATA:
 			case (byte)CGNPacket.EPakcetType.PACKET_ID_CHANGE:
+			// The game server store's answers come in the codes it sent (CGNTeamManager_GameServerStore).
+			case (byte)CGNRuleManager.EPacketID.BUYITEM:
+			case (byte)CGNRuleManager.EPacketID.SENDMYEQUIPS:
+			case (byte)CGNRuleManager.EPacketID.APPLYUPGRADE:
+			case (byte)CGNRuleManager.EPacketID.INITSETTING:
+			case (byte)CGNRuleManager.EPacketID.RESETUPGRADE:
+			case (byte)CGNRuleManager.EPacketID.CHANGEBACKNUMBER:
 				ProcessStoreResponse(operationResponse);
 				break;
 			case (byte)CGNPacket.EPakcetType.PACKET_USERINFO:

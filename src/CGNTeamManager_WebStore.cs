@@ -545,6 +545,10 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 					{
 						CGNCharUI.s_Singleton.m_Value.ShowNoEmblemDlg(CGNCharUI.s_Singleton.m_Value.m_ShowingUIAfterPurchase);
 					}
+					else if (CGNCharUI.s_Singleton.m_Value != null)
+					{
+						CGNCharUI.s_Singleton.m_Value.ProcessBuyResult((CGNPacket.EReturnCode)result, itemid, num, duration, (int)savedata.m_Emblem, (int)savedata.m_Gold);
+					}
 				}
 			}
 			catch (Exception excep)

@@ -1112,6 +1112,22 @@ public class GNCharViewNGUIEvent : MonoBehaviour
 		}
 	}
 	
+	public void OnRankingPreviousClick()
+	{
+		if( CGNCharUI.s_Singleton.m_Value != null )
+		{
+			m_Queue.Add( new TALDELOR.CLHSEventFuncQueue.VoidFunction(CGNCharUI.s_Singleton.m_Value.RankingPreviousClicked) );
+		}
+	}
+	
+	public void OnRankingNextClick()
+	{
+		if( CGNCharUI.s_Singleton.m_Value != null )
+		{
+			m_Queue.Add( new TALDELOR.CLHSEventFuncQueue.VoidFunction(CGNCharUI.s_Singleton.m_Value.RankingNextClicked) );
+		}
+	}
+	
 	public void OnAskTitleSubmit()
 	{
 		if( CGNCharUI.s_Singleton.m_Value != null )

@@ -45,19 +45,10 @@ namespace TALDELOR
 			m_IsLoading = false;
 		}
 
-		protected virtual void SetupCallback()
-		{
-			m_WebView.OnReceivedMessage += OnReceivedMessage;
-			m_WebView.OnLoadComplete += OnLoadComplete;
-			m_WebView.OnWebViewShouldClose += OnWebViewShouldClose;
-		}
+		// The derived view wires and unwires the three events it handles.
+		protected virtual void SetupCallback() {}
 
-		protected virtual void ClearCallback()
-		{
-			m_WebView.OnReceivedMessage -= OnReceivedMessage;
-			m_WebView.OnLoadComplete -= OnLoadComplete;
-			m_WebView.OnWebViewShouldClose -= OnWebViewShouldClose;
-		}
+		protected virtual void ClearCallback() {}
 
 		protected virtual void OnReceivedMessage(UniWebView webView, UniWebViewMessage message)
 		{

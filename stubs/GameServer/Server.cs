@@ -164,6 +164,17 @@ namespace GameServer
 			return r.Has("sessionID") && r.S("sessionID") != r.m_Player.m_Session.ToString() ? 21 : 0;
 		}
 
+		/// <summary>A store path done for a player, for the room server's store packets (CGNTeamManager_GameServerStore).</summary>
+		internal Dictionary<string, object> Call(string name, CPlayer player, params object[] form)
+		{
+			CRequest r = new CRequest { m_Now = s_Now() };
+			r.m_Form["userID"] = player.m_Index.ToString();
+			r.m_Form["sessionID"] = player.m_Session.ToString();
+			for (int i = 0; i + 1 < form.Length; i += 2)
+				r.m_Form[(string)form[i]] = form[i + 1].ToString();
+			return m_Paths[name](r);
+		}
+
 		static Dictionary<string, object> R(int result, params object[] fields) { return With(new Dictionary<string, object> { ["result"] = result }, fields); }
 
 		static Dictionary<string, object> With(Dictionary<string, object> reply, params object[] fields)

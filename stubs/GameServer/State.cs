@@ -14,6 +14,9 @@ namespace GameServer
 		public int m_Fatigue, m_GameCounter, m_NumCharges, m_SerialCount, m_Vip, m_SubscribedEmblems, m_PaymentBonus, m_Liked, m_BlockMsg;
 		public int m_EXPBoostCount, m_EXPBoostValue = 100, m_RankBoostCount, m_RankBoostValue = 100;
 		public bool m_ShowSerial, m_Ranked;
+		// Bonus notes handed over once (daily 1, daily with gold 2; time): the game's code holds no rule for granting them, a test sets them.
+		public int m_DailyBonus;
+		public bool m_TimeBonus;
 		public string m_Nick = "", m_NickFont = "", m_PortraitURL = "", m_Ridicule = "", m_CustomNick = "";
 		public string m_RankNick = "", m_RankFont = "", m_RankPortraitURL = "";
 		public DateTime m_LastGame, m_LastEnter, m_RidiculeLock, m_LastDailyCharge, m_EXPBoostTime, m_RankBoostTime;

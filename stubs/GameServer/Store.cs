@@ -70,10 +70,12 @@ namespace GameServer
 				new[] { p.m_Sex, p.m_BackNumber }, Unix(p.m_LastGame), Enc(p.m_Nick), p.m_NickFont, p.m_Portrait, Enc(p.m_PortraitURL), 0,
 				p.m_Emblem, p.m_Gold, p.m_Exp, 0, 0, p.Level, new[] { p.m_Power, p.m_Agility, p.m_AddStat },
 				p.m_Standings[0], p.m_Standings[1], p.m_Standings[2], p.m_Standings[3], p.m_Equips, p.m_OneTime, p.m_Liked, Enc(p.m_Ridicule),
-				p.m_PaymentBonus, 0, 0, 0, p.m_BlockMsg, p.m_Invites.Count, Joined(p), p.m_GameCounter, 0,
+				p.m_PaymentBonus, p.m_DailyBonus, 0, 0, p.m_BlockMsg, p.m_Invites.Count, Joined(p), p.m_GameCounter, p.m_TimeBonus ? 1 : 0,
 				p.m_CustomNick.Length > 0 ? Enc(p.m_CustomNick) : "", p.m_EXPBoostCount, p.m_EXPBoostValue, Unix(p.m_EXPBoostTime),
 				p.m_RankBoostCount, p.m_RankBoostValue, Unix(p.m_RankBoostTime), p.m_Fatigue, Unix(p.m_RidiculeLock), p.m_NumCharges,
 				Unix(p.m_LastDailyCharge), p.m_SerialCount, Unix(p.m_LastEnter), p.m_ShowSerial ? 1 : 0, p.m_Vip, p.m_SubscribedEmblems };
+			p.m_DailyBonus = 0;
+			p.m_TimeBonus = false;
 			JsonNode seed = State.m_Seed;
 			return R(0, "userData", user, "Invens", p.OwnedItems(r.m_Now), "Achieve", p.m_Achievements.Select(a => new object[] { a.Key, a.Value }).ToArray(),
 				"server", State.m_Servers, "Skill", p.m_Skills, "ItemPrice", seed["itemPrice"], "GameFactors", seed["gameFactors"],
@@ -335,8 +337,11 @@ namespace GameServer
 			return R(0, "EB", p.m_Emblem, "GD", p.m_Gold);
 		}
 
+		// The game's clock is UTC+3 (CGNCommon.SetupDateTime): its day picks the daily event (CGNGameSetting.GetCurrentDailyEvent).
+		static DateTime GameTime(DateTime now) { return now.AddHours(3); }
+
 		// The game picks the draw table by the hour, the two best tables on the weekend lottery event (ClientStore.GetLotteryRandomIndex).
-		int LotteryTable(DateTime now) { return now.DayOfWeek == DayOfWeek.Saturday || now.DayOfWeek == DayOfWeek.Sunday ? now.Hour % 2 + 4 : now.Hour % 5; }
+		int LotteryTable(DateTime now) { now = GameTime(now); return now.DayOfWeek == DayOfWeek.Saturday || now.DayOfWeek == DayOfWeek.Sunday ? now.Hour % 2 + 4 : now.Hour % 5; }
 
 		int[] LotteryRatios(DateTime now)
 		{
@@ -405,24 +410,27 @@ namespace GameServer
 			return R(0);
 		}
 
-		// buyspecialboost.php: specialID 1 EXP booster, 2 rank booster; tier bindex costs ItemPrice[2+b] / [5+b] emblems and
-		// gives the seed's [games, value]. -10 when not buyable now (CGNShopCountableService.IsBuyable).
+		// buyspecialboost.php: specialID 1 EXP booster, 2 rank booster; tier bindex 1..3 (b = bindex-1) costs ItemPrice[2+b] / [5+b]
+		// emblems and gives the shop list's [games, value] (the seed's "boosts"), twice the games on the booster's daily event
+		// (Monday EXP, Friday rank: ClientStore.BuySpecialBoost). -10 when not buyable now (CGNShopCountableService.IsBuyable).
 		Dictionary<string, object> BuySpecialBoost(CRequest r)
 		{
 			CPlayer p = r.m_Player;
-			int id = r.I("specialID"), b = r.I("bindex");
+			int id = r.I("specialID"), b = r.I("bindex") - 1;
 			if (id < 1 || id > 2 || b < 0 || b > 2)
 				return R(7);
 			bool exp = id == 1;
 			int count = exp ? p.m_EXPBoostCount : p.m_RankBoostCount, cost = SeedInts("itemPrice")[(exp ? 2 : 5) + b];
 			Dictionary<string, object> reply;
-			if (count > 0 || (exp ? p.m_EXPBoostTime : p.m_RankBoostTime).Date == r.m_Now.Date || (exp && p.Level >= 39))
+			if (count > 0 || (exp ? p.m_EXPBoostTime : p.m_RankBoostTime).Date == GameTime(r.m_Now).Date || (exp && p.Level >= 39))
 				reply = R(-10);
 			else if (p.m_Emblem < cost)
 				return R(24);
 			else
 			{
 				int[] tier = CServerState.Ints(State.m_Seed["boosts"][exp ? "exp" : "rank"][b]);
+				if (GameTime(r.m_Now).DayOfWeek == (exp ? DayOfWeek.Monday : DayOfWeek.Friday))
+					tier[0] *= 2;
 				p.m_Emblem -= cost;
 				if (exp)
 				{
@@ -442,17 +450,24 @@ namespace GameServer
 				"RBC", p.m_RankBoostCount, "RBCV", p.m_RankBoostValue, "RBCT", Unix(p.m_RankBoostTime));
 		}
 
-		// buyhot7.php: num cans at ItemPrice[1] gold each, each takes the seed's "hot7Fatigue" points of fatigue.
+		// buyhot7.php as the game's ClientStore.BuyHot7: fatigue first recovers a point a 600 s since the last game, then up to
+		// num cans (no more than the fatigue) at ItemPrice[1] gold each, 90% from 3, 80% from 10, each taking a point.
 		Dictionary<string, object> BuyHot7(CRequest r)
 		{
 			CPlayer p = r.m_Player;
-			int num = r.I("num"), cost = num * SeedInts("itemPrice")[1];
-			if (num <= 0)
+			if (r.I("num") <= 0)
 				return R(7);
+			int recovered = Math.Max(0, (int)((r.m_Now - p.m_LastGame).TotalSeconds / 600));
+			p.m_Fatigue = Math.Max(0, p.m_Fatigue - recovered);
+			p.m_LastGame = p.m_LastGame.AddSeconds(recovered * 600);
+			int num = Math.Min(r.I("num"), p.m_Fatigue), cost = num * SeedInts("itemPrice")[1];
+			cost = num >= 10 ? cost * 4 / 5 : num >= 3 ? cost * 9 / 10 : cost;
 			if (p.m_Gold < cost)
 				return R(6);
 			p.m_Gold -= cost;
-			p.m_Fatigue = Math.Max(0, p.m_Fatigue - num * (int)State.m_Seed["hot7Fatigue"]);
+			p.m_Fatigue -= num;
+			if (num > 0)
+				p.m_LastGame = r.m_Now;
 			return R(0, "GD", p.m_Gold, "FTG", p.m_Fatigue, "LT", Unix(p.m_LastGame));
 		}
 

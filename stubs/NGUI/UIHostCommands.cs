@@ -149,13 +149,26 @@ public static class UIHostCommands
 		return best;
 	}
 
-	// "Name", or "Parent/Name" where the object's ancestors up the path bear the names before it.
+	// "Name", or "Parent/Name" where the object's ancestors up the path bear the names before it. A name may add
+	// ` "Text"`: that object shows Text on its label or a label under it (rows that share names, as show prints them).
 	static bool Named(Transform t, string path)
 	{
 		string[] names = path.Split('/');
 		for (int i = names.Length - 1; i >= 0; --i, t = t.parent)
-			if (t == null || t.name != names[i]) return false;
+		{
+			string n = names[i], text = null;
+			int q = n.IndexOf(" \"");
+			if (q >= 0 && n.EndsWith("\"")) { text = n.Substring(q + 2, n.Length - q - 3); n = n.Substring(0, q); }
+			if (t == null || t.name != n || (text != null && !Shows(t.gameObject, text))) return false;
+		}
 		return true;
+	}
+
+	static bool Shows(GameObject go, string text)
+	{
+		foreach (UILabel l in go.GetComponentsInChildren<UILabel>())
+			if (l.enabled && l.text == text) return true;
+		return false;
 	}
 
 	static void Collect(Transform t, List<Transform> list)

@@ -81,7 +81,7 @@ namespace ExitGames.Client.Photon
 				{
 					PhotonWire.Frame f;
 					while ((f = PhotonWire.Read(stream)) != null)
-						Post(new CItem { m_Session = session, m_Frame = f, m_Awaited = f.Kind == PhotonWire.KindResponse && IsBuiltIn(f.Code) });
+						Post(new CItem { m_Session = session, m_Frame = f, m_Awaited = f.Kind == PhotonWire.KindDone || f.Kind == PhotonWire.KindResponse && IsBuiltIn(f.Code) });
 				}
 				catch
 				{
@@ -99,7 +99,7 @@ namespace ExitGames.Client.Photon
 
 		public virtual bool OpCustom(byte customOpCode, Dictionary<byte, object> customOpParameters, bool sendReliable)
 		{
-			return SendOperation(customOpCode, customOpParameters, false);
+			return SendOperation(customOpCode, customOpParameters, true);
 		}
 
 		public void FetchServerTimestamp()
@@ -139,6 +139,9 @@ namespace ExitGames.Client.Photon
 					else
 						Close();
 					OnStatusChanged(item.m_Status);
+				}
+				else if (f.Kind == PhotonWire.KindDone)
+				{
 				}
 				else if (f.Kind == PhotonWire.KindEvent)
 				{

@@ -7,13 +7,14 @@
 //   Authenticate 230 {AppId 224, AppVersion 220}: first op on every connection; the app version splits clients into separate worlds.
 //   JoinLobby 229 {}                      Leave 254 {}: leave the room (the connection stays)           ServerTime 201 {} -> {ServerTime 210 int ms}
 //   CreateGame 227 {RoomName 255 (absent: the server names it), MaxPlayers 250 byte (0 = no limit), IsOpen 249, IsVisible 248, Properties 251 Hashtable}
-//   JoinGame 226 {RoomName 255}           JoinRandomGame 225 {Properties 251 (every key equal, arrays item by item), MaxPlayers 250 (0 = any)}
+//   JoinGame 226 {RoomName 255}           JoinRandomGame 225 {Properties 251 (every key equal by value), MaxPlayers 250 (0 = any)}
 //     create/join reply ok: {RoomName 255, ActorNr 254 (own id, from 1, unique in the room), ActorList 252 int[], MaxPlayers 250, Properties 251};
 //     failure: returnCode != 0 (name taken / no such room, full or closed / no visible open room matches).
 //   RaiseEvent 253 {Code 244, Data 245 object[], Receivers 246 (0 others, 1 master client = lowest ActorNr), Cache 247 bool}: no reply; the server
 //     sends Event Code {ActorNr 254 = sender, Data 245} to the receivers, and cached ones to later joiners of the room.
 //   any other code: a packet of the game (OpCustom), for the room server's game logic. Its answers are Responses (kind 1) with the game's codes,
-//     sent whenever it likes to the sender or anyone else; a packet of a room carries RoomName 255.
+//     to the sender or anyone else; a packet of a room carries RoomName 255. Then the sender gets Done (kind 3, same code, no parameters):
+//     what the packet brought about has been sent.
 // Events (server -> client, to the others in the room): Join 255 {ActorNr, ActorList} when one joins; Leave 254 {ActorNr, ActorList} when one
 // leaves or drops. Closing the socket ends the session (a client in a room leaves it).
 using System;
@@ -26,7 +27,7 @@ namespace ExitGames.Client.Photon
 {
 	public static class PhotonWire
 	{
-		public const byte KindOperation = 0, KindResponse = 1, KindEvent = 2;
+		public const byte KindOperation = 0, KindResponse = 1, KindEvent = 2, KindDone = 3;
 		public const byte OpAuthenticate = 230, OpJoinLobby = 229, OpCreateGame = 227, OpJoinGame = 226, OpJoinRandomGame = 225,
 			OpLeave = 254, OpRaiseEvent = 253, OpServerTime = 201;
 		public const byte EvJoin = 255, EvLeave = 254, EvRpc = 200, EvDestroy = 204;

@@ -151,10 +151,44 @@ namespace UnityEngine
 		public int nameHash { get { return m_NameHash; } }
 	}
 
-	/// <summary>Keeps parameters and IK settings; without a state machine the current state's hash is 0.</summary>
-	public sealed class Animator : Behaviour
+	/// <summary>Keeps parameters and IK settings. Its controller (view arg controller=TEXTASSET, lines "state: condition") picks the
+	/// current state each frame after Update: the first state whose condition holds, else the first without one. A condition is
+	/// terms joined by &amp;: "param" (true/non-zero), "!param", "param=N", "param&gt;N", "param&lt;N".</summary>
+	public sealed class Animator : Behaviour, IViewArgs, IAnimated
 	{
 		Dictionary<int, object> m_Params = new Dictionary<int, object>();
+		string[] m_States = new string[0];
+		int m_StateHash;
+		public void SetViewArg(string key, string value) { if (key == "controller") m_States = Resources.Load<TextAsset>(value).text.Split('\n'); }
+		internal override void EngineEnable(bool on) { Engine.Track(this, on); }
+		void IAnimated.Tick(float dt)
+		{
+			if (!enabled) return;
+			string entry = null;
+			foreach (string line in m_States)
+			{
+				string[] w = line.Split(':');
+				string name = w[0].Trim();
+				if (name.Length == 0 || name.StartsWith("#")) continue;
+				if (w.Length < 2 || w[1].Trim().Length == 0) { if (entry == null) entry = name; continue; }
+				if (Array.TrueForAll(w[1].Split('&'), Holds)) { entry = name; break; }
+			}
+			m_StateHash = entry == null ? 0 : StringToHash("Base Layer." + entry);
+		}
+		bool Holds(string term)
+		{
+			term = term.Trim();
+			int op = term.IndexOfAny(new[] { '=', '>', '<' });
+			if (op < 0) return term.StartsWith("!") ? Value(term.Substring(1)) == 0f : Value(term) != 0f;
+			float v = Value(term.Substring(0, op).Trim()), n = float.Parse(term.Substring(op + 1), CultureInfo.InvariantCulture);
+			return term[op] == '=' ? v == n : term[op] == '>' ? v > n : v < n;
+		}
+		float Value(string name)
+		{
+			object v;
+			if (!m_Params.TryGetValue(StringToHash(name), out v)) return 0f;
+			return v is bool ? ((bool)v ? 1f : 0f) : Convert.ToSingle(v);
+		}
 		public float speed { get; set; } = 1f;
 		public bool applyRootMotion { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
@@ -170,7 +204,7 @@ namespace UnityEngine
 		public void SetFloat(int id, float v) { m_Params[id] = v; }
 		public void SetInteger(string name, int v) { m_Params[StringToHash(name)] = v; }
 		public void SetInteger(int id, int v) { m_Params[id] = v; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { m_NameHash = m_StateHash }; }
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 v) { }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float w) { }
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion q) { }

@@ -11,9 +11,12 @@ public static class Program
 {
 	public static int Main()
 	{
+		// The repository: above the program's folder, or else above the current folder (a build kept elsewhere).
 		string root = AppContext.BaseDirectory;
 		while (root != null && !File.Exists(Path.Combine(root, "Game.slnx")))
 			root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
+		for (root ??= Directory.GetCurrentDirectory(); root != null && !File.Exists(Path.Combine(root, "Game.slnx")); )
+			root = Path.GetDirectoryName(root);
 		string gamedata = Path.Combine(root, "Assets", "StreamingAssets", "GAMEDATA");
 		string temp = Path.Combine(Path.GetTempPath(), "MakeData");
 		if (Directory.Exists(gamedata))
@@ -77,34 +80,35 @@ public static class Program
 	}
 
 	// Costumes: id, title key, part (PART_NONE: the basic item and full sets), tier, min level, prefix (1-based, s_aPrefixs),
-	// gold and emblem prices per duration (7 days, 30 days, 90 days, 1 year, unlimited), options (type, value, ...),
-	// part templates "body;head;hair;gloves;shoes", each "Template=texture variation,...". Item 1 is the basic item every
-	// player owns; 2-4 carry the web service seed's prices. Items from level 10 also need power 5.
+	// gold and emblem prices per duration (7 days, 30 days, 90 days, 1 year, unlimited; the lists and the discount offer show
+	// the 1-year price for the unlimited buy, so the two are equal), options (type, value, ...), part templates
+	// "body;head;hair;gloves;shoes", each "Template=texture variation,...". Item 1 is the basic item every player owns; the
+	// web service seed's "prices" repeat these. Items from level 10 also need power 5.
 	static readonly int[] s_No = { 0, 0, 0, 0, 0 };
 	static readonly object[][] s_Costumes = {
 		new object[] { 1, "costume_basic", EPart.PART_NONE, 0, 1, 0, s_No, s_No, new int[0],
 			"Default;Default=MESH/char02_face1_01,MESH/char02_face1_02,MESH/char02_face1_03,MESH/char02_face1_04;Default;Default;Default" },
-		new object[] { 2, "costume_body01", EPart.PART_BODY, 1, 1, 0, new[] { 500, 1500, 4000, 12000, 20000 }, s_No,
+		new object[] { 2, "costume_body01", EPart.PART_BODY, 1, 1, 0, new[] { 500, 1500, 4000, 12000, 12000 }, s_No,
 			new[] { (int)EOption.OPTION_POWER, 1 }, "Body01=MESH/Body/BodySet01_01,MESH/Body/BodySet01_02,MESH/Body/BodySet01_03;;;;" },
-		new object[] { 3, "costume_hair01", EPart.PART_HAIR, 1, 1, 0, new[] { 800, 2400, 6000, 18000, 30000 }, s_No,
+		new object[] { 3, "costume_hair01", EPart.PART_HAIR, 1, 1, 0, new[] { 800, 2400, 6000, 18000, 18000 }, s_No,
 			new[] { (int)EOption.OPTION_AGILITY, 1 }, ";;Hair01=MESH/Hair/keeper_hair_01_01,MESH/Hair/keeper_hair_01_02,MESH/Hair/keeper_hair_01_03;;" },
-		new object[] { 4, "costume_gloves01", EPart.PART_GLOVES, 1, 1, 0, s_No, new[] { 3, 8, 20, 50, 80 },
+		new object[] { 4, "costume_gloves01", EPart.PART_GLOVES, 1, 1, 0, s_No, new[] { 3, 8, 20, 50, 50 },
 			new[] { (int)EOption.OPTION_KEEPERSCALE, 2 }, ";;;Gloves01=MESH/Gloves/keeper_gloves_01_01,MESH/Gloves/keeper_gloves_01_02;" },
-		new object[] { 5, "costume_shoes01", EPart.PART_SHOES, 1, 1, 0, new[] { 200, 500, 1200, 3000, 4000 }, s_No,
+		new object[] { 5, "costume_shoes01", EPart.PART_SHOES, 1, 1, 0, new[] { 200, 500, 1200, 3000, 3000 }, s_No,
 			new[] { (int)EOption.OPTION_KICKSPEED, 1 }, ";;;;Shoes01=MESH/Shoes/keeper_shoes_01_01,MESH/Shoes/keeper_shoes_01_02" },
-		new object[] { 6, "costume_head01", EPart.PART_HEAD, 1, 1, 0, new[] { 300, 800, 2000, 6000, 9000 }, s_No, new int[0],
+		new object[] { 6, "costume_head01", EPart.PART_HEAD, 1, 1, 0, new[] { 300, 800, 2000, 6000, 6000 }, s_No, new int[0],
 			";Head01=MESH/Head/keeper_face_01_01,MESH/Head/keeper_face_01_02,MESH/Head/keeper_face_01_03,MESH/Head/keeper_face_01_04;;;" },
-		new object[] { 7, "costume_kungfu", EPart.PART_BODY, 2, 1, 1, s_No, new[] { 5, 12, 30, 70, 100 },
+		new object[] { 7, "costume_kungfu", EPart.PART_BODY, 2, 1, 1, s_No, new[] { 5, 12, 30, 70, 70 },
 			new[] { (int)EOption.OPTION_POWER, 3, (int)EOption.OPTION_AGILITY, 3 }, "KungFu=MESH/Body/EventSet01_01,MESH/Body/EventSet01_02;;;;" },
-		new object[] { 8, "costume_head02", EPart.PART_HEAD, 2, 1, 0, s_No, new[] { 1, 2, 4, 8, 10 }, new[] { (int)EOption.OPTION_AGILITY, 1 },
+		new object[] { 8, "costume_head02", EPart.PART_HEAD, 2, 1, 0, s_No, new[] { 1, 2, 4, 8, 8 }, new[] { (int)EOption.OPTION_AGILITY, 1 },
 			";Head02=MESH/Head/keeper_face_02_01,MESH/Head/keeper_face_02_02,MESH/Head/keeper_face_02_03,MESH/Head/keeper_face_02_04;;;" },
-		new object[] { 9, "costume_hair02", EPart.PART_HAIR, 2, 1, 0, s_No, new[] { 2, 5, 12, 30, 40 },
+		new object[] { 9, "costume_hair02", EPart.PART_HAIR, 2, 1, 0, s_No, new[] { 2, 5, 12, 30, 30 },
 			new[] { (int)EOption.OPTION_KICKACCURACY, 2 }, ";;Hair02=MESH/Hair/keeper_hair_02_01,MESH/Hair/keeper_hair_02_02,MESH/Hair/keeper_hair_02_03;;" },
-		new object[] { 10, "costume_gloves02", EPart.PART_GLOVES, 2, 10, 2, new[] { 1000, 2500, 6000, 15000, 25000 }, s_No,
+		new object[] { 10, "costume_gloves02", EPart.PART_GLOVES, 2, 10, 2, new[] { 1000, 2500, 6000, 15000, 15000 }, s_No,
 			new[] { (int)EOption.OPTION_KEEPERSCALE, 3, (int)EOption.OPTION_KEEPERSPEED, 2 }, ";;;Gloves02=MESH/Gloves/keeper_gloves_02_01,MESH/Gloves/keeper_gloves_02_02;" },
-		new object[] { 11, "costume_shoes02", EPart.PART_SHOES, 2, 1, 0, s_No, new[] { 2, 5, 12, 30, 45 },
+		new object[] { 11, "costume_shoes02", EPart.PART_SHOES, 2, 1, 0, s_No, new[] { 2, 5, 12, 30, 30 },
 			new[] { (int)EOption.OPTION_KICKSPEED, 2 }, ";;;;Shoes02=MESH/Shoes/keeper_shoes_02_01,MESH/Shoes/keeper_shoes_02_02" },
-		new object[] { 12, "costume_panda", EPart.PART_NONE, 3, 1, 0, s_No, new[] { 10, 25, 60, 150, 200 },
+		new object[] { 12, "costume_panda", EPart.PART_NONE, 3, 1, 0, s_No, new[] { 10, 25, 60, 150, 150 },
 			new[] { (int)EOption.OPTION_POWER, 2, (int)EOption.OPTION_AGILITY, 2 }, "Panda;;Panda;Panda;Panda" },
 	};
 

@@ -1,0 +1,217 @@
+// J17 to J21: achievements, the reward popup, notices, mail and the login bonus, typed as a player would.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using Xunit;
+
+public class RewardTests
+{
+	static CPlayer OnlyPlayer(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
+
+	// The game's clock (CLHSTime) moved on, as five minutes of play would move it.
+	static void FiveMinutesLater(GameRun run)
+	{
+		float offset = (float)run.Static("Game", "TALDELOR.CLHSTime", "s_DateTimeOffset");
+		run.Static("Game", "TALDELOR.CLHSTime", "s_DateTimeOffset", offset + 300f / 3600f);
+	}
+
+	[Fact]
+	public void J17_AchievementsShowWhatTheServerHoldsAndAClaimPaysTheReward()
+	{
+		using (WebServer server = WebServer.Start())
+		{
+			string folder;
+			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			{
+				folder = run.m_UserFolder;
+				string list = run.Do("click AchievementButton", "wait 1", "show");
+				Assert.Contains("AchieveNameLabel [tap] \"Veteran\"", list);
+				Assert.Contains("ProgressLabel [tap] \"0/100\"", list);
+				Assert.DoesNotContain("RecieveButton", list);
+				// The notices read now, so the next entry's popup chain comes to the achievements.
+				run.Do("click AchievePanel(Clone)/CloseButton", "wait 1", "click NoticeButton", "wait 1", "click NoticePanel(Clone)/MessagePanel", "click NoticePanel(Clone)/CloseButton", "wait 1");
+			}
+			CPlayer player = OnlyPlayer(server);
+			int day = (2024 << 16) + (1 << 8) + 1;
+			player.m_Achievements["multi100"] = new[] { 0, 1, 1, day, day };
+			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			{
+				run.Do(StartTests.s_GuestToLockerRoom);
+				string chain = run.Do("show");
+				Assert.Contains("AchievePanel(Clone)", chain);
+				Assert.Contains("RecieveButton [button] \"Reward\"", chain);
+				Assert.Contains("AchievementButton [button] \"1\"", run.Do("click AchievePanel(Clone)/CloseButton", "wait 1", "show"));
+				string reward = run.Do("click AchievementButton", "wait 1", "click RecieveButton", "wait 1", "show");
+				Assert.Contains("Gold_Vlaue \"5000\"", reward);
+				Assert.Contains("Item1_Label \"All potions\"", reward);
+				Assert.Contains("CharGoldText \"11000\"", reward);
+				Assert.Equal(11000, player.m_Gold);
+				Assert.Equal(new[] { 3, 3, 3, 3 }, player.m_OneTime);
+				Assert.Equal(0, player.m_Achievements["multi100"][2]);
+				string after = run.Do("click RewardPanel(Clone)/CloseButton", "wait 1", "show");
+				Assert.Contains("AchievementButton [button]\n", after.Replace("\r", ""));
+				Assert.DoesNotContain("RecieveButton", run.Do("click AchievementButton", "wait 1", "show"));
+			}
+		}
+	}
+
+	[Fact]
+	public void J18_TheRewardPopupListsEachPrizeAndKeepsNoLineOfTheLastOne()
+	{
+		using (WebServer server = WebServer.Start())
+		{
+			server.State.m_Seed["globalMemos"].AsArray().Insert(0, JsonNode.Parse(
+				"{\"MID\":2,\"CT\":1704067200,\"TYPE\":\"globalmsg_welcome\",\"URL1\":\"\",\"URL2\":\"\",\"EXMSG\":\"Sorry for the downtime.\",\"emblem\":3,\"items\":[2],\"oneTimeItems\":[1,0,2,0]}"));
+			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			{
+				string first = run.Do("click MailButton", "wait 1", "click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
+				Assert.Contains("Gold_Vlaue \"0\"", first);
+				Assert.Contains("Item1_Label \"Training Jersey\"", first);
+				Assert.Contains("Item2_Label \"Kick Booster\"", first);
+				Assert.Contains("Item3_Label \"Hawk Eye\"", first);
+				Assert.Contains("Item3_Value \"2\"", first);
+				Assert.Contains("EmblemText \"13\"", first);
+				Assert.True(OnlyPlayer(server).Owns(2, DateTime.UtcNow));
+				Assert.DoesNotContain("RewardPanel", run.Do("click RewardPanel(Clone)/CloseButton", "wait 1", "show"));
+				string second = run.Do("click MailButton", "wait 1", "click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
+				Assert.Contains("Gold_Vlaue \"1000\"", second);
+				Assert.Contains("Item1_Label \"All potions\"", second);
+				Assert.DoesNotContain("Item2_", second);
+				Assert.DoesNotContain("Item3_", second);
+			}
+		}
+	}
+
+	[Fact]
+	public void J19_NoticesFromTheServerPageAndRefreshEveryFiveMinutesAndStayRead()
+	{
+		using (WebServer server = WebServer.Start())
+		{
+			JsonArray notices = server.State.m_Seed["notices"].AsArray();
+			notices.Add(JsonNode.Parse("[3, \"Cup final tonight!\"]"));
+			string folder;
+			using (GameRun run = new GameRun(serverUrl: server.BaseUrl))
+			{
+				Assert.Contains("Cup final tonight!", run.Do("wait 8", "click NoLogin", "wait 1", "show"));
+				run.Do(StartTests.s_GuestToLockerRoom.Skip(3).ToArray());
+				run.Do("click ConfirmButton", "wait 3");
+				Assert.Contains("NoticeButton [button] \"3\"", run.Do("show"));
+				string page = run.Do("click NoticeButton", "wait 1", "show");
+				Assert.Contains("NoticeLabel \"Cup final tonight!\"", page);
+				Assert.Contains("PreviousButton [button, disabled]", page);
+				Assert.Contains("Welcome to the league!", run.Do("click NoticePanel(Clone)/MessagePanel", "click NoticePanel(Clone)/NextButton", "show"));
+				Assert.Contains("The lottery machine", run.Do("click NoticePanel(Clone)/PreviousButton", "show"));
+				Assert.Contains("NoticeButton [button]\n", run.Do("click NoticePanel(Clone)/CloseButton", "wait 1", "show").Replace("\r", ""));
+				notices.Add(JsonNode.Parse("[4, \"Servers restart at noon.\"]"));
+				Assert.Contains("NoticeButton [button]\n", run.Do("wait 10", "show").Replace("\r", ""));
+				FiveMinutesLater(run);
+				Assert.Contains("NoticeButton [button] \"1\"", run.Do("wait 1", "show"));
+				folder = run.m_UserFolder;
+			}
+			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			{
+				run.Do(StartTests.s_GuestToLockerRoom);
+				Assert.Contains("NoticeLabel \"Servers restart at noon.\"", run.Do("show"));
+				Assert.Contains("NoticeButton [button]\n", run.Do("click NoticePanel(Clone)/CloseButton", "wait 1", "show").Replace("\r", ""));
+			}
+		}
+	}
+
+	[Fact]
+	public void J20_AdminMailPaysOnConfirmAndPersonalMailIsKeptInTheMailFile()
+	{
+		using (WebServer server = WebServer.Start())
+		{
+			string folder;
+			CPlayer player;
+			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			{
+				folder = run.m_UserFolder;
+				player = OnlyPlayer(server);
+				string mail = run.Do("click MailButton", "wait 1", "show");
+				Assert.Contains("NicknameLabel \"Game Admin\"", mail);
+				Assert.Contains("MessageLabel \"Welcome gift: 1000 gold and one of each potion.\"", mail);
+				string reward = run.Do("click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
+				Assert.Contains("Gold_Vlaue \"1000\"", reward);
+				Assert.Contains("CharGoldText \"7000\"", reward);
+				Assert.DoesNotContain("SocialMessagePanel", reward);
+				Assert.Equal(7000, player.m_Gold);
+				Assert.Contains(1, player.m_Memos);
+				run.Do("click RewardPanel(Clone)/CloseButton", "wait 1");
+				player.m_Mails.Add(new CMail { m_ID = 77, m_Sender = 1002, m_Time = DateTime.UtcNow.AddDays(-2), m_Nick = "Keeper Lee", m_Font = "",
+					m_Message = "giftmsg,100", m_URL1 = "", m_URL2 = "", m_Custom = "Good match yesterday!" });
+				FiveMinutesLater(run);
+				Assert.Contains("MailButton [button] \"1\"", run.Do("wait 1", "show"));
+				Assert.Empty(player.m_Mails);
+				Assert.Contains("NicknameLabel \"Keeper Lee\"", run.Do("click MailButton", "wait 1", "show"));
+			}
+			Assert.True(File.Exists(Path.Combine(folder, "files", "SAVE", "Mail_" + player.m_Index + ".dat")));
+			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			{
+				run.Do(StartTests.s_GuestToLockerRoom);
+				string mail = run.Do("click NoticePanel(Clone)/CloseButton", "wait 1", "click MailButton", "wait 1", "show");
+				Assert.Contains("MessageLabel \"Good match yesterday!\"", mail);
+				Assert.Contains("NextButton [button, disabled]", mail);
+				string after = run.Do("click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
+				Assert.DoesNotContain("SocialMessagePanel", after);
+				Assert.Contains("MailButton [button]\n", after.Replace("\r", ""));
+				Assert.Equal(7000, player.m_Gold);
+			}
+		}
+	}
+
+	[Fact]
+	public void J21_TheNextDayBringsTheSecondLoginBonusAndTheDailyAndTimeBonusMessages()
+	{
+		using (WebServer server = WebServer.Start())
+		{
+			string folder;
+			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+				folder = run.m_UserFolder;
+			CPlayer player = OnlyPlayer(server);
+			Assert.Equal(6000, player.m_Gold);
+			Func<DateTime> now = WebServer.s_Now;
+			try
+			{
+				WebServer.s_Now = () => now().AddDays(1);
+				player.m_DailyBonus = 2;
+				using (GameRun run = new GameRun(folder, server.BaseUrl))
+				{
+					run.Do(StartTests.s_GuestToLockerRoom);
+					string days = run.Do("show").Replace("\r", "");
+					Assert.Contains("CheckOnePanel(Clone) [panel 0]\n      DayLabel \"Day 2\"\n      GoldLabel \"1500\"", days);
+					Assert.Contains("CheckOnePanel(Clone) [panel 0 alpha 0.50]\n      DayLabel \"Day 3\"", days);
+					Assert.Contains("CharGoldText \"7500\"", days);
+					Assert.Contains("MessageLabel \"Daily bonus received, with extra gold!\"", days);
+					Assert.Equal(2, player.m_SerialCount);
+					string closed = run.Do("click MessagePanel(Clone)/MessageSubPanel/ConfirmButton", "wait 1", "click CheckLoginPanel(Clone)/CloseButton", "wait 1", "show");
+					Assert.DoesNotContain("CheckLoginPanel", closed);
+					Assert.DoesNotContain("MessageLabel", closed);
+					player.m_TimeBonus = true;
+					FiveMinutesLater(run);
+					Assert.Contains("MessageLabel \"Time bonus received!\"", run.Do("wait 1", "show"));
+				}
+			}
+			finally { WebServer.s_Now = now; }
+		}
+	}
+
+	[Fact]
+	public void AnAdminMailClaimedElsewherePaysNothingAndLeaves()
+	{
+		using (WebServer server = WebServer.Start())
+		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		{
+			CPlayer player = OnlyPlayer(server);
+			player.m_Memos.Add(1);
+			string after = run.Do("click MailButton", "wait 1", "click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
+			Assert.DoesNotContain("RewardPanel", after);
+			Assert.DoesNotContain("SocialMessagePanel", after);
+			Assert.Contains("CharGoldText \"6000\"", after);
+			Assert.Contains("MailButton [button]\n", after.Replace("\r", ""));
+			Assert.Equal(6000, player.m_Gold);
+		}
+	}
+}
