@@ -30,7 +30,8 @@ public class CGNStageBase
 		STATUS_COMPUTE,	// Judgement done.
 		STATUS_RESULT,
 		STATUS_TOTALRESULT,
-		STATUS_NONE, STATUS_END, STATUS_IDLE, STATUS_BEFORE_START, STATUS_WAITINGPLAYERS
+		STATUS_NONE, STATUS_END, STATUS_IDLE, STATUS_WAITINGPLAYERS,
+		STATUS_BEFORE_START = STATUS_NONE	// in the room before the match: the waiting screen shows (STATUS_NONE) while the boss timer runs
 	}
 
 	public EStatus

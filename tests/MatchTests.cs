@@ -8,6 +8,7 @@ using Xunit;
 
 public class MatchTests
 {
+
 	static CPlayer Me(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
 
 	static object Stage(GameRun run, string path) { return run.Get("Game", "CGNStageClient", "s_Singleton.m_Value." + path); }
@@ -157,7 +158,8 @@ public class MatchTests
 			int[] last = scores.Last();
 			for (int i = 1; i < scores.Length; ++i)
 				Assert.InRange(scores[i][0] - scores[i - 1][0] + scores[i][1] - scores[i - 1][1], 0, 1);
-			// The total result names the winner as the last score boards do (the trainer's board bears its name).
+			// The last boards count the last kick too, and the total result names the winner as they do (the trainer's board bears its name).
+			Assert.Equal(Stage(run, "m_TotalFirstScore.m_TotalScore") + ":" + Stage(run, "m_TotalLastScore.m_TotalScore"), p.m_Scores.Last());
 			int mine = trainerFirst ? last[1] : last[0], trainer = trainerFirst ? last[0] : last[1];
 			string total = run.Do("wait 1", "show");
 			Assert.Contains("ResultTitleLabel \"" + (mine > trainer ? "You win!" : mine < trainer ? "You lose..." : "Draw") + "\"", total);
@@ -235,6 +237,38 @@ public class MatchTests
 			Assert.Equal(0, me.m_Exp);
 			Assert.Equal(6000, me.m_Gold);
 			Assert.True(me.m_Points.All(x => x == 0));
+		}
+	}
+
+	[Fact]
+	public void J30_ARankedMatchPaysWhatTheServerSaysAndSendsTheRankScoreAndAchievements()
+	{
+		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		{
+			// Training entered once opens the random league (J28); its opponent is the computer when nobody comes.
+			run.Do("click OutButton", "wait 3", "click ConfirmButton", "wait 3", "key escape", "wait 1", "click YesButton", "wait 3");
+			ClosePopups(run);
+			dynamic me = ((dynamic)run.Host("m_Server.State")).Find((string)run.Static("Game", "TALDELOR.CLHSCommonDatum", "s_UID"));
+			Assert.Equal(0, me.m_Achievements.Count);
+			me.m_Points[0] = 1000;
+			run.Do("click OutButton", "wait 3", "click Season1Button", "wait 1");
+			Play(run);
+			string total = run.Do("wait 10", "show");
+			string title = Regex.Match(total, "ResultTitleLabel \"([^\"]*)\"").Groups[1].Value;
+			int exp = int.Parse(Regex.Match(total, "Score1Value \"(\\d+)\"").Groups[1].Value);
+			int rank = int.Parse(Regex.Match(total, "RankingValue \"(-?\\d+)\"").Groups[1].Value);
+			// The EXP shown is what the server added; a win ranks up, a loss down (updaterank2), every game updates the achievements.
+			Assert.True(exp > 0);
+			Assert.Equal(exp, (int)me.m_Exp);
+			Assert.Contains("LevelText \"1\"", total);
+			Assert.Equal(title == "You win!" ? 1 : title == "You lose..." ? -1 : 0, Math.Sign(rank));
+			Assert.Equal(1000 + rank, (int)me.m_Points[0]);
+			Assert.Equal(5, me.m_Achievements.Count);
+			// Back in the locker room with the server's gold; a won match gives a free lottery draw there.
+			string room = run.Do("click QuitButton", "wait 3", "show");
+			Assert.Contains("CharGoldText \"" + me.m_Gold + "\"", room);
+			Assert.Equal(rank > 0, room.Contains("SkillLottery"));
+
 		}
 	}
 }
