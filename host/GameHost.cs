@@ -63,7 +63,14 @@ public sealed class GameHost : IDisposable
 		{
 			switch (w[0])
 			{
-				case "wait": EngineLoop.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+				case "wait":
+					// The device's clock (CLHSTime: UTC plus an offset in hours) goes on with the game's time, a second at a time.
+					for (float left = float.Parse(rest, CultureInfo.InvariantCulture); left > 0 && !EngineLoop.QuitRequested; left -= 1f)
+					{
+						TALDELOR.CLHSTime.s_DateTimeOffset += Math.Min(1f, left) / 3600f;
+						EngineLoop.RunSeconds(Math.Min(1f, left));
+					}
+					break;
 				case "click":
 					if (!UIHostCommands.Click(rest))
 						m_Out.WriteLine("! " + rest + " is disabled");
