@@ -1,5 +1,6 @@
 // J27: betting ("toto"): the groups, a group's bets, emblems on outcomes and the claim of a settled win, typed as a player would.
 using Xunit;
+using static StartTests;
 
 public class BettingTests
 {
@@ -8,7 +9,7 @@ public class BettingTests
 	[Fact]
 	public void J27_APlayerBetsOnTwoOutcomesAndClaimsTheSettledWin_ABetAboveTheEmblemsIsRefused()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
 			string groups = run.Do("click BettingButton", "wait 1", "show");
 			Assert.Contains("BettingGroupTitleLabel [tap] \"Weekend Cup\"", groups);
@@ -26,7 +27,7 @@ public class BettingTests
 			// Eight days away (logged out, the serial login bonus on return): the final is settled for Reds, and the 4 emblems
 			// on Reds take 4/404 of the pool of 1207.
 			run.Do("pause 700000");
-			run.Do(StartTests.s_GuestToLockerRoom);
+			run.Do(s_GuestToLockerRoom);
 			string settled = run.Do("click CloseButton", "wait 1", "click BettingButton", "wait 1", "click BettingGroupButton", "wait 1", c_Final, "wait 1", "show");
 			Assert.Contains("ResultLabel [tap] \"[FFFF80]Reds\"", settled);
 			Assert.Contains("RewardButton [button]", settled);

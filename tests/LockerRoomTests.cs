@@ -5,32 +5,20 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
+using static StartTests;
 
 public class LockerRoomTests
 {
-	static CPlayer Me(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
-
 	static string Shop(string item) { return "CharShopItemOnePanel(Clone) \"" + item + "\""; }
 	static string Mine(string item) { return "CharMyItemOnePanel(Clone) \"" + item + "\""; }
 
 	static string Purse(CPlayer me) { return "EmblemText \"" + me.m_Emblem + "\"\n  CharGoldText \"" + me.m_Gold + "\""; }
 
-	// The same player starts the program again (the server's changes made meanwhile come with the profile).
-	static GameRun Again(GameRun run, WebServer server, Action<CPlayer> change)
-	{
-		string folder = run.m_UserFolder;
-		run.Dispose();
-		change(Me(server));
-		GameRun again = new GameRun(folder, server.BaseUrl);
-		again.Do(StartTests.s_GuestToLockerRoom);
-		return again;
-	}
-
 	[Fact]
 	public void J5_EquipOwnedItemsRevertAndTheEquipmentIsSavedOnLeaving()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			int[] saved = Me(server).m_Equips.ToArray();
 			run.Do("click StoreCheck", "wait 1", "click " + Shop("Training Jersey") + "/BuyGroup/BuyButton", "wait 1", "click 7DButton", "wait 1",
@@ -53,7 +41,7 @@ public class LockerRoomTests
 	public void J6_BuyFor7Or30DaysOrForGood_TooFewEmblemsOrGoldAndAnItemAlreadyOwnedShowTheCodesMessages()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			CPlayer me = Me(server);
 			string options = run.Do("click StoreCheck", "wait 1", "click " + Shop("Training Jersey") + "/BuyGroup/BuyButton", "wait 1", "show");
@@ -87,7 +75,7 @@ public class LockerRoomTests
 	{
 		using (WebServer server = WebServer.Start())
 		{
-			GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl);
+			GameRun run = NewPlayerInLockerRoom(server.BaseUrl);
 			try
 			{
 				CPlayer me = Me(server);
@@ -135,7 +123,7 @@ public class LockerRoomTests
 	{
 		using (WebServer server = WebServer.Start())
 		{
-			GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl);
+			GameRun run = NewPlayerInLockerRoom(server.BaseUrl);
 			try
 			{
 				Assert.Contains("DetailLabel \"You need a stat point.\"", run.Do("click UpgradeCheck", "wait 1", "show"));
@@ -191,7 +179,7 @@ public class LockerRoomTests
 		try
 		{
 			using (WebServer server = WebServer.Start())
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 			{
 				CPlayer me = Me(server);
 				string skills = run.Do("click SkillSystemCheck", "wait 1", "click Tutorial_SkillPanel", "wait 1", "click skillname_expup/SkillPanel/SkillButton", "wait 1", "show");
@@ -230,7 +218,7 @@ public class LockerRoomTests
 	public void J12_GoldExchangeOffersTradeEmblemsForGoldUntilTheEmblemsRunOut()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			CPlayer me = Me(server);
 			string offers = run.Do("click ExchangeGoldButton", "wait 1", "show");
@@ -251,7 +239,7 @@ public class LockerRoomTests
 	public void SoldOutMachineAndCancelledOptionsChargeNothing()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			CPlayer me = Me(server);
 			string cancelled = run.Do("click StoreCheck", "wait 1", "click " + Shop("Training Jersey") + "/BuyGroup/BuyButton", "wait 1", "click CancelButton", "wait 1", "show");

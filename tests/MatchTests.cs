@@ -5,11 +5,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
+using static StartTests;
 
 public class MatchTests
 {
-
-	static CPlayer Me(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
 
 	static object Stage(GameRun run, string path) { return run.Get("Game", "CGNStageClient", "s_Singleton.m_Value." + path); }
 
@@ -18,7 +17,7 @@ public class MatchTests
 	// A new player from the locker room's Out to the title, where OK on the "practice first" box starts training.
 	static GameRun NewPlayerInTraining(string serverUrl = null)
 	{
-		GameRun run = StartTests.NewPlayerInLockerRoom(serverUrl);
+		GameRun run = NewPlayerInLockerRoom(serverUrl);
 		run.Do("click OutButton", "wait 3", "click ConfirmButton", "wait 1");
 		return run;
 	}
@@ -92,7 +91,7 @@ public class MatchTests
 		using (WebServer server = WebServer.Start())
 		{
 			string folder;
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 			{
 				folder = run.m_UserFolder;
 				string title = run.Do("click OutButton", "wait 3", "show");
@@ -120,9 +119,8 @@ public class MatchTests
 			me.m_Exp = 8100;
 			me.m_Gold = 500;
 			me.m_Emblem = 1;
-			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			using (GameRun run = Enter(folder, server.BaseUrl))
 			{
-				run.Do(StartTests.s_GuestToLockerRoom);
 				ClosePopups(run);
 				string title = run.Do("click OutButton", "wait 3", "show");
 				Assert.Contains("Season2Button [button] \"1000\" \"10\"\n  Season3Button [button] \"2\" \"10\"\n  Season4Button [button, disabled]", title);
@@ -208,7 +206,7 @@ public class MatchTests
 	public void J30_TrainingEndsWithoutRewardsAndTheTotalResultRestartsOrReturnsToTheLockerRoom()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			// The title's debug toggle (a test's own call): one round, two at most.
 			run.Static("Game", "CGNMainTitleFramework", "s_1Rounds", true);
@@ -243,12 +241,12 @@ public class MatchTests
 	[Fact]
 	public void J30_ARankedMatchPaysWhatTheServerSaysAndSendsTheRankScoreAndAchievements()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
 			// Training entered once opens the random league (J28); its opponent is the computer when nobody comes.
 			run.Do("click OutButton", "wait 3", "click ConfirmButton", "wait 3", "key escape", "wait 1", "click YesButton", "wait 3");
 			ClosePopups(run);
-			dynamic me = ((dynamic)run.Host("m_Server.State")).Find((string)run.Static("Game", "TALDELOR.CLHSCommonDatum", "s_UID"));
+			dynamic me = Me(run);
 			Assert.Equal(0, me.m_Achievements.Count);
 			me.m_Points[0] = 1000;
 			run.Do("click OutButton", "wait 3", "click Season1Button", "wait 1");

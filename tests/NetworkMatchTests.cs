@@ -3,13 +3,14 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static StartTests;
 
 public class NetworkMatchTests
 {
 	// A new guest has to enter training once before the leagues open (CGNMainTitleFramework); it quits at once.
 	static GameRun NewPlayerPastTraining(string serverUrl = null)
 	{
-		GameRun run = StartTests.NewPlayerInLockerRoom(serverUrl);
+		GameRun run = NewPlayerInLockerRoom(serverUrl);
 		run.Do("click OutButton", "wait 3", "click MessagePanel(Clone)/MessageSubPanel/ConfirmButton", "wait 3", "key escape", "wait 1", "click YesButton", "wait 5");
 		if (run.Do("show").Contains("CheckLoginPanel"))
 			run.Do("click CheckLoginPanel(Clone)/CloseButton", "wait 1");
@@ -32,17 +33,12 @@ public class NetworkMatchTests
 		throw new Exception("no " + text + " within " + seconds + " s");
 	}
 
-	static dynamic Player(GameRun run)
-	{
-		return ((dynamic)run.Host("m_Server.State")).Find((string)run.Static("Game", "TALDELOR.CLHSCommonDatum", "s_UID"));
-	}
-
 	[Fact]
 	public void J29_ARandomMatchWithNoOpponentFallsToTheComputerAndIsPlayedToItsTotalResult()
 	{
 		using (GameRun run = NewPlayerPastTraining())
 		{
-			dynamic player = Player(run);
+			dynamic player = Me(run);
 			int gold = player.m_Gold;
 			string waiting = run.Do("click OutButton", "wait 3", "click Season1Button", "wait 5", "show");
 			Assert.DoesNotContain("ScoreLastNicknameLabel", waiting);
@@ -79,7 +75,7 @@ public class NetworkMatchTests
 			Assert.Contains("YesButton [button] \"Abandon\"", ask);
 			Assert.Contains("CharPanel", run.Do("click YesButton", "wait 3", "show"));
 			// Abandoned, not lost and not counted as a game played (CGNStageVirtualServer.ProcessTotalResult).
-			int[] standing = Player(run).m_Standings[0];
+			int[] standing = Me(run).m_Standings[0];
 			Assert.Equal(new[] { 0, 0, 0, 1, 0, 0, 1, 0 }, standing);
 		}
 	}
@@ -101,7 +97,7 @@ public class NetworkMatchTests
 	[Fact]
 	public void GameServerStoreBuysThroughTheRoomServer()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
 			// No first scene here holds the game server store: the test puts it on the root object in place of the web store,
 			// with the server list the web service gave; it becomes the back-end from its Start.
@@ -114,7 +110,7 @@ public class NetworkMatchTests
 			object store = root.AddComponent(run.TypeOf("Game", "CGNTeamManager_GameServerStore"));
 			store.GetType().BaseType.GetField("m_ServerIPs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(store, ips);
 			run.Do("wait 0.1");
-			dynamic player = Player(run);
+			dynamic player = Me(run);
 			int gold = player.m_Gold;
 			string bought = run.Do("click kickbooster/Check", "click Buy1Button", "wait 3", "show");
 			Assert.Equal(player.m_UID + "_Store_", run.Static("Game", "TALDELOR.CLHSNetworkPlayerManagerBase", "s_RoomName"));

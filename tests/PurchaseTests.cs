@@ -1,46 +1,23 @@
 // J11, J13-J16: emblem purchase, gold charge, offers, coupon and VIP, typed as a player would. Google billing answers
 // unpaid and the purchase approval refuses unless the test's own call says otherwise.
 using System.IO;
-using System.Linq;
 using System.Text;
 using GameServer;
 using Xunit;
+using static StartTests;
 
 public class PurchaseTests
 {
 	// The skill lottery closed: the code then opens a pending offer (CGNCharUI.SkillLotteryCloseClickedFromEvent).
 	static readonly string[] s_LotteryOpenedAndClosed = { "click SkillSystemCheck", "wait 1", "click LotteryButton", "wait 1", "click SkillLotteryPanel 1(Clone)/CloseButton", "wait 1" };
 
-	static CPlayer Me(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
-
-	static void Pays(GameRun run) { run.Static("Stubs", "GoogleIAB", "s_TestPays", true); }
-
 	static string Receipts(GameRun run) { return Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(run.m_UserFolder, "files", "Billing.info"))); }
-
-	// What a match result sets for the next locker-room visit (CGNStageClient.ProcessGameResult), set by the test.
-	static void MatchResultSets(GameRun run, string flag)
-	{
-		object ui = run.Get("Game", "CGNCharUI", "s_Singleton.m_Value");
-		ui.GetType().GetField(flag).SetValue(ui, true);
-	}
-
-	// A player the server already knows, entering again with the server's state as the test left it.
-	static GameRun Again(WebServer server, System.Action<CPlayer> serverState)
-	{
-		string folder;
-		using (GameRun first = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
-			folder = first.m_UserFolder;
-		serverState(Me(server));
-		GameRun run = new GameRun(folder, server.BaseUrl);
-		run.Do(StartTests.s_GuestToLockerRoom);
-		return run;
-	}
 
 	[Fact]
 	public void J11_EmblemsComeOnlyFromAPaidAndApprovedPurchase()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			try
 			{
@@ -75,7 +52,7 @@ public class PurchaseTests
 			try
 			{
 				string folder;
-				using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+				using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 				{
 					folder = run.m_UserFolder;
 					Pays(run);
@@ -87,9 +64,8 @@ public class PurchaseTests
 				}
 				CPlayer me = Me(server);
 				Assert.Equal(10, me.m_Emblem);
-				using (GameRun again = new GameRun(folder, server.BaseUrl))
+				using (GameRun again = Enter(folder, server.BaseUrl))
 				{
-					again.Do(StartTests.s_GuestToLockerRoom);
 					Assert.Equal(10, me.m_Emblem);
 					Assert.Contains("EmblemText \"43\"", again.Do("pause 60", "wait 1", "show"));
 					Assert.Equal(43, me.m_Emblem);
@@ -107,7 +83,7 @@ public class PurchaseTests
 	[Fact]
 	public void J13_TheGoldChargePanelIsBuiltButNothingOpensIt()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
 			Assert.Contains("'ChargeButton' is not active", run.Do("click ChargeButton"));
 			string gold = run.Do("click ExchangeGoldButton", "wait 1", "show");
@@ -121,7 +97,7 @@ public class PurchaseTests
 	public void J14_TheServersPaymentBonusIsBoughtOnlyWhenPaidAndThenNotOfferedAgain()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = Again(server, me => me.m_PaymentBonus = 1))
+		using (GameRun run = Again(NewPlayerInLockerRoom(server.BaseUrl), server, me => me.m_PaymentBonus = 1))
 		{
 			try
 			{
@@ -148,7 +124,7 @@ public class PurchaseTests
 	public void J14_ClosingAnOfferAsksFirst_ADeclinedBonusIsCancelledOnTheServer()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = Again(server, me => me.m_PaymentBonus = 1))
+		using (GameRun run = Again(NewPlayerInLockerRoom(server.BaseUrl), server, me => me.m_PaymentBonus = 1))
 		{
 			string ask = run.Do("click CloseButton", "wait 1", "show");
 			Assert.Contains("MessageLabel \"Close this emblem offer? It will not come back soon.\"", ask);
@@ -163,7 +139,7 @@ public class PurchaseTests
 	public void J14_OffersAMatchResultLeaves_PotionsAtADiscountAndHalfPricedEmblems()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			try
 			{
@@ -202,7 +178,7 @@ public class PurchaseTests
 	public void J15_ACouponTheServerKnowsGivesItsReward_AShortOneTheCodesMessage()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			Assert.Contains("CouponMessage \"Enter the sixteen-digit coupon code.\"", run.Do("click CouponButton", "wait 1", "show"));
 			Assert.Contains("CouponMessage \"This coupon code is not valid.\"", run.Do("type CouponInput 1234-5678", "wait 1", "show"));
@@ -217,7 +193,7 @@ public class PurchaseTests
 	public void J15_TheServersAnswersForUsedExpiredAndUnknownCoupons()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			run.Do("click CouponButton", "wait 1", "type CouponInput 1111222233334444", "wait 1", "click CloseButton", "wait 1", "click CouponButton", "wait 1");
 			Assert.Contains("CouponMessage \"This coupon was already used.\"", run.Do("type CouponInput 1111222233334444", "wait 1", "show"));
@@ -232,7 +208,7 @@ public class PurchaseTests
 	public void J16_AVerificationCodeTheServerKnowsMakesTheStoreAVIPs()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			Assert.DoesNotContain("VIPButton2", run.Do("click PurchaseButton", "wait 1", "show"));
 			Assert.Contains("MessageLabel \"Become a VIP with an SMS subscription?\"", run.Do("click VIPButton", "wait 1", "show"));

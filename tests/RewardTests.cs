@@ -5,11 +5,10 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
 using Xunit;
+using static StartTests;
 
 public class RewardTests
 {
-	static CPlayer OnlyPlayer(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
-
 	// The game's clock (CLHSTime) moved on, as five minutes of play would move it.
 	static void FiveMinutesLater(GameRun run)
 	{
@@ -23,7 +22,7 @@ public class RewardTests
 		using (WebServer server = WebServer.Start())
 		{
 			string folder;
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 			{
 				folder = run.m_UserFolder;
 				string list = run.Do("click AchievementButton", "wait 1", "show");
@@ -33,12 +32,11 @@ public class RewardTests
 				// The notices read now, so the next entry's popup chain comes to the achievements.
 				run.Do("click AchievePanel(Clone)/CloseButton", "wait 1", "click NoticeButton", "wait 1", "click NoticePanel(Clone)/MessagePanel", "click NoticePanel(Clone)/CloseButton", "wait 1");
 			}
-			CPlayer player = OnlyPlayer(server);
+			CPlayer player = Me(server);
 			int day = (2024 << 16) + (1 << 8) + 1;
 			player.m_Achievements["multi100"] = new[] { 0, 1, 1, day, day };
-			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			using (GameRun run = Enter(folder, server.BaseUrl))
 			{
-				run.Do(StartTests.s_GuestToLockerRoom);
 				string chain = run.Do("show");
 				Assert.Contains("AchievePanel(Clone)", chain);
 				Assert.Contains("RecieveButton [button] \"Reward\"", chain);
@@ -64,7 +62,7 @@ public class RewardTests
 		{
 			server.State.m_Seed["globalMemos"].AsArray().Insert(0, JsonNode.Parse(
 				"{\"MID\":2,\"CT\":1704067200,\"TYPE\":\"globalmsg_welcome\",\"URL1\":\"\",\"URL2\":\"\",\"EXMSG\":\"Sorry for the downtime.\",\"emblem\":3,\"items\":[2],\"oneTimeItems\":[1,0,2,0]}"));
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 			{
 				string first = run.Do("click MailButton", "wait 1", "click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
 				Assert.Contains("Gold_Vlaue \"0\"", first);
@@ -73,7 +71,7 @@ public class RewardTests
 				Assert.Contains("Item3_Label \"Hawk Eye\"", first);
 				Assert.Contains("Item3_Value \"2\"", first);
 				Assert.Contains("EmblemText \"13\"", first);
-				Assert.True(OnlyPlayer(server).Owns(2, DateTime.UtcNow));
+				Assert.True(Me(server).Owns(2, DateTime.UtcNow));
 				Assert.DoesNotContain("RewardPanel", run.Do("click RewardPanel(Clone)/CloseButton", "wait 1", "show"));
 				string second = run.Do("click MailButton", "wait 1", "click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
 				Assert.Contains("Gold_Vlaue \"1000\"", second);
@@ -95,7 +93,7 @@ public class RewardTests
 			using (GameRun run = new GameRun(serverUrl: server.BaseUrl))
 			{
 				Assert.Contains("Cup final tonight!", run.Do("wait 8", "click NoLogin", "wait 1", "show"));
-				run.Do(StartTests.s_GuestToLockerRoom.Skip(3).ToArray());
+				run.Do(s_GuestToLockerRoom.Skip(3).ToArray());
 				run.Do("click ConfirmButton", "wait 3");
 				Assert.Contains("NoticeButton [button] \"3\"", run.Do("show"));
 				string page = run.Do("click NoticeButton", "wait 1", "show");
@@ -110,9 +108,8 @@ public class RewardTests
 				Assert.Contains("NoticeButton [button] \"1\"", run.Do("wait 1", "show"));
 				folder = run.m_UserFolder;
 			}
-			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			using (GameRun run = Enter(folder, server.BaseUrl))
 			{
-				run.Do(StartTests.s_GuestToLockerRoom);
 				Assert.Contains("NoticeLabel \"Servers restart at noon.\"", run.Do("show"));
 				Assert.Contains("NoticeButton [button]\n", run.Do("click NoticePanel(Clone)/CloseButton", "wait 1", "show").Replace("\r", ""));
 			}
@@ -126,10 +123,10 @@ public class RewardTests
 		{
 			string folder;
 			CPlayer player;
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 			{
 				folder = run.m_UserFolder;
-				player = OnlyPlayer(server);
+				player = Me(server);
 				string mail = run.Do("click MailButton", "wait 1", "show");
 				Assert.Contains("NicknameLabel \"Game Admin\"", mail);
 				Assert.Contains("MessageLabel \"Welcome gift: 1000 gold and one of each potion.\"", mail);
@@ -148,9 +145,8 @@ public class RewardTests
 				Assert.Contains("NicknameLabel \"Keeper Lee\"", run.Do("click MailButton", "wait 1", "show"));
 			}
 			Assert.True(File.Exists(Path.Combine(folder, "files", "SAVE", "Mail_" + player.m_Index + ".dat")));
-			using (GameRun run = new GameRun(folder, server.BaseUrl))
+			using (GameRun run = Enter(folder, server.BaseUrl))
 			{
-				run.Do(StartTests.s_GuestToLockerRoom);
 				string mail = run.Do("click NoticePanel(Clone)/CloseButton", "wait 1", "click MailButton", "wait 1", "show");
 				Assert.Contains("MessageLabel \"Good match yesterday!\"", mail);
 				Assert.Contains("NextButton [button, disabled]", mail);
@@ -168,18 +164,17 @@ public class RewardTests
 		using (WebServer server = WebServer.Start())
 		{
 			string folder;
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 				folder = run.m_UserFolder;
-			CPlayer player = OnlyPlayer(server);
+			CPlayer player = Me(server);
 			Assert.Equal(6000, player.m_Gold);
 			Func<DateTime> now = WebServer.s_Now;
 			try
 			{
 				WebServer.s_Now = () => now().AddDays(1);
 				player.m_DailyBonus = 2;
-				using (GameRun run = new GameRun(folder, server.BaseUrl))
+				using (GameRun run = Enter(folder, server.BaseUrl))
 				{
-					run.Do(StartTests.s_GuestToLockerRoom);
 					string days = run.Do("show").Replace("\r", "");
 					Assert.Contains("CheckOnePanel(Clone) [panel 0]\n      DayLabel \"Day 2\"\n      GoldLabel \"1500\"", days);
 					Assert.Contains("CheckOnePanel(Clone) [panel 0 alpha 0.50]\n      DayLabel \"Day 3\"", days);
@@ -202,9 +197,9 @@ public class RewardTests
 	public void AnAdminMailClaimedElsewherePaysNothingAndLeaves()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
-			CPlayer player = OnlyPlayer(server);
+			CPlayer player = Me(server);
 			player.m_Memos.Add(1);
 			string after = run.Do("click MailButton", "wait 1", "click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
 			Assert.DoesNotContain("RewardPanel", after);

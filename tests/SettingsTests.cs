@@ -5,14 +5,10 @@ using System.IO;
 using System.Linq;
 using GameServer;
 using Xunit;
+using static StartTests;
 
 public class SettingsTests
 {
-	static readonly string[] s_FacebookToLockerRoom =
-	{
-		"wait 8", "click FacebookLogin", "wait 2", "click WebCloseButton", "wait 1", "click TouchPanel", "wait 3",
-	};
-
 	static List<string> OpenedURLs(GameRun run) { return (List<string>)run.Static("Stubs", "UnityEngine.EngineLoop", "OpenedURLs"); }
 
 	[Fact]
@@ -21,11 +17,9 @@ public class SettingsTests
 		using (WebServer server = WebServer.Start())
 		{
 			string folder;
-			using (GameRun run = new GameRun(serverUrl: server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl, s_FacebookToLockerRoom))
 			{
 				folder = run.m_UserFolder;
-				run.Do(s_FacebookToLockerRoom);
-				run.Do("click ConfirmButton", "wait 3");
 				string setting = run.Do("click SettingButton", "wait 1", "drag EffectVolumeSlider -50 0", "drag MusicVolumeSlider 30 0", "wait 1", "show");
 				Assert.Contains("EffectVolumeSlider [slider 0.50]", setting);
 				Assert.Contains("MusicVolumeSlider [slider 0.80]", setting);
@@ -45,9 +39,8 @@ public class SettingsTests
 				Assert.Contains("LoginPanel", login);
 				Assert.DoesNotContain("CharPanel", login);
 			}
-			using (GameRun again = new GameRun(folder, server.BaseUrl))
+			using (GameRun again = Enter(folder, server.BaseUrl, s_FacebookToLockerRoom))
 			{
-				again.Do(s_FacebookToLockerRoom);
 				string setting = again.Do("click CloseButton", "wait 1", "click SettingButton", "wait 1", "show");
 				Assert.Contains("EffectVolumeSlider [slider 0.50]", setting);
 				Assert.Contains("MusicVolumeSlider [slider 0.80]", setting);
@@ -60,7 +53,7 @@ public class SettingsTests
 	public void J26_AnInquiryIsSentOnlyWithEveryFieldFilledAndTheAgreement()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			Assert.Contains("AskinfoPanel", run.Do("click SettingButton", "wait 1", "click AskButton", "wait 1", "show"));
 			Assert.Contains("! SendButton is disabled", run.Do("type TitleInput Lost emblems", "type EmailInput me@example.com", "click AgreeCheck", "click SendButton", "wait 1"));
@@ -81,12 +74,11 @@ public class SettingsTests
 		{
 			server.State.m_Seed["updateURL"] = "market://details?id=com.example.duelapp&v=2";
 			string folder;
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 				folder = run.m_UserFolder;
 			server.State.m_Seed["minVersion"] = 16777220L;
-			using (GameRun again = new GameRun(folder, server.BaseUrl))
+			using (GameRun again = Enter(folder, server.BaseUrl))
 			{
-				again.Do(StartTests.s_GuestToLockerRoom);
 				string box = again.Do("show");
 				Assert.Contains("\"A new version is out. Please update the game.\"", box);
 				again.Do("click ConfirmButton", "wait 1");
@@ -100,18 +92,16 @@ public class SettingsTests
 	[Fact]
 	public void J31_TheRateRequestShowsOnTheNextScreen_OnlyRateNowOpensTheMarketAndStopsAsking()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
-			object charUI = run.Get("Game", "CGNCharUI", "s_Singleton.m_Value");
-			System.Reflection.FieldInfo must = charUI.GetType().GetField("m_RateRequestMustShow");
-			must.SetValue(charUI, true);
+			MatchResultSets(run, "m_RateRequestMustShow");
 			string rate = run.Do("click SettingButton", "wait 1", "click CloseButton", "wait 1", "show");
 			Assert.Contains("MessageLabel \"Enjoying the game? Please rate it!\"", rate);
 			Assert.Contains("YesButton [button] \"Rate now\"", rate);
 			run.Do("click NoButton", "wait 1");
 			Assert.Empty(OpenedURLs(run));
 			Assert.True((bool)run.Static("Game", "CGNSaveData", "s_RatingQueryIsRequired"));
-			must.SetValue(charUI, true);
+			MatchResultSets(run, "m_RateRequestMustShow");
 			run.Do("click SettingButton", "wait 1", "click CloseButton", "wait 1", "click YesButton", "wait 1");
 			Assert.Equal(new[] { "market://details?id=com.example.duelapp" }, OpenedURLs(run));
 			Assert.False((bool)run.Static("Game", "CGNSaveData", "s_RatingQueryIsRequired"));
@@ -121,7 +111,7 @@ public class SettingsTests
 	[Fact]
 	public void J32_BackClosesThePopupFirstThenAsksToQuit_QuitEndsTheRun_TheCameraKeepsAShot()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
 			run.Do("click CameraButton", "wait 1");
 			Assert.Single(Directory.GetFiles(Path.Combine(run.m_UserFolder, "files", "FinalDuelScreenShots"), "FinalDuel_*.png"));
@@ -140,12 +130,12 @@ public class SettingsTests
 	public void J33_AnHourAwayLogsOutWithoutRetryingAReceipt_LessThanAnHourStaysAndRetriesIt()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
 			try
 			{
-				CPlayer me = server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_"));
-				run.Static("Stubs", "GoogleIAB", "s_TestPays", true);
+				CPlayer me = Me(server);
+				Pays(run);
 				WebServer.s_ApproveReceipts = WebServer.s_Maintenance = true;
 				run.Do("click PurchaseButton", "wait 1", "click Selection2Panel/PaymentButton", "wait 1", "click CloseButton", "wait 1");
 				WebServer.s_Maintenance = false;
@@ -153,7 +143,7 @@ public class SettingsTests
 				Assert.Contains("NoLogin [button]", login);
 				Assert.DoesNotContain("CharPanel", login);
 				Assert.Equal(10, me.m_Emblem);
-				run.Do(StartTests.s_GuestToLockerRoom);
+				run.Do(s_GuestToLockerRoom);
 				Assert.Equal(10, me.m_Emblem);
 				string stays = run.Do("pause 3500", "wait 1", "show");
 				Assert.Equal(43, me.m_Emblem);
@@ -167,7 +157,7 @@ public class SettingsTests
 	[Fact]
 	public void J34_AReleaseBuildDropsTheTitlesDebugControls()
 	{
-		using (GameRun run = StartTests.NewPlayerInLockerRoom())
+		using (GameRun run = NewPlayerInLockerRoom())
 		{
 			string title = run.Do("click OutButton", "wait 3", "show");
 			Assert.Contains("MainTitlePanel", title);

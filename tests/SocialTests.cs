@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
+using static StartTests;
 
 public class SocialTests
 {
@@ -14,8 +15,7 @@ public class SocialTests
 	// closed here (entry: what they showed).
 	static GameRun FacebookPlayerInLockerRoom(WebServer server, string folder, out string entry)
 	{
-		GameRun run = new GameRun(folder, server.BaseUrl);
-		run.Do("wait 8", "click FacebookLogin", "wait 2", "click WebCloseButton", "wait 1", "click TouchPanel", "wait 3");
+		GameRun run = Enter(folder, server.BaseUrl, s_FacebookToLockerRoom);
 		string s;
 		entry = "";
 		for (int i = 0; i < 6 && !(s = run.Do("show")).Contains("CharBottomPanel") && s.Contains("CharPanel"); i++)
@@ -184,7 +184,7 @@ public class SocialTests
 				p.m_RankNick = "Ranked " + i;
 				p.m_Points[0] = 1000 - i;
 			}
-			using (GameRun run = StartTests.NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 			{
 				string first = run.Do("click WorldRankButton", "wait 1", "show");
 				Assert.Contains("League0 [toggle on]", first);

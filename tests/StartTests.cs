@@ -1,7 +1,9 @@
 // J1 to J4: the start, the login, the first-time setup and the locker room, typed as a player would.
+using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using GameServer;
 using Xunit;
 
 public class StartTests
@@ -11,12 +13,49 @@ public class StartTests
 		"wait 8", "click NoLogin", "wait 1", "click WebCloseButton", "wait 1", "click TouchPanel", "wait 3",
 	};
 
-	public static GameRun NewPlayerInLockerRoom(string serverUrl = null)
+	public static readonly string[] s_FacebookToLockerRoom =
 	{
-		GameRun run = new GameRun(serverUrl: serverUrl);
-		run.Do(s_GuestToLockerRoom);
+		"wait 8", "click FacebookLogin", "wait 2", "click WebCloseButton", "wait 1", "click TouchPanel", "wait 3",
+	};
+
+	// The player of folder (a new one if null) starts the program and takes path (the guest's if null) to the locker room.
+	public static GameRun Enter(string folder, string serverUrl, string[] path = null)
+	{
+		GameRun run = new GameRun(folder, serverUrl);
+		run.Do(path ?? s_GuestToLockerRoom);
+		return run;
+	}
+
+	public static GameRun NewPlayerInLockerRoom(string serverUrl = null, string[] path = null)
+	{
+		GameRun run = Enter(null, serverUrl, path);
 		run.Do("click ConfirmButton", "wait 3");
 		return run;
+	}
+
+	// The same player starts the program again (the server's changes made meanwhile come with the profile).
+	public static GameRun Again(GameRun run, WebServer server, Action<CPlayer> change)
+	{
+		string folder = run.m_UserFolder;
+		run.Dispose();
+		change(Me(server));
+		return Enter(folder, server.BaseUrl);
+	}
+
+	// The guest player on a server the test started.
+	public static CPlayer Me(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
+
+	// The run's player on the program's own web service.
+	public static dynamic Me(GameRun run) { return ((dynamic)run.Host("m_Server.State")).Find((string)run.Static("Game", "TALDELOR.CLHSCommonDatum", "s_UID")); }
+
+	// Google billing pays in this run (the test's own call).
+	internal static void Pays(GameRun run) { run.Static("Stubs", "GoogleIAB", "s_TestPays", true); }
+
+	// What a match result sets for the next locker-room visit (CGNStageClient.ProcessGameResult), set by the test.
+	internal static void MatchResultSets(GameRun run, string flag)
+	{
+		object ui = run.Get("Game", "CGNCharUI", "s_Singleton.m_Value");
+		ui.GetType().GetField(flag).SetValue(ui, true);
 	}
 
 	[Fact]
@@ -56,40 +95,33 @@ public class StartTests
 		}
 	}
 
-	static GameServer.CPlayer OnlyPlayer(GameServer.WebServer server)
-	{
-		return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_"));
-	}
-
 	[Fact]
 	public void J3_ANewPlayerSetsUpOnceAndASecondStartFindsTheSamePlayer()
 	{
-		using (GameServer.WebServer server = GameServer.WebServer.Start())
+		using (WebServer server = WebServer.Start())
 		{
 			string folder;
 			long index;
-			using (GameRun run = new GameRun(serverUrl: server.BaseUrl))
+			using (GameRun run = Enter(null, server.BaseUrl))
 			{
 				folder = run.m_UserFolder;
-				run.Do(s_GuestToLockerRoom);
 				Assert.Contains("CharInitSettingPanel", run.Do("show"));
 				string number = run.Do("click 10UpButton", "click 1UpButton", "click 1UpButton", "click 1DownButton", "show");
 				Assert.Contains("BackNumber10Label \"1\"", number);
 				Assert.Contains("BackNumber1Label \"1\"", number);
 				Assert.DoesNotContain("CharInitSettingPanel", run.Do("click ConfirmButton", "wait 3", "show"));
-				GameServer.CPlayer player = OnlyPlayer(server);
+				CPlayer player = Me(server);
 				Assert.Equal(1, player.m_Sex);
 				Assert.Equal(11, player.m_BackNumber);
 				index = player.m_Index;
 			}
 			Assert.True(File.Exists(Path.Combine(folder, "files", "SAVE", "UserData_" + index + ".dat")));
-			using (GameRun again = new GameRun(folder, server.BaseUrl))
+			using (GameRun again = Enter(folder, server.BaseUrl))
 			{
-				again.Do(s_GuestToLockerRoom);
 				string room = again.Do("show");
 				Assert.Contains("CharPanel", room);
 				Assert.DoesNotContain("CharInitSettingPanel", room);
-				Assert.Equal(index, OnlyPlayer(server).m_Index);
+				Assert.Equal(index, Me(server).m_Index);
 			}
 		}
 	}
@@ -97,10 +129,10 @@ public class StartTests
 	[Fact]
 	public void J4_TheLockerRoomShowsWhatTheServerHoldsAndItsTabsAndStatView()
 	{
-		using (GameServer.WebServer server = GameServer.WebServer.Start())
+		using (WebServer server = WebServer.Start())
 		using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
 		{
-			GameServer.CPlayer player = OnlyPlayer(server);
+			CPlayer player = Me(server);
 			string room = run.Do("show");
 			Assert.Contains("CharGoldText \"" + player.m_Gold + "\"", room);
 			Assert.Contains("EmblemText \"" + player.m_Emblem + "\"", room);
