@@ -6,7 +6,6 @@ using UnityEngine;
 public class InvBaseItem
 {
 	public int id;
-	public string name;
 	public int minItemLevel = 1;
 	public int maxItemLevel = 50;
 }
@@ -28,7 +27,7 @@ public class InvDatabase : MonoBehaviour
 [System.Serializable]
 public class InvGameItem
 {
-	public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
+	public enum Quality { Sturdy = 4 }
 
 	public Quality quality = Quality.Sturdy;
 	public int itemLevel = 1;

@@ -13,10 +13,8 @@ public class EventDelegate
 	public string methodName;
 	// Set for view wiring ("-> Target.Method"): the target object's name, resolved each time it fires.
 	public string targetName;
-	[NonSerialized] Callback m_Callback;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { m_Callback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
 	public static EventDelegate FromView(string targetName, string methodName)
@@ -27,12 +25,9 @@ public class EventDelegate
 		return del;
 	}
 
-	public bool Execute() { return Execute((Component)null); }
-
 	// context: the widget firing it, where the view's target name is searched first.
 	public bool Execute(Component context)
 	{
-		if (m_Callback != null) { m_Callback(); return true; }
 		if (targetName != null) return Views.Call(context, targetName, methodName);
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -45,8 +40,6 @@ public class EventDelegate
 		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()");
 		return false;
 	}
-
-	public static void Execute(List<EventDelegate> list) { Execute(list, null); }
 
 	// Index loop: a handler may clear or extend the list while it runs.
 	public static void Execute(List<EventDelegate> list, Component context)

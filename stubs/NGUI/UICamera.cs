@@ -6,16 +6,11 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
 		public Vector2 totalDelta;
-		public GameObject current;
-		public GameObject pressed;
 	}
 
 	// Set while an event is being sent (null otherwise).
 	public static MouseOrTouch currentTouch;
-	public static UICamera current;
-	public static Camera currentCamera;
 
 	public bool allowMultiTouch = true;
 	public float touchClickThreshold = 40f;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIDragObject : MonoBehaviour
 {
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
+	public enum DragEffect { Momentum = 1, MomentumAndSpring }
 }
 
 // On a list item: forwards its press and drag to the list's camera.

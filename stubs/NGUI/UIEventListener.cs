@@ -16,11 +16,4 @@ public class UIEventListener : MonoBehaviour
 	public void OnSubmit() { if (enabled && onSubmit != null) onSubmit(gameObject); }
 	public void OnPress(bool pressed) { if (enabled && onPress != null) onPress(gameObject, pressed); }
 	public void OnDrag(Vector2 delta) { if (enabled && onDrag != null) onDrag(gameObject, delta); }
-
-	public static UIEventListener Get(GameObject go)
-	{
-		UIEventListener listener = go.GetComponent<UIEventListener>();
-		if (listener == null) listener = go.AddComponent<UIEventListener>();
-		return listener;
-	}
 }

@@ -46,14 +46,12 @@ public static class UIHostCommands
 			for (int i = 0; i < steps && go != null; ++i)
 			{
 				UICamera.currentTouch = touch;
-				touch.delta = delta;
 				touch.pos += delta;
 				touch.totalDelta += delta;
 				Send(go, "OnDrag", delta);
 				if (frame != null) frame();
 			}
 			UICamera.currentTouch = touch;
-			touch.delta = Vector2.zero;
 			if (go != null) Send(go, "OnPress", false);
 		}
 		finally { End(); }
@@ -217,9 +215,6 @@ public static class UIHostCommands
 		Camera c = cam != null ? cam.GetComponent<Camera>() : null;
 		UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch();
 		touch.pos = c != null ? (Vector2)c.WorldToScreenPoint(go.transform.position) : new Vector2(Screen.width / 2f, Screen.height / 2f);
-		touch.current = touch.pressed = go;
-		UICamera.current = cam;
-		UICamera.currentCamera = c;
 		UICamera.currentTouch = touch;
 		return touch;
 	}
@@ -227,8 +222,6 @@ public static class UIHostCommands
 	static void End()
 	{
 		UICamera.currentTouch = null;
-		UICamera.current = null;
-		UICamera.currentCamera = null;
 	}
 
 	static void Send(GameObject go, string message, object arg)

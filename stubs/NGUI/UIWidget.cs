@@ -8,13 +8,12 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Left = 3, Center, Right }
 
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
 	public int width = 100;
 	public int height = 100;
-	public int depth;
 
 	public override float alpha { get { return color.a; } set { color.a = value; } }
 	public virtual Texture mainTexture { get { return null; } set { } }
@@ -22,7 +21,7 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-	public enum Crispness { Never, OnDesktop, Always }
+	public enum Crispness { Never, OnDesktop }
 
 	public string text = "";
 	public int fontSize = 16;

@@ -50,7 +50,7 @@ public class NetworkingPeer : PhotonPeer
 	public Room mCurrentGame;
 	internal JoinType mLastJoinType;
 	public PeerState State = PeerState.PeerCreated;
-	public PhotonPlayer mLocalActor = new PhotonPlayer(true, -1);
+	public PhotonPlayer mLocalActor = new PhotonPlayer(-1);
 	public PhotonPlayer[] mPlayerList = new PhotonPlayer[0];
 	bool m_InLobby;
 
@@ -219,7 +219,7 @@ public class NetworkingPeer : PhotonPeer
 		case PhotonWire.EvLeave:
 		{
 			var oldmaster = PhotonNetwork.masterClient;
-			var player = code == PhotonWire.EvJoin ? new PhotonPlayer(false, actor) : Array.Find(mPlayerList, x => x.ID == actor);
+			var player = code == PhotonWire.EvJoin ? new PhotonPlayer(actor) : Array.Find(mPlayerList, x => x.ID == actor);
 			SetActors((int[])p[PhotonWire.PActorList], player);
 			if (player == null)
 				break;
@@ -258,7 +258,7 @@ public class NetworkingPeer : PhotonPeer
 	{
 		var list = new List<PhotonPlayer>();
 		foreach (int id in ids)
-			list.Add(id == mLocalActor.ID ? mLocalActor : joined != null && joined.ID == id ? joined : Array.Find(mPlayerList, x => x.ID == id) ?? new PhotonPlayer(false, id));
+			list.Add(id == mLocalActor.ID ? mLocalActor : joined != null && joined.ID == id ? joined : Array.Find(mPlayerList, x => x.ID == id) ?? new PhotonPlayer(id));
 		list.Sort((a, b) => a.ID.CompareTo(b.ID));
 		mPlayerList = list.ToArray();
 	}

@@ -166,13 +166,10 @@ public class PhotonHandler : UnityEngine.MonoBehaviour
 
 public class PhotonPlayer
 {
-	public readonly bool isLocal;
 	public int ID { get; internal set; }
-	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
 
-	public PhotonPlayer(bool isLocal, int actorID)
+	public PhotonPlayer(int actorID)
 	{
-		this.isLocal = isLocal;
 		ID = actorID;
 	}
 
@@ -189,7 +186,6 @@ public class Room
 	public bool open = true;
 	public bool visible = true;
 	public Hashtable customProperties;
-	public int playerCount { get { return PhotonNetwork.playerList.Length; } }
 
 	public Room(string roomName, Hashtable properties)
 	{

@@ -9,7 +9,6 @@ namespace ExitGames.Client.Photon
 {
 	public enum ConnectionProtocol : byte
 	{
-		Udp = 0,
 		Tcp = 1,
 	}
 
@@ -17,7 +16,6 @@ namespace ExitGames.Client.Photon
 	{
 		public byte OperationCode;
 		public short ReturnCode;
-		public string DebugMessage;
 		public Dictionary<byte, object> Parameters;
 	}
 
@@ -158,7 +156,7 @@ namespace ExitGames.Client.Photon
 				}
 				else
 				{
-					OnOperationResponse(new OperationResponse { OperationCode = f.Code, ReturnCode = f.ReturnCode, DebugMessage = f.DebugMessage, Parameters = f.Parameters });
+					OnOperationResponse(new OperationResponse { OperationCode = f.Code, ReturnCode = f.ReturnCode, Parameters = f.Parameters });
 				}
 			}
 		}

@@ -8,10 +8,7 @@ using Pathfinding.Serialization.JsonFx;
 
 public enum FacebookSessionDefaultAudience
 {
-	None,
-	OnlyMe,
-	Friends,
-	Everyone,
+	Everyone = 3,
 }
 
 /// Sign-in succeeds on a later frame with the user of the settings file (see Prime31.Facebook.Settings); the session lasts for the run.

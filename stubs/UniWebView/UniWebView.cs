@@ -32,11 +32,6 @@ public class UniWebView : MonoBehaviour
 	public bool isShown { get; private set; }
 	public string pageText { get; private set; }
 
-	public void Load()
-	{
-		Load(url);
-	}
-
 	/// The result (OnLoadComplete) comes on a later frame.
 	public void Load(string aUrl)
 	{
@@ -57,11 +52,6 @@ public class UniWebView : MonoBehaviour
 	public void Show()
 	{
 		isShown = true;
-	}
-
-	public void Hide()
-	{
-		isShown = false;
 	}
 
 	public void HideToolBar(bool animate)

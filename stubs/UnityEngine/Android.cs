@@ -3,9 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum AndroidActivityIndicatorStyle { Small = 2 }
 
 	public class AndroidJavaObject : IDisposable
 	{
@@ -24,15 +22,10 @@ namespace UnityEngine
 			return t.IsValueType ? Activator.CreateInstance(t) : null;
 		}
 		public T Call<T>(string method, params object[] args) { return (T)Answer(method, typeof(T)); }
-		public void Call(string method, params object[] args) { }
 		public T CallStatic<T>(string method, params object[] args) { return (T)Answer(method, typeof(T)); }
 		public void CallStatic(string method, params object[] args) { }
-		public T Get<T>(string field) { return (T)Answer(field, typeof(T)); }
 		public T GetStatic<T>(string field) { return (T)Answer(field, typeof(T)); }
-		public void Set<T>(string field, T value) { }
-		public void SetStatic<T>(string field, T value) { }
 		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 	}
 
@@ -41,19 +34,12 @@ namespace UnityEngine
 	public static class AndroidJNIHelper
 	{
 		public static ArrayType ConvertFromJNIArray<ArrayType>(IntPtr array) { return default(ArrayType); }
-		public static bool debug { get; set; }
 	}
 
 	public static class Handheld
 	{
-		internal static bool s_Indicator;
-		internal static AndroidActivityIndicatorStyle s_Style = AndroidActivityIndicatorStyle.DontShow;
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { s_Style = style; }
-		public static int GetActivityIndicatorStyle() { return (int)s_Style; }
-		public static void StartActivityIndicator() { s_Indicator = true; }
-		public static void StopActivityIndicator() { s_Indicator = false; }
-		public static void Vibrate() { }
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return true; }
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return true; }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
 	}
 }

@@ -6,25 +6,20 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+	public enum AudioRolloffMode { Linear = 1 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { StopSameLayer = 0 }
+	public enum AnimatorCullingMode { AlwaysAnimate = 0 }
 	public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
 
 	public sealed class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get { return (int)(length * frequency); } }
-		public int channels { get { return 1; } }
-		public int frequency { get { return 44100; } }
-		public bool isReadyToPlay { get { return true; } }
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour, IAnimated
@@ -32,7 +27,6 @@ namespace UnityEngine
 		[NonSerialized] bool m_Playing;
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
@@ -40,18 +34,12 @@ namespace UnityEngine
 		public float panLevel { get; set; } = 1f;
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
-		public int priority { get; set; } = 128;
 		public AudioRolloffMode rolloffMode { get; set; }
 		public float time { get; set; }
 		public bool isPlaying { get { return m_Playing; } }
 		public void Play() { m_Playing = clip != null; time = 0f; Engine.Track(this, true); }
-		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public void Pause() { m_Playing = false; }
 		public void Stop() { m_Playing = false; time = 0f; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
 		void IAnimated.Tick(float dt)
 		{
 			if (!m_Playing || !enabled) return;
@@ -65,7 +53,6 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
 	}
 
@@ -75,13 +62,9 @@ namespace UnityEngine
 		internal string m_Name;
 		internal AnimationClip m_Clip;
 		public string name { get { return m_Name; } set { m_Name = value; } }
-		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
 		public float time { get; set; }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
-		public int layer { get; set; }
 		public bool enabled { get; set; }
 		public WrapMode wrapMode { get; set; }
 	}
@@ -93,7 +76,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public AnimationState this[string name] { get { return m_States.Find(s => s.m_Name == name); } }
 		public void AddClip(AnimationClip c, string newName)
 		{
@@ -103,9 +85,7 @@ namespace UnityEngine
 		}
 		public void RemoveClip(string name) { m_States.RemoveAll(s => s.m_Name == name); }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.m_Clip : null; }
-		public int GetClipCount() { return m_States.Count; }
 		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
 		public bool Play(PlayMode mode) { AnimationState s = m_States.Find(x => x.m_Clip == clip && clip != null); return s != null && Play(s.m_Name, mode); }
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
@@ -118,14 +98,7 @@ namespace UnityEngine
 			Engine.Track(this, true);
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
 		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 		public void SetViewArg(string key, string value) { AddClip(new AnimationClip { m_Name = key, length = float.Parse(value, CultureInfo.InvariantCulture) }, key); }
 		void IAnimated.Tick(float dt)
@@ -200,9 +173,7 @@ namespace UnityEngine
 		}
 		public void SetBool(string name, bool v) { m_Params[StringToHash(name)] = v; }
 		public void SetBool(int id, bool v) { m_Params[id] = v; }
-		public void SetFloat(string name, float v) { m_Params[StringToHash(name)] = v; }
 		public void SetFloat(int id, float v) { m_Params[id] = v; }
-		public void SetInteger(string name, int v) { m_Params[StringToHash(name)] = v; }
 		public void SetInteger(int id, int v) { m_Params[id] = v; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { m_NameHash = m_StateHash }; }
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 v) { }
@@ -211,9 +182,5 @@ namespace UnityEngine
 		public void SetIKRotationWeight(AvatarIKGoal goal, float w) { }
 		public void SetLookAtPosition(Vector3 v) { }
 		public void SetLookAtWeight(float w) { }
-		public void SetLookAtWeight(float w, float body) { }
-		public void SetLookAtWeight(float w, float body, float head) { }
-		public void SetLookAtWeight(float w, float body, float head, float eyes) { }
-		public void SetLookAtWeight(float w, float body, float head, float eyes, float clamp) { }
 	}
 }

@@ -25,7 +25,7 @@ namespace UnityEngine
 			Directory.CreateDirectory(Application.persistentDataPath);
 			Directory.CreateDirectory(Application.temporaryCachePath);
 			Engine.s_Objects.Clear(); Engine.s_Coroutines.Clear(); Engine.s_PendingDestroy.Clear(); Engine.s_Animated.Clear();
-			Resources.s_Cache.Clear(); Camera.Reset(); PlayerPrefs.Reset(); Handheld.StopActivityIndicator();
+			Resources.s_Cache.Clear(); Camera.Reset();
 			Application.Reset();
 			Time.Reset();
 			Input.Reset();
@@ -84,27 +84,20 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const float c_Frame = 1f / 30f;
-		internal static double s_Time, s_RealTime, s_FixedTime;
+		internal static double s_Time, s_FixedTime;
 		internal static bool s_InFixed;
-		static float s_FixedDelta = 0.02f, s_LevelLoadTime;
+		static float s_FixedDelta = 0.02f;
 		static int s_FrameCount;
 		public static float timeScale = 1f;
 		public static float time { get { return (float)s_Time; } }
 		public static float deltaTime { get { return s_InFixed ? s_FixedDelta : c_Frame * timeScale; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledDeltaTime { get { return c_Frame; } }
-		public static float unscaledTime { get { return (float)s_RealTime; } }
 		public static float fixedDeltaTime { get { return s_FixedDelta; } set { s_FixedDelta = Math.Max(0.0001f, value); } }
-		public static float fixedTime { get { return (float)s_FixedTime; } }
-		public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
-		internal static void Reset() { s_Time = s_RealTime = s_FixedTime = 0; s_FrameCount = 0; s_FixedDelta = 0.02f; timeScale = 1f; s_LevelLoadTime = 0f; }
+		internal static void Reset() { s_Time = s_FixedTime = 0; s_FrameCount = 0; s_FixedDelta = 0.02f; timeScale = 1f; }
 		internal static void BeginFrame()
 		{
-			if (++s_FrameCount > 1) { s_Time += c_Frame * timeScale; s_RealTime += c_Frame; }
+			if (++s_FrameCount > 1) s_Time += c_Frame * timeScale;
 		}
-		internal static void LevelLoaded() { s_LevelLoadTime = time; }
 	}
 
 	public static class Random
@@ -114,16 +107,11 @@ namespace UnityEngine
 		public static int seed { get { return s_Seed; } set { s_Seed = value; s_State = (uint)value * 2654435761u ^ 0x9E3779B9u; if (s_State == 0) s_State = 1; } }
 		static uint Next() { uint x = s_State; x ^= x << 13; x ^= x >> 17; x ^= x << 5; return s_State = x; }
 		public static float value { get { return (Next() & 0xFFFFFF) / (float)0xFFFFFF; } }
-		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max)
 		{
 			if (min == max) return min;
 			return max > min ? min + (int)(Next() % (uint)(max - min)) : min - (int)(Next() % (uint)(min - max));
 		}
-		public static Vector2 insideUnitCircle { get { float a = value * Mathf.PI * 2f, r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
-		public static Vector3 onUnitSphere { get { float z = Range(-1f, 1f), a = value * Mathf.PI * 2f, r = Mathf.Sqrt(1f - z * z); return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z); } }
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 
 	// Engine internals: registry of live objects, life calls, messages, coroutines, copies and destruction.
@@ -137,12 +125,6 @@ namespace UnityEngine
 		static readonly object s_Skip = new object();
 
 		internal static IEnumerable<GameObject> LiveObjects() { foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed) yield return go; }
-		internal static IEnumerable<GameObject> Subtree(GameObject go)
-		{
-			if (go.m_Destroyed || !go.activeInHierarchy) yield break;
-			yield return go;
-			foreach (Transform c in go.m_Transform.m_Children.ToArray()) foreach (GameObject g in Subtree(c.m_GameObject)) yield return g;
-		}
 
 		// ---- methods by name (private or public, 0 or 1 parameter), cached per type
 		internal static MethodInfo FindMethod(Type t, string name, object value)
@@ -170,7 +152,7 @@ namespace UnityEngine
 			try
 			{
 				IEnumerator e = CallMethod(mi, mb, value) as IEnumerator;
-				if (e != null && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) StartCoroutine(mb, e, mi.Name);
+				if (e != null && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) StartCoroutine(mb, e);
 			}
 			catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
 			catch (Exception ex) { Debug.LogException(ex); }
@@ -215,7 +197,6 @@ namespace UnityEngine
 			}
 			return any;
 		}
-		internal static bool Send(MonoBehaviour mb, string method, object value) { return Call(mb, method, value); }
 		internal static void SendToAll(string method, object value) { foreach (GameObject go in LiveObjects()) Send(go, method, value); }
 
 		// ---- life
@@ -244,7 +225,7 @@ namespace UnityEngine
 			{
 				Behaviour b = c as Behaviour;
 				if (c.m_Awoken && !c.m_Destroyed && ((object)b == null || b.enabled)) SetEnabled(c, false);
-				if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, x => true);
+				if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
 			}
 			foreach (Transform ch in go.m_Transform.m_Children.ToArray()) if (ch.m_GameObject.m_ActiveSelf) Deactivate(ch.m_GameObject);
 		}
@@ -295,7 +276,7 @@ namespace UnityEngine
 		}
 
 		// ---- coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (owner.m_Destroyed || !owner.m_GameObject.activeInHierarchy)
@@ -303,7 +284,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine, m_Method = method ?? "" };
+			Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine };
 			s_Coroutines.Add(c);
 			Step(c);
 			return c;
@@ -333,9 +314,9 @@ namespace UnityEngine
 			s_Coroutines.Remove(c);
 			foreach (Coroutine w in s_Coroutines.ToArray()) if (w.m_Wait == c) Kill(w);
 		}
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
-			foreach (Coroutine c in s_Coroutines.ToArray()) if (c.m_Owner == (object)owner && which(c)) Kill(c);
+			foreach (Coroutine c in s_Coroutines.ToArray()) if (c.m_Owner == (object)owner) Kill(c);
 		}
 		internal static void CoroutinePass()
 		{
@@ -472,7 +453,7 @@ namespace UnityEngine
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb == null) return;
-			StopCoroutines(mb, x => true);
+			StopCoroutines(mb);
 			if (mb.m_Awoken) Call(mb, "OnDestroy");
 		}
 	}

@@ -13,22 +13,19 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable
 	{
-		sealed class Reply { public int m_Code; public string m_Reason; public byte[] m_Body; public Dictionary<string, string> m_Headers; }
+		sealed class Reply { public int m_Code; public string m_Reason; public byte[] m_Body; }
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 		static readonly List<WWW> s_Pending = new List<WWW>();
-		readonly string m_Url;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 		bool m_Done;
 		Task<Reply> m_Task;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
-			m_Url = url;
 			string local = LocalPath(url);
 			if (local != null)
 			{
@@ -54,9 +51,7 @@ namespace UnityEngine
 			{
 				using (HttpResponseMessage resp = await s_Client.SendAsync(req))
 				{
-					Reply r = new Reply { m_Code = (int)resp.StatusCode, m_Reason = resp.ReasonPhrase, m_Body = await resp.Content.ReadAsByteArrayAsync(), m_Headers = new Dictionary<string, string>() };
-					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers) r.m_Headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers) r.m_Headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					Reply r = new Reply { m_Code = (int)resp.StatusCode, m_Reason = resp.ReasonPhrase, m_Body = await resp.Content.ReadAsByteArrayAsync() };
 					return r;
 				}
 			});
@@ -82,7 +77,6 @@ namespace UnityEngine
 			}
 			Reply r = m_Task.Result;
 			m_Bytes = r.m_Body;
-			m_ResponseHeaders = r.m_Headers;
 			if (r.m_Code < 200 || r.m_Code >= 300) m_Error = r.m_Code + " " + r.m_Reason;
 		}
 		// The frame loop calls this first in each frame, so a request made in one frame is complete in the next.
@@ -93,10 +87,7 @@ namespace UnityEngine
 			foreach (WWW w in all) { try { w.m_Task.Wait(TimeSpan.FromSeconds(90)); } catch (AggregateException) { } w.Complete(); }
 		}
 
-		public string url { get { return m_Url; } }
 		public bool isDone { get { if (!m_Done && m_Task.IsCompleted) Complete(); return m_Done; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_Error : null; } }
 		public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
 		public string text
@@ -108,15 +99,10 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 			}
 		}
-		public Dictionary<string, string> responseHeaders { get { return isDone ? m_ResponseHeaders : new Dictionary<string, string>(); } }
 		public Texture2D texture { get { if (!isDone || m_Error != null) return null; Texture2D t = new Texture2D(2, 2); t.LoadImage(m_Bytes); return t; } }
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { }
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string EscapeURL(string s, Encoding e) { return WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
-		public static string UnEscapeURL(string s, Encoding e) { return WebUtility.UrlDecode(s); }
 	}
 
 	public sealed class WWWForm
@@ -127,7 +113,6 @@ namespace UnityEngine
 			if (m_Data.Length > 0) m_Data.Append('&');
 			m_Data.Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value ?? ""));
 		}
-		public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public byte[] data { get { return Encoding.UTF8.GetBytes(m_Data.ToString()); } }
 		public Hashtable headers { get { Hashtable h = new Hashtable(); h["Content-Type"] = "application/x-www-form-urlencoded"; return h; } }

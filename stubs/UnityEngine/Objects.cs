@@ -6,14 +6,11 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	[Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
-	public enum Space { World = 0, Self = 1 }
+	[Flags] public enum HideFlags { HideAndDontSave = 13 }
 
 	public class Object
 	{
-		static int s_NextID;
 		[NonSerialized] internal bool m_Destroyed;
-		[NonSerialized] internal int m_InstanceID = ++s_NextID;
 		[NonSerialized] internal string m_Name = "";
 		public HideFlags hideFlags;
 
@@ -22,23 +19,18 @@ namespace UnityEngine
 			get { Component c = this as Component; return c != null && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name; }
 			set { Component c = this as Component; if (c != null && (object)c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
 		}
-		public int GetInstanceID() { return m_InstanceID; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 		public static bool operator ==(Object a, Object b) { bool an = IsNull(a), bn = IsNull(b); return an || bn ? an && bn : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		internal virtual Object CloneObject() { Object o = (Object)MemberwiseClone(); o.m_Destroyed = false; o.m_InstanceID = ++s_NextID; return o; }
+		internal virtual Object CloneObject() { Object o = (Object)MemberwiseClone(); o.m_Destroyed = false; return o; }
 
-		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, new KeyValuePair<Vector3, Quaternion>(position, rotation)); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null); }
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).m_GameObject : null);
@@ -57,15 +49,10 @@ namespace UnityEngine
 			for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
 			return (Object[])a;
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { Object[] a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t, true); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	public sealed class GameObject : Object
@@ -76,11 +63,8 @@ namespace UnityEngine
 		internal GameObject m_ViewRoot;
 		internal string m_Tag = "Untagged";
 		public int layer;
-		public bool isStatic;
 
-		public GameObject() : this("New Game Object", true) { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true) { foreach (Type t in components) AddComponent(t); }
 		internal GameObject(string name, bool live)
 		{
 			m_Name = name;
@@ -92,8 +76,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return m_Transform; } }
-		public string tag { get { return m_Tag; } set { m_Tag = value; } }
-		public bool CompareTag(string t) { return m_Tag == t; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy { get { return m_ActiveSelf && ((object)m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
 		public void SetActive(bool value)
@@ -121,8 +103,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type t) { foreach (Component c in m_Components) if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { foreach (Component c in m_Components) if (c.GetType().Name == type && !c.m_Destroyed) return c; return null; }
-		public Component[] GetComponents(Type t) { List<Component> l = new List<Component>(); Collect(t, false, true, l); return l.ToArray(); }
 		public T[] GetComponents<T>() { List<T> l = new List<T>(); Collect(typeof(T), false, true, l); return l.ToArray(); }
 		public Component GetComponentInChildren(Type t)
 		{
@@ -133,22 +113,8 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type t) { return GetComponentsInChildren(t, false); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { List<Component> l = new List<Component>(); Collect(t, true, includeInactive, l); return l.ToArray(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); Collect(typeof(T), true, includeInactive, l); return l.ToArray(); }
-		public Component GetComponentInParent(Type t)
-		{
-			for (Transform p = m_Transform; (object)p != null; p = p.m_Parent) if (p.m_GameObject.activeInHierarchy) { Component c = p.m_GameObject.GetComponent(t); if (c != null) return c; }
-			return null;
-		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> l = new List<T>();
-			for (Transform p = m_Transform; (object)p != null; p = p.m_Parent) p.m_GameObject.Collect(typeof(T), false, includeInactive, l);
-			return l.ToArray();
-		}
 		void Collect<T>(Type t, bool children, bool includeInactive, List<T> into)
 		{
 			if (!includeInactive && !activeInHierarchy) return;
@@ -161,36 +127,14 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options)
 		{
 			if (!Engine.Send(this, method, value) && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + method + " has no receiver!");
-		}
-		public void BroadcastMessage(string method) { BroadcastMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
-		public void BroadcastMessage(string method, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (GameObject go in Engine.Subtree(this)) any |= Engine.Send(go, method, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + method + " has no receiver!");
-		}
-		public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform p = m_Transform; (object)p != null; p = p.m_Parent) any |= Engine.Send(p.m_GameObject, method, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + method + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
@@ -223,49 +167,17 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_Awoken;
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.m_Transform; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }
 		// Engine hook for built-in components: called when the component starts or stops taking part (active object and enabled).
 		internal virtual void EngineEnable(bool on) { }
 
-		public Component GetComponent(Type t) { return m_GameObject.GetComponent(t); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-		public Component[] GetComponents(Type t) { return m_GameObject.GetComponents(t); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type t) { return m_GameObject.GetComponentsInChildren(t); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public Animation animation { get { return m_GameObject.animation; } }
 		public Camera camera { get { return m_GameObject.camera; } }
-		public Collider collider { get { return m_GameObject.collider; } }
-		public Light light { get { return m_GameObject.light; } }
-		public ParticleEmitter particleEmitter { get { return m_GameObject.particleEmitter; } }
-		public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
 		public GUIText guiText { get { return m_GameObject.guiText; } }
-		public GUITexture guiTexture { get { return m_GameObject.guiTexture; } }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
-		public AudioSource audio { get { return m_GameObject.audio; } }
-
-		public void SendMessage(string method) { m_GameObject.SendMessage(method); }
-		public void SendMessage(string method, object value) { m_GameObject.SendMessage(method, value); }
-		public void SendMessage(string method, SendMessageOptions options) { m_GameObject.SendMessage(method, options); }
-		public void SendMessage(string method, object value, SendMessageOptions options) { m_GameObject.SendMessage(method, value, options); }
-		public void BroadcastMessage(string method) { m_GameObject.BroadcastMessage(method); }
-		public void BroadcastMessage(string method, object value) { m_GameObject.BroadcastMessage(method, value); }
-		public void BroadcastMessage(string method, SendMessageOptions options) { m_GameObject.BroadcastMessage(method, options); }
-		public void BroadcastMessage(string method, object value, SendMessageOptions options) { m_GameObject.BroadcastMessage(method, value, options); }
-		public void SendMessageUpwards(string method) { m_GameObject.SendMessageUpwards(method); }
-		public void SendMessageUpwards(string method, object value) { m_GameObject.SendMessageUpwards(method, value); }
-		public void SendMessageUpwards(string method, SendMessageOptions options) { m_GameObject.SendMessageUpwards(method, options); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(method, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -281,43 +193,12 @@ namespace UnityEngine
 				if ((object)m_GameObject != null && m_GameObject.m_Live && m_Awoken && !m_Destroyed && m_GameObject.activeInHierarchy) Engine.SetEnabled(this, value);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_Enabled && (object)m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool m_Started;
-		public bool useGUILayout = true;
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			System.Reflection.MethodInfo mi = Engine.FindMethod(GetType(), methodName, value);
-			if (mi == null || !typeof(IEnumerator).IsAssignableFrom(mi.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			IEnumerator e = (IEnumerator)Engine.CallMethod(mi, this, value);
-			return Engine.StartCoroutine(this, e, methodName);
-		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_Method == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_Routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => !c.m_Method.StartsWith("\u0001")); }
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.StartCoroutine(this, InvokeRoutine(methodName, time, repeatRate), "\u0001" + methodName); }
-		IEnumerator InvokeRoutine(string methodName, float time, float rate)
-		{
-			yield return time > 0f ? new WaitForSeconds(time) : null;
-			while (true)
-			{
-				if (!Engine.Send(this, methodName, null)) Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
-				if (rate <= 0f) yield break;
-				yield return new WaitForSeconds(rate);
-			}
-		}
-		public void CancelInvoke() { Engine.StopCoroutines(this, c => c.m_Method.StartsWith("\u0001")); }
-		public void CancelInvoke(string methodName) { Engine.StopCoroutines(this, c => c.m_Method == "\u0001" + methodName); }
-		public bool IsInvoking(string methodName) { return Engine.s_Coroutines.Exists(c => c.m_Owner == (object)this && c.m_Method == "\u0001" + methodName); }
-		public static void print(object message) { Debug.Log(message); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -330,7 +211,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 		public Matrix4x4 localToWorldMatrix
 		{
 			get { Matrix4x4 m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale); return (object)m_Parent == null ? m : m_Parent.localToWorldMatrix * m; }
@@ -346,14 +226,9 @@ namespace UnityEngine
 			get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
 			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if ((object)p == m_Parent) return;
@@ -378,11 +253,7 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while ((object)t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int i) { return m_Children[i]; }
-		public int GetSiblingIndex() { return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-		public void SetAsLastSibling() { if ((object)m_Parent != null) { m_Parent.m_Children.Remove(this); m_Parent.m_Children.Add(this); } }
-		public void SetAsFirstSibling() { if ((object)m_Parent != null) { m_Parent.m_Children.Remove(this); m_Parent.m_Children.Insert(0, this); } }
 		public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.parent = null; }
-		public bool IsChildOf(Transform p) { for (Transform t = this; (object)t != null; t = t.m_Parent) if (t == (object)p) return true; return false; }
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -397,33 +268,6 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string name) { return Find(name); }
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
-
-		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space s) { position += s == Space.Self ? TransformDirection(t) : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space s) { Translate(new Vector3(x, y, z), s); }
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(Vector3 euler, Space s) { Quaternion q = Quaternion.Euler(euler); if (s == Space.Self) m_LocalRotation = m_LocalRotation * q; else rotation = q * rotation; }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space s) { Rotate(new Vector3(x, y, z), s); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space s) { if (s == Space.Self) m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 up) { LookAt(target.position, up); }
-		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
-		public void LookAt(Vector3 target, Vector3 up) { Vector3 d = target - position; if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, up); }
 	}
 
 	public class YieldInstruction { }
@@ -434,7 +278,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator m_Routine;
 		internal MonoBehaviour m_Owner;
-		internal string m_Method = "";
 		internal object m_Wait;
 		internal float m_Until;
 		internal int m_Frame;
@@ -446,12 +289,8 @@ namespace UnityEngine
 	{
 		internal Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
 	}
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-	public sealed class ExecuteInEditMode : Attribute { }
+	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Method)] public sealed class RPC : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 }

@@ -4,43 +4,23 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13 }
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
+	public enum TextureWrapMode { Clamp = 1 }
+	public enum TextureFormat { ARGB32 = 5 }
+	public enum TextAnchor { MiddleCenter = 4 }
 
 	public static class Screen
 	{
 		static int s_Width = 800, s_Height = 480;
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static float dpi { get { return 160f; } }
-		public static bool fullScreen { get; set; } = true;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static bool showCursor { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { s_Width = w; s_Height = h; fullScreen = full; }
 	}
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class QualitySettings
 	{
-		static int s_Level = 3;
-		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-		public static int GetQualityLevel() { return s_Level; }
-		public static void SetQualityLevel(int index) { s_Level = index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	public class Texture : Object
@@ -49,8 +29,6 @@ namespace UnityEngine
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
 		public float mipMapBias { get; set; }
 	}
 
@@ -91,10 +69,6 @@ namespace UnityEngine
 			return false;
 		}
 		public byte[] EncodeToPNG() { return (byte[])m_Bytes.Clone(); }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int w, int h) { m_Width = w; m_Height = h; return true; }
 	}
 
 	public sealed class Shader : Object
@@ -102,14 +76,12 @@ namespace UnityEngine
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
 		Shader() { }
 		public int renderQueue { get { return 2000; } }
-		public bool isSupported { get { return true; } }
 		public static Shader Find(string name)
 		{
 			Shader s;
 			if (!s_Shaders.TryGetValue(name ?? "", out s) || s == null) s_Shaders[name ?? ""] = s = new Shader { m_Name = name };
 			return s;
 		}
-		public static int PropertyToID(string name) { return Animator.StringToHash(name); }
 	}
 
 	public class Material : Object
@@ -122,13 +94,11 @@ namespace UnityEngine
 		public Material(string contents) : this(Shader.Find(contents)) { }
 		public Shader shader { get; set; }
 		public int renderQueue { get { return m_RenderQueue >= 0 ? m_RenderQueue : (shader != null ? shader.renderQueue : 2000); } set { m_RenderQueue = value; } }
-		public int passCount { get { return 1; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		T Get<T>(string key, T def) { object o; return m_Props.TryGetValue(key, out o) ? (T)o : def; }
-		public bool HasProperty(string name) { return true; }
 		public void SetColor(string name, Color c) { m_Props[name] = c; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetTexture(string name, Texture t) { m_Props[name] = t; }
@@ -137,11 +107,6 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_o", Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 v) { m_Props[name + "_ST_s"] = v; }
 		public Vector2 GetTextureScale(string name) { return Get(name + "_ST_s", Vector2.one); }
-		public void SetFloat(string name, float v) { m_Props[name] = v; }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetInt(string name, int v) { m_Props[name] = (float)v; }
-		public void SetVector(string name, Vector4 v) { m_Props[name] = v; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public bool SetPass(int pass) { return true; }
 		public void CopyPropertiesFromMaterial(Material m) { m_Props = new Dictionary<string, object>(m.m_Props); }
 		internal override Object CloneObject() { Material m = (Material)base.CloneObject(); m.m_Props = new Dictionary<string, object>(m_Props); return m; }
@@ -155,24 +120,12 @@ namespace UnityEngine
 		public Color[] colors { get; set; } = new Color[0];
 		public Color32[] colors32 { get; set; } = new Color32[0];
 		public int[] triangles { get; set; } = new int[0];
-		public int vertexCount { get { return vertices.Length; } }
-		public Bounds bounds { get; set; }
-		public void Clear() { vertices = normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; colors32 = new Color32[0]; triangles = new int[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void RecalculateNormals() { }
 	}
 
 	public sealed class MeshFilter : Component
 	{
 		Mesh m_Mesh;
 		public Mesh mesh { get { if ((object)m_Mesh == null) m_Mesh = new Mesh(); return m_Mesh; } set { m_Mesh = value; } }
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -182,8 +135,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		void Instance()
 		{
 			if (m_Instanced) return;
@@ -193,63 +144,30 @@ namespace UnityEngine
 		}
 		public Material material { get { Instance(); return m_Materials[0]; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_Instanced = true; } }
 		public Material[] materials { get { Instance(); return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); m_Instanced = true; } }
-		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
 	}
 	public sealed class MeshRenderer : Renderer { }
 	public sealed class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh { get; set; }
-		public Transform[] bones { get; set; } = new Transform[0];
-		public bool updateWhenOffscreen { get; set; }
 	}
 	public sealed class ParticleRenderer : Renderer { public float maxParticleSize { get; set; } = 0.25f; }
 
 	public sealed class ParticleEmitter : Component
 	{
-		public bool enabled { get; set; } = true;
 		public bool emit { get; set; } = true;
 		public float minSize { get; set; } = 0.1f;
 		public float maxSize { get; set; } = 0.1f;
-		public float minEnergy { get; set; } = 3f;
-		public float maxEnergy { get; set; } = 3f;
-		public float minEmission { get; set; } = 50f;
-		public float maxEmission { get; set; } = 50f;
 		public Vector3 worldVelocity { get; set; }
 		public Vector3 localVelocity { get; set; }
 		public Vector3 rndVelocity { get; set; }
-		public bool useWorldSpace { get; set; }
-		public int particleCount { get { return 0; } }
-		public void Emit() { }
-		public void Emit(int count) { }
-		public void ClearParticles() { }
 	}
 
 	public sealed class ParticleSystem : Component
 	{
-		bool m_Playing;
-		public bool playOnAwake { get; set; } = true;
-		public bool loop { get; set; } = true;
-		public float duration { get; set; } = 5f;
-		public bool isPlaying { get { return m_Playing; } }
-		public bool isStopped { get { return !m_Playing; } }
-		public int particleCount { get { return 0; } }
-		public void Play() { m_Playing = true; }
-		public void Play(bool withChildren) { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Stop(bool withChildren) { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
-		public void Clear() { }
-		public void Emit(int count) { }
-		internal override void EngineEnable(bool on) { if (on && playOnAwake) m_Playing = true; }
 	}
 
 	public sealed class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 	}
 
 	public sealed class Camera : Behaviour
@@ -264,9 +182,7 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public Rect pixelRect
 		{
@@ -276,7 +192,6 @@ namespace UnityEngine
 		public float pixelWidth { get { return pixelRect.width; } }
 		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f); } set { m_Aspect = value; } }
-		public void ResetAspect() { m_Aspect = -1f; }
 		public Matrix4x4 projectionMatrix
 		{
 			get
@@ -287,14 +202,11 @@ namespace UnityEngine
 			}
 			set { m_Projection = value; }
 		}
-		public void ResetProjectionMatrix() { m_Projection = null; }
 		public Matrix4x4 worldToCameraMatrix
 		{
 			get { return m_WorldToCamera ?? Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, -1f)).inverse; }
 			set { m_WorldToCamera = value; }
 		}
-		public void ResetWorldToCameraMatrix() { m_WorldToCamera = null; }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
@@ -314,18 +226,7 @@ namespace UnityEngine
 		public Vector3 ScreenToViewportPoint(Vector3 p) { Rect r = pixelRect; return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
-		public Ray ViewportPointToRay(Vector3 p)
-		{
-			Vector3 a = ViewportToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), b = ViewportToWorldPoint(new Vector3(p.x, p.y, farClipPlane));
-			return new Ray(a, b - a);
-		}
-		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
-		public void Render() { }
 
-		public static Camera main { get { foreach (Camera c in s_All) if (c.m_GameObject.m_Tag == "MainCamera") return c; return null; } }
-		public static Camera current { get { return null; } }
-		public static Camera[] allCameras { get { return s_All.ToArray(); } }
-		public static int allCamerasCount { get { return s_All.Count; } }
 		internal override void EngineEnable(bool on)
 		{
 			s_All.Remove(this);
@@ -339,21 +240,15 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public sealed class Font : Object
@@ -364,36 +259,14 @@ namespace UnityEngine
 	public sealed class TextMesh : Component
 	{
 		public string text { get; set; } = "";
-		public Font font { get; set; }
-		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
-		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
-		public Color color { get; set; } = Color.white;
-		public float characterSize { get; set; } = 1f;
-		public float lineSpacing { get; set; } = 1f;
-		public float offsetZ { get; set; }
 	}
 
 	public static class GL
 	{
-		public const int LINES = 1, TRIANGLE_STRIP = 5, TRIANGLES = 4, QUADS = 7;
-		static int s_Mode = -1, s_Depth;
-		static UnityEngine.Color s_Color = UnityEngine.Color.white;
-		public static void Begin(int mode) { s_Mode = mode; }
-		public static void End() { s_Mode = -1; }
+		public const int LINES = 1, TRIANGLES = 4, QUADS = 7;
+		public static void Begin(int mode) { }
+		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
-		public static void Color(UnityEngine.Color c) { s_Color = c; }
-		public static void PushMatrix() { s_Depth++; }
-		public static void PopMatrix() { s_Depth--; }
-		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
-		public static void LoadPixelMatrix() { }
-		public static void MultMatrix(Matrix4x4 m) { }
-		public static void LoadProjectionMatrix(Matrix4x4 m) { }
-		public static void Viewport(Rect r) { }
-		public static void Clear(bool clearDepth, bool clearColor, UnityEngine.Color backgroundColor) { }
+		public static void Color(UnityEngine.Color c) { }
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		internal byte[] m_Bytes = new byte[0];
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -28,8 +27,6 @@ namespace UnityEngine
 		internal int m_FramesLeft;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Progress; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 		internal AsyncOperation Finish() { m_Done = true; m_Progress = 1f; return this; }
 	}
 
@@ -85,7 +82,6 @@ namespace UnityEngine
 			return File.Exists(cur) ? cur : null;
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation().Finish(); }
-		public static void UnloadAsset(Object asset) { }
 	}
 
 	public static class Application
@@ -94,19 +90,13 @@ namespace UnityEngine
 		static int s_LoadedLevel;
 		static AsyncOperation s_Pending;
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static string dataPath { get { return Path.Combine(Root, "Assets"); } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static string persistentDataPath { get { return Path.Combine(UserFolder, "files"); } }
 		public static string temporaryCachePath { get { return Path.Combine(UserFolder, "cache"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static bool isLoadingLevel { get { return s_Pending != null; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
-		public static int loadedLevel { get { return s_LoadedLevel; } }
-		public static int levelCount { get { return SceneNames().Count + 1; } }
 		/// <summary>Language code setting GAME_LANGUAGE (e.g. en, ko, ar, zh, vi; default en).</summary>
 		public static SystemLanguage systemLanguage
 		{
@@ -134,9 +124,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); EngineLoop.OpenedURLs.Add(url); }
 		public static void Quit() { EngineLoop.QuitRequested = true; }
 		public static void LoadLevel(string name) { Load(name, 0); }
-		public static void LoadLevel(int index) { LoadLevel(index > 0 && index <= SceneNames().Count ? SceneNames()[index - 1] : "#" + index); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Load(name, 1); }
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(index > 0 && index <= SceneNames().Count ? SceneNames()[index - 1] : "#" + index); }
 		static AsyncOperation Load(string name, int frames)
 		{
 			if (s_Pending != null) Debug.LogWarning("Level " + s_Pending.m_Level + " still loading; " + name + " replaces it.");
@@ -170,7 +158,6 @@ namespace UnityEngine
 			s_LoadedLevelName = Path.GetFileNameWithoutExtension(file);
 			s_LoadedLevel = SceneNames().IndexOf(s_LoadedLevelName) + 1;
 			foreach (GameObject r in roots) Engine.MakeLive(r);
-			Time.LevelLoaded();
 			op.Finish();
 			Engine.SendToAll("OnLevelWasLoaded", s_LoadedLevel);
 		}
@@ -191,7 +178,6 @@ namespace UnityEngine
 			Engine.Invoke(mb, Engine.FindMethod(mb.GetType(), method, arg), arg);
 			return true;
 		}
-		public static MonoBehaviour FindTarget(Component context, string target, string method) { return FindTarget((object)context == null ? null : context.m_GameObject, target, method, null); }
 		public static MonoBehaviour FindTarget(GameObject context, string target, string method, object arg = null)
 		{
 			List<GameObject> cands = new List<GameObject>();
