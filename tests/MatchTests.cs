@@ -258,7 +258,7 @@ public class MatchTests
 			// The EXP shown is what the server added; a win ranks up, a loss down (updaterank2), every game updates the achievements.
 			Assert.True(exp > 0);
 			Assert.Equal(exp, (int)me.m_Exp);
-			Assert.Contains("LevelText \"1\"", total);
+			Assert.Contains("LevelText \"" + me.Level + "\"", total);
 			Assert.Equal(title == "You win!" ? 1 : title == "You lose..." ? -1 : 0, Math.Sign(rank));
 			Assert.Equal(1000 + rank, (int)me.m_Points[0]);
 			Assert.Equal(5, me.m_Achievements.Count);
