@@ -22,11 +22,13 @@ public class MatchTests
 		return run;
 	}
 
-	// The locker room's popups on coming back (serial login, notices...), not this test's business: closed till Out shows.
+	// The locker room's popups on coming back (serial login, notices, the random VIP offer...), not this test's business:
+	// closed (or declined) till Out shows.
 	static void ClosePopups(GameRun run)
 	{
-		for (int i = 0; i < 5 && !run.Do("show").Contains("OutButton [button]"); ++i)
-			run.Do("click CloseButton", "wait 1");
+		string s;
+		for (int i = 0; i < 5 && !(s = run.Do("show")).Contains("OutButton [button]"); ++i)
+			run.Do(s.Contains("NoButton [button]") ? "click NoButton" : "click CloseButton", "wait 1");
 	}
 
 	// The score boards as show prints them: "first:last".
@@ -42,12 +44,23 @@ public class MatchTests
 		public string m_Screen;
 	}
 
-	static readonly string[] s_Kicks = { "drag BattleUIEvent 90 50", "drag BattleUIEvent -120 40", "drag BattleUIEvent 40 100", "drag BattleUIEvent -60 20" };
-	static readonly string[] s_Dives = { "drag BattleUIEvent -100 -20", "drag BattleUIEvent 120 30", "drag BattleUIEvent -40 -40" };
+	// Flicks from the screen's centre (the goal's middle, low) towards the goal's corners.
+	static readonly string[] s_Kicks = { "drag BattleUIEvent 170 80", "drag BattleUIEvent -180 70", "drag BattleUIEvent 160 -20", "drag BattleUIEvent -170 90" };
+
+	// A dive from the screen's centre to where the ball in flight meets the goal line (as CGNKeeper.ComputeBallTarget sees it).
+	static string Dive(GameRun run)
+	{
+		object keeper = Stage(run, "m_MyKeeper");
+		object[] args = { null, null, false };
+		if (!(bool)keeper.GetType().GetMethod("ComputeBallTarget").Invoke(keeper, args)) return "wait 0.1";
+		dynamic t = args[0], cam = Stage(run, "m_Owner.m_MainCamera");
+		dynamic s = cam.WorldToScreenPoint((dynamic)Activator.CreateInstance(run.TypeOf("Stubs", "UnityEngine.Vector3"), (float)Number(t.x), (float)Number(t.y), 0f));
+		return FormattableString.Invariant($"drag BattleUIEvent {s.x - 400} {s.y - 240}");
+	}
 
 	// Watches the screen until the total result shows, as a player would: closes a tutorial panel; kicks (a drag from the
-	// ball to the aim, its speed the power) once its kick setup shows without the potion panel; dives (a drag to the
-	// target) while the ball flies at its keeper (score boards, option buttons and kick panel hidden); notes the score
+	// ball to the aim, its speed the power) once its kick setup shows without the potion panel; dives (a drag to where the
+	// ball goes) while the ball flies at its keeper (score boards, option buttons and kick panel hidden); notes the score
 	// boards at each kick's result. onScreen may act on each screen first.
 	static Player Play(GameRun run, Action<string> onScreen = null)
 	{
@@ -76,7 +89,7 @@ public class MatchTests
 			}
 			else if (!acted && flying)
 			{
-				run.Do(s_Dives[p.m_Dives % s_Dives.Length]);
+				run.Do(Dive(run));
 				if (acted = Number(Stage(run, "m_MyKeeper.m_DefenceStartTime")) >= 0) p.m_Dives++;
 			}
 			else
@@ -266,7 +279,17 @@ public class MatchTests
 			string room = run.Do("click QuitButton", "wait 3", "show");
 			Assert.Contains("CharGoldText \"" + me.m_Gold + "\"", room);
 			Assert.Equal(rank > 0, room.Contains("SkillLottery"));
-
+			// Played again till a win: its free draw, and the first win asks for a rating.
+			for (int i = 0; i < 3 && rank <= 0; ++i)
+			{
+				ClosePopups(run);
+				run.Do("click OutButton", "wait 3", "click Season1Button", "wait 1");
+				Play(run);
+				rank = int.Parse(Regex.Match(run.Do("wait 10", "show"), "RankingValue \"(-?\\d+)\"").Groups[1].Value);
+				room = run.Do("click QuitButton", "wait 3", "show");
+			}
+			Assert.Contains("SkillLotteryPanel", room);
+			Assert.Contains("MessageLabel \"Enjoying the game? Please rate it!\"", room);
 		}
 	}
 }

@@ -51,8 +51,8 @@ public class NetworkMatchTests
 			int stock = player.m_OneTime[0] + player.m_OneTime[1] + player.m_OneTime[2] + player.m_OneTime[3];
 			Assert.Contains("NumUsedItemsLabel \"Used: 2\"", run.Do("click " + items[0], "click " + items[1], "wait 0.5", "show"));
 			Assert.Equal(stock - 1, player.m_OneTime[0] + player.m_OneTime[1] + player.m_OneTime[2] + player.m_OneTime[3]);
-			string total = Until("TotalResultPanel", 400, run);
-			Assert.Contains("ResultTitleLabel", total);
+			// The title turns on two frames after the total result's panel.
+			string total = Until("ResultTitleLabel", 400, run);
 			Assert.Contains("RematchButton [button]", total);
 			int[] standing = player.m_Standings[0];
 			Assert.Equal(1, standing[0] + standing[1] + standing[2]);

@@ -385,7 +385,12 @@ namespace GameServer
 				Total(m, null);
 			}
 			else
+			{
+				// A new turn: potions of the last one end, as the clients' SelectKickOrDefence ends them.
+				foreach (CSide s in m.m_Sides)
+					s.m_Stat.m_BuffManager.RoundProceeded();
 				ToRoom(m, EPacket.PACKET_STAGE_CHANGETEAM, P(1, kicker.m_User, 13, st.m_CurrentInfo.m_CurrentRound, 14, st.m_CurrentInfo.m_InRoundIndex));
+			}
 		}
 
 		void Item(CMatch m, CPeer peer, CSide side, Dictionary<byte, object> p)

@@ -33,7 +33,7 @@ public static class UIHostCommands
 	}
 
 	// Press, `steps` equal OnDrag moves (one frame each when `frame` is given), release. False when its button, toggle or listener is disabled.
-	public static bool Drag(string name, float dx, float dy, Action frame = null, int steps = 5)
+	public static bool Drag(string name, float dx, float dy, Action frame = null, int steps = 2)
 	{
 		GameObject go = Find(name);
 		if (IsDisabled(go)) return false;
