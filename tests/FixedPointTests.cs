@@ -54,6 +54,31 @@ public class FixedPointTests
 		Assert.False(goal.Contains(new FV3(goal.xMax, goal.yMin, FP.s_Zero)));
 	}
 
+	// A keeper's body angle a few raw units below zero wraps to just below 2π: still a fraction of a turn, the tables' last entry.
+	[Fact]
+	public void AnglesJustBelowZeroAndJustBelowAFullTurnStayInsideTheTables()
+	{
+		foreach (int below in new[] { 1, 2, 3 })
+		{
+			FP negative = new FP(); negative.SetRawData(-below);
+			FP turn = new FP(); turn.SetRawData(Raw(FP.s_2PI) - below);
+			foreach (FP angle in new[] { negative, turn })
+			{
+				Assert.Equal(1.0, (double)CLHSFixedPointMath.Cos(angle), 4);
+				Assert.InRange((double)CLHSFixedPointMath.Sin(angle), -0.002, 0.0);
+				Assert.InRange((double)CLHSFixedPointMath.Tan(angle), -0.002, 0.0);
+			}
+		}
+	}
+
+	// A dive's speed before the keeper's cap can pass 45, whose squares pass the raw int: measured, not wrapped below zero.
+	[Fact]
+	public void LongVectorsAreMeasuredPastTheRawIntsRange()
+	{
+		Assert.Equal(System.Math.Sqrt(4200), (double)new FV3(new FP(50), new FP(-40), new FP(10)).Magnitude(), 1);
+		Assert.Equal(60.0, (double)new StrTALDELORFixedVector2(new FP(36), new FP(48)).Magnitude(), 1);
+	}
+
 	// The ball and the ground as CGNComputing.InitPhyiscsObjects makes them, in a world of their own.
 	static CLHSPhysicsWorld2D Pitch(CLHSPhysicsObject2D ball)
 	{

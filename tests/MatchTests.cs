@@ -61,8 +61,8 @@ public class MatchTests
 	// Watches the screen until the total result shows, as a player would: closes a tutorial panel; kicks (a drag from the
 	// ball to the aim, its speed the power) once its kick setup shows without the potion panel; dives (a drag to where the
 	// ball goes) while the ball flies at its keeper (score boards, option buttons and kick panel hidden); notes the score
-	// boards at each kick's result. onScreen may act on each screen first.
-	static Player Play(GameRun run, Action<string> onScreen = null)
+	// boards at each kick's result. onScreen may act on each screen first; dive, given, is the drag of every dive.
+	static Player Play(GameRun run, Action<string> onScreen = null, string dive = null)
 	{
 		Player p = new Player();
 		bool acted = false, result = false;
@@ -89,7 +89,7 @@ public class MatchTests
 			}
 			else if (!acted && flying)
 			{
-				run.Do(Dive(run));
+				run.Do(dive ?? Dive(run));
 				if (acted = Number(Stage(run, "m_MyKeeper.m_DefenceStartTime")) >= 0) p.m_Dives++;
 			}
 			else
@@ -155,11 +155,12 @@ public class MatchTests
 		{
 			string potion = null;
 			bool trainerFirst = false;
+			// Every dive straight up from the screen's centre: the keeper's body angle just below zero.
 			Player p = Play(run, s =>
 			{
 				trainerFirst |= s.Contains("ScoreFirstNicknameLabel \"Trainer\"");
 				if (potion == null && s.Contains("Item1Button [button]") && s.Contains("LeftPanel [")) potion = run.Do("click Item1Button", "show");
-			});
+			}, "drag BattleUIEvent 0 40");
 			Assert.Contains("NumUsedItemsLabel \"Used: 1\"", potion);
 			Assert.Contains("Item1Button [button, disabled]", potion);
 			Assert.True(p.m_Kicks >= 2 && p.m_Dives >= 2, p.m_Kicks + " kicks, " + p.m_Dives + " dives");

@@ -6,7 +6,7 @@ namespace TALDELOR
 {
 	/// <summary>
 	/// 고정소수점 값: m_RawData / 2^s_ShiftValue. The raw int is the same on every machine and goes into packets and files.
-	/// double -> raw, * and / all round to the nearest raw value, halves away from zero (* and / through long).
+	/// double -> raw, * and / all round to the nearest raw value, halves away from zero (* and / through long); / never rounds across a whole number.
 	/// </summary>
 	public struct StrTALDELORFixedPoint
 	{
@@ -84,7 +84,13 @@ namespace TALDELOR
 		public void Add(StrTALDELORFixedPoint data) { m_RawData += data.m_RawData; }
 		public void Sub(StrTALDELORFixedPoint data) { m_RawData -= data.m_RawData; }
 		public void Mul(StrTALDELORFixedPoint data) { m_RawData = _Round((long)m_RawData * data.m_RawData, 1L << s_ShiftValue); }
-		public void Div(StrTALDELORFixedPoint data) { m_RawData = _Round((long)m_RawData << s_ShiftValue, data.m_RawData); }
+		public void Div(StrTALDELORFixedPoint data)
+		{
+			// Rounding stays inside the quotient's whole part: a fraction of a whole (an angle over 2π) stays below it.
+			long n = (long)m_RawData << s_ShiftValue, whole = 1L << s_ShiftValue;
+			int q = _Round(n, data.m_RawData);
+			m_RawData = (q / whole == n / data.m_RawData / whole) ? q : (int)(n / data.m_RawData);
+		}
 		public void Mod(StrTALDELORFixedPoint data) { m_RawData %= data.m_RawData; }
 
 		public static StrTALDELORFixedPoint operator +(StrTALDELORFixedPoint a, StrTALDELORFixedPoint b) { a.Add(b); return a; }
@@ -119,7 +125,16 @@ namespace TALDELOR
 		public void Set(StrTALDELORFixedPoint x, StrTALDELORFixedPoint y) { this.x = x; this.y = y; }
 		public void SetData(Vector2 v) { x = v.x; y = v.y; }
 		public void SetData(StrTALDELORFixedVector2 v) { this = v; }
-		public StrTALDELORFixedPoint Magnitude() { return CLHSFixedPointMath.Sqrt(x * x + y * y); }
+		// A sum of squares past the largest square Sqrt knows (45², near the raw int's end) would wrap below zero or miss the
+		// tables: such a vector is measured at a 16th of its size.
+		internal static bool _TooLong(double sqr) { return sqr > (double)StrTALDELORFixedPoint.s_SqrIntTable[StrTALDELORFixedPoint.s_SqrIntTable.Length - 1]; }
+
+		public StrTALDELORFixedPoint Magnitude()
+		{
+			double dx = x, dy = y;
+			if(_TooLong(dx * dx + dy * dy)) return (this * (StrTALDELORFixedPoint.s_One / 16)).Magnitude() * 16;
+			return CLHSFixedPointMath.Sqrt(x * x + y * y);
+		}
 		public void Mul(StrTALDELORFixedPoint d) { x.Mul(d); y.Mul(d); }
 		public void Div(StrTALDELORFixedPoint d) { x.Div(d); y.Div(d); }
 
@@ -144,7 +159,12 @@ namespace TALDELOR
 		public void SetData(Vector3 v) { x = v.x; y = v.y; z = v.z; }
 		public void SetData(StrTALDELORFixedVector3 v) { this = v; }
 		public Vector3 GetVector3() { return new Vector3(x, y, z); }
-		public StrTALDELORFixedPoint Magnitude() { return CLHSFixedPointMath.Sqrt(Dot(this, this)); }
+		public StrTALDELORFixedPoint Magnitude()
+		{
+			double dx = x, dy = y, dz = z;
+			if(StrTALDELORFixedVector2._TooLong(dx * dx + dy * dy + dz * dz)) return (this / 16).Magnitude() * 16;
+			return CLHSFixedPointMath.Sqrt(Dot(this, this));
+		}
 
 		public void Normalize()
 		{
