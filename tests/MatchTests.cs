@@ -24,7 +24,7 @@ public class MatchTests
 
 	// The locker room's popups on coming back (serial login, notices, the random VIP offer...), not this test's business:
 	// closed (or declined) till Out shows.
-	static void ClosePopups(GameRun run)
+	internal static void ClosePopups(GameRun run)
 	{
 		string s;
 		for (int i = 0; i < 5 && !(s = run.Do("show")).Contains("OutButton [button]"); ++i)
@@ -37,7 +37,7 @@ public class MatchTests
 		return Regex.Match(screen, "ScoreFirstLabel \"(\\d+)\"").Groups[1].Value + ":" + Regex.Match(screen, "ScoreLastLabel \"(\\d+)\"").Groups[1].Value;
 	}
 
-	sealed class Player
+	internal sealed class Player
 	{
 		public int m_Kicks, m_Dives;
 		public List<string> m_Scores = new List<string>();
@@ -62,7 +62,7 @@ public class MatchTests
 	// ball to the aim, its speed the power) once its kick setup shows without the potion panel; dives (a drag to where the
 	// ball goes) while the ball flies at its keeper (score boards, option buttons and kick panel hidden); notes the score
 	// boards at each kick's result. onScreen may act on each screen first; dive, given, is the drag of every dive.
-	static Player Play(GameRun run, Action<string> onScreen = null, string dive = null)
+	internal static Player Play(GameRun run, Action<string> onScreen = null, string dive = null)
 	{
 		Player p = new Player();
 		bool acted = false, result = false;

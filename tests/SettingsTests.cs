@@ -155,7 +155,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void J34_AReleaseBuildDropsTheTitlesDebugControls()
+	public void J34_OnlyADevelopmentBuildKeepsTheTitlesDebugControls()
 	{
 		using (GameRun run = NewPlayerInLockerRoom())
 		{
@@ -165,6 +165,32 @@ public class SettingsTests
 			Assert.DoesNotContain("ResetSaveButton", title);
 			Assert.Contains("! no object named 'RoundCheck'", run.Do("click RoundCheck"));
 			Assert.Contains("! no object named 'ResetSaveButton'", run.Do("click ResetSaveButton"));
+		}
+		// The engine's setting makes a development build: a one-round training, and a player reset to the first-time setup.
+		System.Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", "1");
+		try
+		{
+			using (WebServer server = WebServer.Start())
+			{
+				GameRun run = NewPlayerInLockerRoom(server.BaseUrl);
+				run.Do("click OutButton", "wait 3", "click ConfirmButton", "wait 3", "key escape", "wait 1", "click YesButton", "wait 3");
+				MatchTests.ClosePopups(run);
+				string title = run.Do("click OutButton", "wait 3", "show");
+				Assert.Contains("RoundCheck [toggle off]", title);
+				Assert.Contains("ResetSaveButton [button]", title);
+				run.Do("click RoundCheck", "click SinglePlayButton", "wait 1");
+				MatchTests.Player p = MatchTests.Play(run);
+				Assert.InRange(p.m_Kicks + p.m_Dives, 1, 4);
+				run.Do("wait 9", "click QuitButton", "wait 3");
+				MatchTests.ClosePopups(run);
+				run.Do("click OutButton", "wait 3", "click ResetSaveButton", "wait 2");
+				using (run = Again(run, server, me => { }))
+					Assert.Contains("CharInitSettingPanel", run.Do("show"));
+			}
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", null);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Debug, SystemInfo and platform enums (engine not available here): logs to stderr, a stable device id per user folder.
+// Stand-in for UnityEngine's Debug, SystemInfo and platform enums (engine not available here): logs to stderr, a release or development build, a stable device id per user folder.
 using System;
 using System.IO;
 
@@ -18,7 +18,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		/// <summary>A development build when the setting DEVELOPMENT_BUILD is set; a release build by default.</summary>
+		public static bool isDebugBuild { get { return !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DEVELOPMENT_BUILD")); } }
 		static void Write(string kind, object message) { Console.Error.WriteLine("[" + kind + "] " + message); }
 		public static void Log(object message) { if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DEBUG_LOG"))) Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
