@@ -17,14 +17,16 @@ public class NetworkMatchTests
 		return run;
 	}
 
-	/// <summary>Runs the programs in turn a second at a time, each kicking when asked (the first aims at a corner), until the
-	/// first shows text; returns what it showed.</summary>
-	static string Until(string text, int seconds, params GameRun[] runs)
+	/// <summary>Runs the programs in turn a second at a time (or step seconds: a frame has them play together), each kicking when
+	/// asked (the first aims at a corner), until the first shows text; returns what it showed.</summary>
+	static string Until(string text, int seconds, params GameRun[] runs) { return Until(text, seconds, 1, runs); }
+
+	static string Until(string text, int seconds, float step, params GameRun[] runs)
 	{
-		for (int t = 0; t < seconds; t++)
+		for (float t = 0; t < seconds; t += step)
 			foreach (GameRun run in runs)
 			{
-				string shown = run.Do("wait 1", "show");
+				string shown = run.Do(FormattableString.Invariant($"wait {step}"), "show");
 				if (shown.Contains("Swipe the ball to kick!"))
 					run.Do(run == runs[0] ? "drag BattleUIEvent 100 60" : "click KickButton");
 				if (run == runs[0] && shown.Contains(text))
@@ -81,16 +83,27 @@ public class NetworkMatchTests
 	}
 
 	[Fact]
-	public void J29_TwoPlayersWhoPickARandomMatchAtTheSameLevelMeetEachOtherNotTheComputer()
+	public void J29_TwoPlayersWhoPickARandomMatchAtTheSameLevelMeetEachOtherNotTheComputerAndTheLoserSeesTheWinnersTaunt()
 	{
-		using (GameRun a = NewPlayerPastTraining())
-		using (GameRun b = NewPlayerPastTraining((string)a.Host("m_Server.BaseUrl")))
+		// The program that started the servers stays at its login screen: the room server plays by its own league settings.
+		using (GameRun host = new GameRun())
+		using (GameRun a = NewPlayerPastTraining((string)host.Host("m_Server.BaseUrl")))
+		using (GameRun b = NewPlayerPastTraining((string)host.Host("m_Server.BaseUrl")))
 		{
-			a.Do("click OutButton", "wait 3", "click Season1Button", "wait 3");
-			b.Do("click OutButton", "wait 3", "click Season1Button", "wait 3");
+			host.Do("wait 8");
+			foreach (GameRun run in new[] { a, b })
+				run.Do("click ProfileButton", "wait 1", "type CustomNNInput Keeper_" + (run == a ? "A" : "B"), "type RidiculeInput Catch this one!", "wait 1",
+					"click CancelButton", "wait 1", "click OutButton", "wait 3", "click Season1Button", "wait 3");
 			Until("ScoreLastLabel", 30, a, b);
 			foreach (string team in new[] { "m_FirstKickTeam", "m_LastKickTeam" })
 				Assert.Null(a.Get("Game", "CGNStageClient", "s_Singleton.m_Value." + team + ".m_MobTemplateName"));
+			// The winner's client sends its taunt on reaching its total result, where the loser's waits for it: the two play together as
+			// two devices would, a frame at a time (a second each, the loser may still be replaying the last kick when it comes).
+			Until("ResultTitleLabel", 400, 1 / 30f, a, b);
+			string shownA = a.Do("wait 1", "show"), shownB = b.Do("wait 1", "show");
+			string lost = shownA.Contains("You lose...") ? shownA : shownB;
+			Assert.Contains("You lose...", lost);
+			Assert.Matches("RidiculePanel \\[panel 0\\]\n\\s*Nickname \"Keeper_" + (lost == shownA ? "B" : "A") + "\"\n\\s*Message \"Catch this one!\"", lost);
 		}
 	}
 

@@ -91,6 +91,8 @@ namespace GameServer
 			case (byte)CGNTeamManagerBase.EEventCode.USE_ONETIMEITEM: Item(m, peer, side, p); break;
 			case (byte)CGNTeamManagerBase.EEventCode.SHOW_EMOTICON: ToRoom(m, EPacket.PACKET_EMOTICON, P(1, side.m_User, 13, p[15])); break;
 			case (byte)CGNTeamManagerBase.EEventCode.SHOW_RIDICULE_MESSAGE:
+				// The winner's client sends its taunt (the computer's: the client it plays against) once it reaches its total result,
+				// where the loser's waits 2 s for it and clears what came before; the server sends none of its own.
 				string msg = (string)p[68];
 				ToRoom(m, EPacket.PACKET_RIDICULE_MESSAGE, P(1, side.m_User, 68, string.IsNullOrEmpty(msg) ? "" : Enc(msg), 69, p[69]));
 				break;
@@ -443,11 +445,6 @@ namespace GameServer
 			foreach (CSide s in m.m_Sides)
 				if (s.m_Player != null)
 					Reward(m, s, s == abandoner);
-			// Between two players the winner's taunt goes to both (the computer sends its own).
-			int diff = st.m_TotalFirstScore.m_TotalScore - st.m_TotalLastScore.m_TotalScore;
-			CSide winner = diff > 0 ? m.m_Sides[0] : diff < 0 ? m.m_Sides[1] : null;
-			if (winner != null && winner.m_Player != null && m.m_Sides.All(s => s.m_Player != null))
-				ToRoom(m, EPacket.PACKET_RIDICULE_MESSAGE, P(1, winner.m_User, 68, winner.m_Player.m_Ridicule.Length > 0 ? Enc(winner.m_Player.m_Ridicule) : "", 69, winner.m_Player.m_NickFont));
 		}
 
 		void Reward(CMatch m, CSide side, bool abandoned)

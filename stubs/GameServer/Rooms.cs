@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using System.Threading;
 using ExitGames.Client.Photon;
 using TALDELOR;
@@ -59,6 +60,13 @@ namespace GameServer
 			{
 				web.State.m_Servers.Clear();
 				web.State.m_Servers.Add(server.Address);
+				// The league settings its matches are played by (rounds, fees: CGNStageBase reads them) are its own, the seed's that
+				// the web service sends too, not what the hosting program's login filled in (CGNTeamManager_WebStore.SetupGameData).
+				JsonNode leagues = web.State.m_Seed["leagueSetting"];
+				CGNGameSetting.s_League0Setting.ImportFromIntArray(CServerState.Ints(leagues[0]));
+				CGNGameSetting.s_League1Setting.ImportFromIntArray(CServerState.Ints(leagues[1]));
+				CGNGameSetting.s_League2Setting.ImportFromIntArray(CServerState.Ints(leagues[2]));
+				CGNGameSetting.s_League3Setting.ImportFromIntArray(CServerState.Ints(leagues[3]));
 			}
 			new Thread(server.Accept) { IsBackground = true, Name = "RoomServer" }.Start();
 			return server;
@@ -214,7 +222,9 @@ namespace GameServer
 			CRoom room = peer.m_Room;
 			if (room == null)
 				return;
-			PlayerLeft(peer);
+			// A failure of the room's match stays in that room: the player still leaves it, and the program goes on.
+			try { PlayerLeft(peer); }
+			catch (Exception e) { Console.Error.WriteLine("RoomServer: " + e); }
 			peer.m_Room = null;
 			room.m_Peers.Remove(peer);
 			int[] actors = room.m_Peers.Select(x => x.m_Actor).ToArray();
