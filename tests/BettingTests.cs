@@ -24,11 +24,11 @@ public class BettingTests
 			Assert.Contains("EmblemText \"3\"", bets);
 			Assert.Contains("NameLabel \"Reds\"\n    RatioLabel \"0.33\"\n    ValueLabel \"4\"", bets);
 			Assert.Contains("NameLabel \"Blues\"\n    RatioLabel \"0.58\"\n    ValueLabel \"3\"", bets);
-			// Eight days away (logged out, the serial login bonus on return): the final is settled for Reds, and the 4 emblems
-			// on Reds take 4/404 of the pool of 1207.
+			// Eight days away (logged out, the serial login and daily bonus on return): the final is settled for Reds, and the 4
+			// emblems on Reds take 4/404 of the pool of 1207.
 			run.Do("pause 700000");
 			run.Do(s_GuestToLockerRoom);
-			string settled = run.Do("click CloseButton", "wait 1", "click BettingButton", "wait 1", "click BettingGroupButton", "wait 1", c_Final, "wait 1", "show");
+			string settled = run.Do("click ConfirmButton", "wait 1", "click CloseButton", "wait 1", "click BettingButton", "wait 1", "click BettingGroupButton", "wait 1", c_Final, "wait 1", "show");
 			Assert.Contains("ResultLabel [tap] \"[FFFF80]Reds\"", settled);
 			Assert.Contains("RewardButton [button]", settled);
 			string claimed = run.Do("click RewardButton", "wait 1", "show");

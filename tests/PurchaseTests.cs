@@ -1,5 +1,6 @@
 // J11, J13-J16: emblem purchase, gold charge, offers, coupon and VIP, typed as a player would. Google billing answers
 // unpaid and the purchase approval refuses unless the test's own call says otherwise.
+using System;
 using System.IO;
 using System.Text;
 using GameServer;
@@ -10,6 +11,17 @@ public class PurchaseTests
 {
 	// The skill lottery closed: the code then opens a pending offer (CGNCharUI.SkillLotteryCloseClickedFromEvent).
 	static readonly string[] s_LotteryOpenedAndClosed = { "click SkillSystemCheck", "wait 1", "click LotteryButton", "wait 1", "click SkillLotteryPanel 1(Clone)/CloseButton", "wait 1" };
+
+	// A new player's next day: past the serial login and the daily bonus, the lottery closed opens the offer the server makes
+	// (its close button waits two seconds).
+	static GameRun NextDaysOffer(WebServer server)
+	{
+		GameRun run = NextDay(NewPlayerInLockerRoom(server.BaseUrl), server);
+		run.Do("click MessagePanel(Clone)/MessageSubPanel/ConfirmButton", "wait 1", "click CheckLoginPanel(Clone)/CloseButton", "wait 1");
+		run.Do(s_LotteryOpenedAndClosed);
+		run.Do("wait 2");
+		return run;
+	}
 
 	static string Receipts(GameRun run) { return Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(run.m_UserFolder, "files", "Billing.info"))); }
 
@@ -97,7 +109,7 @@ public class PurchaseTests
 	public void J14_TheServersPaymentBonusIsBoughtOnlyWhenPaidAndThenNotOfferedAgain()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = Again(NewPlayerInLockerRoom(server.BaseUrl), server, me => me.m_PaymentBonus = 1))
+		using (GameRun run = NextDaysOffer(server))
 		{
 			try
 			{
@@ -112,11 +124,11 @@ public class PurchaseTests
 				string paid = run.Do("click BuyButton", "wait 1", "show");
 				Assert.Contains("EmblemGrantLabel \"Purchase complete!\"", paid);
 				Assert.Contains("EmblemText \"130\"", paid);
-				Assert.Contains("CharGoldText \"16000\"", paid);
+				Assert.Contains("CharGoldText \"17500\"", paid);
 				Assert.DoesNotContain("PaymentBonusPanel", run.Do("click CloseButton", "wait 1", "show"));
 				Assert.Equal(0, Me(server).m_PaymentBonus);
 			}
-			finally { WebServer.s_ApproveReceipts = false; }
+			finally { WebServer.s_ApproveReceipts = false; WebServer.s_Now = () => DateTime.UtcNow; }
 		}
 	}
 
@@ -124,14 +136,18 @@ public class PurchaseTests
 	public void J14_ClosingAnOfferAsksFirst_ADeclinedBonusIsCancelledOnTheServer()
 	{
 		using (WebServer server = WebServer.Start())
-		using (GameRun run = Again(NewPlayerInLockerRoom(server.BaseUrl), server, me => me.m_PaymentBonus = 1))
+		using (GameRun run = NextDaysOffer(server))
 		{
-			string ask = run.Do("click CloseButton", "wait 1", "show");
-			Assert.Contains("MessageLabel \"Close this emblem offer? It will not come back soon.\"", ask);
-			Assert.Contains("PaymentBonusPanel", run.Do("click NoButton", "wait 1", "show"));
-			Assert.Equal(1, Me(server).m_PaymentBonus);
-			Assert.DoesNotContain("PaymentBonusPanel", run.Do("click CloseButton", "wait 1", "click YesButton", "wait 1", "show"));
-			Assert.Equal(0, Me(server).m_PaymentBonus);
+			try
+			{
+				string ask = run.Do("click CloseButton", "wait 1", "show");
+				Assert.Contains("MessageLabel \"Close this emblem offer? It will not come back soon.\"", ask);
+				Assert.Contains("PaymentBonusPanel", run.Do("click NoButton", "wait 1", "show"));
+				Assert.Equal(1, Me(server).m_PaymentBonus);
+				Assert.DoesNotContain("PaymentBonusPanel", run.Do("click CloseButton", "wait 1", "click YesButton", "wait 1", "show"));
+				Assert.Equal(0, Me(server).m_PaymentBonus);
+			}
+			finally { WebServer.s_Now = () => DateTime.UtcNow; }
 		}
 	}
 
@@ -214,7 +230,7 @@ public class PurchaseTests
 			Assert.Contains("MessageLabel \"Become a VIP with an SMS subscription?\"", run.Do("click VIPButton", "wait 1", "show"));
 			Assert.Contains("VCMessage \"Enter the verification code from your SMS.\"", run.Do("click YesButton", "wait 1", "show"));
 			Assert.Contains("VCMessage \"The verification code is not valid.\"", run.Do("type VCInput 12345", "click ConfirmButton", "wait 1", "show"));
-			Assert.Contains("VCMessage \"Your subscription is being cancelled.\"", run.Do("type VCInput 654321", "click ConfirmButton", "wait 1", "show"));
+			Assert.Contains("VCMessage \"The verification failed.\"", run.Do("type VCInput 654321", "click ConfirmButton", "wait 1", "show"));
 			Assert.Contains("MessageLabel \"You are now a VIP!\"", run.Do("type VCInput 123456", "click ConfirmButton", "wait 1", "show"));
 			Assert.Contains("EmblemText \"40\"", run.Do("click ConfirmButton", "wait 1", "show"));
 			Assert.Equal(1, Me(server).m_Vip);

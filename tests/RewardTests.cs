@@ -1,5 +1,6 @@
 // J17 to J21: achievements, the reward popup, notices, mail and the login bonus, typed as a player would.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -117,43 +118,49 @@ public class RewardTests
 	}
 
 	[Fact]
-	public void J20_AdminMailPaysOnConfirmAndPersonalMailIsKeptInTheMailFile()
+	public void J20_AdminMailPaysOnConfirmAndAGiftsMailIsKeptInTheMailFile()
 	{
+		// Another device's Facebook user, whose friend is the run's (stubs/Prime31/facebook.json).
+		var friend = new Dictionary<string, object> { ["id"] = "100000000000002", ["name"] = "Kind Friend", ["picture"] = "", ["likes"] = new object[0],
+			["friends"] = new object[] { new Dictionary<string, object> { ["id"] = "100000000000001", ["name"] = "Test Keeper", ["picture"] = "", ["installed"] = true } } };
 		using (WebServer server = WebServer.Start())
 		{
 			string folder;
 			CPlayer player;
-			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
+			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl, s_FacebookToLockerRoom))
 			{
 				folder = run.m_UserFolder;
-				player = Me(server);
+				player = server.State.Find("_FB_100000000000001");
+				Assert.Contains("MailButton [button] \"1\"", run.Do("show"));
+				// The friend sends a gift while the admin mail is unread.
+				using (GameRun other = new GameRun(null, server.BaseUrl, g => g.Static("Stubs", "Prime31.Facebook", "s_Settings", friend)))
+					other.Do(s_FacebookToLockerRoom.Concat(new[] { "click ConfirmButton", "wait 3", "click FacebookButton", "wait 1",
+						"click FriendNameLabel \"Test Keeper\"", "click GiftButton", "wait 1", "click YesButton", "wait 1" }).ToArray());
+				FiveMinutesLater(run);
+				Assert.Contains("MailButton [button] \"2\"", run.Do("wait 1", "show"));
+				Assert.Empty(player.m_Mails);
 				string mail = run.Do("click MailButton", "wait 1", "show");
 				Assert.Contains("NicknameLabel \"Game Admin\"", mail);
 				Assert.Contains("MessageLabel \"Welcome gift: 1000 gold and one of each potion.\"", mail);
 				string reward = run.Do("click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
 				Assert.Contains("Gold_Vlaue \"1000\"", reward);
-				Assert.Contains("CharGoldText \"7000\"", reward);
+				Assert.Contains("CharGoldText \"7100\"", reward);
 				Assert.DoesNotContain("SocialMessagePanel", reward);
-				Assert.Equal(7000, player.m_Gold);
+				Assert.Equal(7100, player.m_Gold);
 				Assert.Contains(1, player.m_Memos);
 				run.Do("click RewardPanel(Clone)/CloseButton", "wait 1");
-				player.m_Mails.Add(new CMail { m_ID = 77, m_Sender = 1002, m_Time = DateTime.UtcNow.AddDays(-2), m_Nick = "Keeper Lee", m_Font = "",
-					m_Message = "giftmsg,100", m_URL1 = "", m_URL2 = "", m_Custom = "Good match yesterday!" });
-				FiveMinutesLater(run);
-				Assert.Contains("MailButton [button] \"1\"", run.Do("wait 1", "show"));
-				Assert.Empty(player.m_Mails);
-				Assert.Contains("NicknameLabel \"Keeper Lee\"", run.Do("click MailButton", "wait 1", "show"));
+				Assert.Contains("NicknameLabel \"Kind Friend\"", run.Do("click MailButton", "wait 1", "show"));
 			}
 			Assert.True(File.Exists(Path.Combine(folder, "files", "SAVE", "Mail_" + player.m_Index + ".dat")));
-			using (GameRun run = Enter(folder, server.BaseUrl))
+			using (GameRun run = Enter(folder, server.BaseUrl, s_FacebookToLockerRoom))
 			{
 				string mail = run.Do("click NoticePanel(Clone)/CloseButton", "wait 1", "click MailButton", "wait 1", "show");
-				Assert.Contains("MessageLabel \"Good match yesterday!\"", mail);
+				Assert.Contains("MessageLabel \"Kind Friend sent you 100 gold.\"", mail);
 				Assert.Contains("NextButton [button, disabled]", mail);
 				string after = run.Do("click SocialMessagePanel(Clone)/ConfirmButton", "wait 1", "show");
 				Assert.DoesNotContain("SocialMessagePanel", after);
 				Assert.Contains("MailButton [button]\n", after.Replace("\r", ""));
-				Assert.Equal(7000, player.m_Gold);
+				Assert.Equal(7100, player.m_Gold);
 			}
 		}
 	}
@@ -163,33 +170,33 @@ public class RewardTests
 	{
 		using (WebServer server = WebServer.Start())
 		{
-			string folder;
-			using (GameRun run = NewPlayerInLockerRoom(server.BaseUrl))
-				folder = run.m_UserFolder;
+			GameRun first = NewPlayerInLockerRoom(server.BaseUrl);
 			CPlayer player = Me(server);
 			Assert.Equal(6000, player.m_Gold);
-			Func<DateTime> now = WebServer.s_Now;
 			try
 			{
-				WebServer.s_Now = () => now().AddDays(1);
-				player.m_DailyBonus = 2;
-				using (GameRun run = Enter(folder, server.BaseUrl))
+				using (GameRun run = NextDay(first, server))
 				{
 					string days = run.Do("show").Replace("\r", "");
 					Assert.Contains("CheckOnePanel(Clone) [panel 0]\n      DayLabel \"Day 2\"\n      GoldLabel \"1500\"", days);
 					Assert.Contains("CheckOnePanel(Clone) [panel 0 alpha 0.50]\n      DayLabel \"Day 3\"", days);
 					Assert.Contains("CharGoldText \"7500\"", days);
-					Assert.Contains("MessageLabel \"Daily bonus received, with extra gold!\"", days);
+					Assert.Contains("MessageLabel \"Daily bonus received!\"", days);
 					Assert.Equal(2, player.m_SerialCount);
+					Assert.Equal(new[] { 3, 3, 3, 3 }, player.m_OneTime);
 					string closed = run.Do("click MessagePanel(Clone)/MessageSubPanel/ConfirmButton", "wait 1", "click CheckLoginPanel(Clone)/CloseButton", "wait 1", "show");
 					Assert.DoesNotContain("CheckLoginPanel", closed);
 					Assert.DoesNotContain("MessageLabel", closed);
-					player.m_TimeBonus = true;
+					// 12:00 on the game's clock, an hour the seed's time bonus names.
+					DateTime noon = WebServer.s_Now().AddHours(3);
+					WebServer.s_Now = () => noon;
 					FiveMinutesLater(run);
-					Assert.Contains("MessageLabel \"Time bonus received!\"", run.Do("wait 1", "show"));
+					string time = run.Do("wait 1", "show");
+					Assert.Contains("MessageLabel \"Time bonus received!\"", time);
+					Assert.Contains("CharGoldText \"7800\"", time);
 				}
 			}
-			finally { WebServer.s_Now = now; }
+			finally { WebServer.s_Now = () => DateTime.UtcNow; }
 		}
 	}
 

@@ -42,6 +42,14 @@ public class StartTests
 		return Enter(folder, server.BaseUrl);
 	}
 
+	// The same player starts again the next day at 06:00 UTC (09:00 on the game's clock, no time bonus hour): the server's
+	// clock stays there until the caller puts WebServer.s_Now back.
+	public static GameRun NextDay(GameRun run, WebServer server)
+	{
+		DateTime day = DateTime.UtcNow.Date.AddDays(1).AddHours(6);
+		return Again(run, server, _ => WebServer.s_Now = () => day);
+	}
+
 	// The guest player on a server the test started.
 	public static CPlayer Me(WebServer server) { return server.State.m_ByUID.Values.Single(p => p.m_UID.StartsWith("_AD_")); }
 

@@ -40,8 +40,7 @@ namespace GameServer
 		{
 			CPlayer p = r.m_Player;
 			JsonNode seed = State.m_Seed;
-			int timeBonus = p.m_TimeBonus ? 1 : 0;
-			p.m_TimeBonus = false;
+			int timeBonus = TimeBonus(p, r.m_Now) ? 1 : 0;
 			return With(Messages(p), "bntBonus", timeBonus, "server", State.m_Servers, "emblems", p.m_Emblem, "gold", p.m_Gold, "FTG", p.m_Fatigue, "LT", Unix(p.m_LastGame),
 				"RT", Unix(p.m_RidiculeLock), "ItemPrice", seed["itemPrice"], "GameFactors", seed["gameFactors"], "LeagueSetting", seed["leagueSetting"]);
 		}

@@ -14,12 +14,9 @@ namespace GameServer
 		public int m_Fatigue, m_GameCounter, m_NumCharges, m_SerialCount, m_Vip, m_SubscribedEmblems, m_PaymentBonus, m_Liked, m_BlockMsg;
 		public int m_EXPBoostCount, m_EXPBoostValue = 100, m_RankBoostCount, m_RankBoostValue = 100;
 		public bool m_ShowSerial, m_Ranked;
-		// Bonus notes handed over once (daily 1, daily with gold 2; time): the game's code holds no rule for granting them, a test sets them.
-		public int m_DailyBonus;
-		public bool m_TimeBonus;
 		public string m_Nick = "", m_NickFont = "", m_PortraitURL = "", m_Ridicule = "", m_CustomNick = "";
 		public string m_RankNick = "", m_RankFont = "", m_RankPortraitURL = "";
-		public DateTime m_LastGame, m_LastEnter, m_RidiculeLock, m_LastDailyCharge, m_EXPBoostTime, m_RankBoostTime;
+		public DateTime m_LastGame, m_FirstEnter, m_LastEnter, m_LastTimeBonus, m_RidiculeLock, m_LastDailyCharge, m_EXPBoostTime, m_RankBoostTime;
 		public int[][] m_Standings = { new int[8], new int[8], new int[8], new int[8] };
 		public int[] m_Equips = new int[5], m_OneTime = new int[4], m_Skills = new int[3], m_Points = new int[4];
 		public Dictionary<int, DateTime> m_Items = new Dictionary<int, DateTime>();
@@ -73,13 +70,15 @@ namespace GameServer
 		public readonly List<string[]> m_Inquiries = new List<string[]>();
 		public readonly Dictionary<string, string> m_Backups = new Dictionary<string, string>();
 		public readonly int[] m_LotteryInit, m_LotteryRemain;
-		public long m_NextIndex, m_NextSession, m_NextMail = 1;
+		public long m_NextIndex, m_NextSession, m_NextMail;
 
 		public CServerState(JsonNode seed, DateTime now)
 		{
 			m_Seed = seed;
 			m_NextIndex = (long)seed["firstIndex"];
 			m_NextSession = (long)seed["firstSession"];
+			// Personal mail ids follow the global memos' MIDs: the game keeps only the first mail of an id (CLHSMail.AddMail).
+			m_NextMail = seed["globalMemos"].AsArray().Select(m => (long)m["MID"]).DefaultIfEmpty().Max() + 1;
 			m_Servers = seed["servers"].AsArray().Select(s => (string)s).ToList();
 			m_LotteryInit = Ints(seed["lottery"]["stock"]);
 			m_LotteryRemain = (int[])m_LotteryInit.Clone();
@@ -113,7 +112,7 @@ namespace GameServer
 		{
 			JsonNode n = m_Seed["newPlayer"];
 			CPlayer p = new CPlayer { m_UID = uid, m_Index = m_NextIndex++, m_Gold = (int)n["gold"], m_Emblem = (int)n["emblem"], m_Exp = (int)n["exp"],
-				m_Equips = Ints(n["equips"]), m_OneTime = Ints(n["oneTimeItems"]), m_Skills = Ints(n["skills"]), m_LastGame = now };
+				m_Equips = Ints(n["equips"]), m_OneTime = Ints(n["oneTimeItems"]), m_Skills = Ints(n["skills"]), m_PaymentBonus = (int)n["paymentBonus"], m_LastGame = now };
 			foreach (int id in Ints(n["items"]))
 				p.m_Items[id] = DateTime.MaxValue;
 			p.m_Random = new Random((int)m_Seed["randomSeed"] + (int)p.m_Index);

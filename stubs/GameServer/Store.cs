@@ -64,18 +64,19 @@ namespace GameServer
 				p.m_SerialCount = p.m_SerialCount < 1 || p.m_SerialCount >= golds.Length || p.m_LastEnter.Date.AddDays(1) != r.m_Now.Date ? 1 : p.m_SerialCount + 1;
 				p.m_Gold += golds[p.m_SerialCount - 1];
 			}
+			if (p.m_FirstEnter == default)
+				p.m_FirstEnter = r.m_Now;
 			p.m_LastEnter = r.m_Now;
+			int daily = DailyBonus(p, r.m_Now), time = TimeBonus(p, r.m_Now) ? 1 : 0;
 			object[] user = {
 				new Dictionary<string, object> { ["value"] = p.m_Index }, new Dictionary<string, object> { ["value"] = p.m_Session }, p.m_UID,
 				new[] { p.m_Sex, p.m_BackNumber }, Unix(p.m_LastGame), Enc(p.m_Nick), p.m_NickFont, p.m_Portrait, Enc(p.m_PortraitURL), 0,
 				p.m_Emblem, p.m_Gold, p.m_Exp, 0, 0, p.Level, new[] { p.m_Power, p.m_Agility, p.m_AddStat },
 				p.m_Standings[0], p.m_Standings[1], p.m_Standings[2], p.m_Standings[3], p.m_Equips, p.m_OneTime, p.m_Liked, Enc(p.m_Ridicule),
-				p.m_PaymentBonus, p.m_DailyBonus, 0, 0, p.m_BlockMsg, p.m_Invites.Count, Joined(p), p.m_GameCounter, p.m_TimeBonus ? 1 : 0,
+				Returning(p, r.m_Now) ? p.m_PaymentBonus : 0, daily, 0, 0, p.m_BlockMsg, p.m_Invites.Count, Joined(p), p.m_GameCounter, time,
 				p.m_CustomNick.Length > 0 ? Enc(p.m_CustomNick) : "", p.m_EXPBoostCount, p.m_EXPBoostValue, Unix(p.m_EXPBoostTime),
 				p.m_RankBoostCount, p.m_RankBoostValue, Unix(p.m_RankBoostTime), p.m_Fatigue, Unix(p.m_RidiculeLock), p.m_NumCharges,
 				Unix(p.m_LastDailyCharge), p.m_SerialCount, Unix(p.m_LastEnter), p.m_ShowSerial ? 1 : 0, p.m_Vip, p.m_SubscribedEmblems };
-			p.m_DailyBonus = 0;
-			p.m_TimeBonus = false;
 			JsonNode seed = State.m_Seed;
 			return R(0, "userData", user, "Invens", p.OwnedItems(r.m_Now), "Achieve", p.m_Achievements.Select(a => new object[] { a.Key, a.Value }).ToArray(),
 				"server", State.m_Servers, "Skill", p.m_Skills, "ItemPrice", seed["itemPrice"], "GameFactors", seed["gameFactors"],
@@ -83,6 +84,34 @@ namespace GameServer
 		}
 
 		int Joined(CPlayer p) { return p.m_Invites.Keys.Count(u => State.Find(u) != null); }
+
+		// The bonuses go to a returning player (first login on an earlier day): the seed's "dailyBonus" with the first login of a
+		// day (1; 2 for a VIP, paid its "vipGold" too), the seed's "timeBonus" once in each hour of the game's clock it names,
+		// and the payment bonus offer (emblem100bonus) until the player buys something or declines it.
+		static bool Returning(CPlayer p, DateTime now) { return p.m_FirstEnter.Date < now.Date; }
+
+		int DailyBonus(CPlayer p, DateTime now)
+		{
+			JsonNode rule = State.m_Seed["dailyBonus"];
+			if (!p.m_ShowSerial || !Returning(p, now))
+				return 0;
+			Reward(p, rule);
+			if (p.m_Vip == 0)
+				return 1;
+			p.m_Gold += (int)rule["vipGold"];
+			return 2;
+		}
+
+		bool TimeBonus(CPlayer p, DateTime now)
+		{
+			JsonNode rule = State.m_Seed["timeBonus"];
+			bool paid = p.m_LastTimeBonus.Date == now.Date && p.m_LastTimeBonus.Hour == now.Hour;
+			if (!Returning(p, now) || paid || !rule["hours"].AsArray().Any(h => (int)h == GameTime(now).Hour))
+				return false;
+			p.m_LastTimeBonus = now;
+			Reward(p, rule);
+			return true;
+		}
 
 		// changeuserid.php moves the old id's player to the new id; 1 when the new id already has one (the game takes both as done).
 		Dictionary<string, object> ChangeUserID(CRequest r)
@@ -471,7 +500,8 @@ namespace GameServer
 			return R(0, "GD", p.m_Gold, "FTG", p.m_Fatigue, "LT", Unix(p.m_LastGame));
 		}
 
-		// saudisubscribe.php: a code from the seed's "vip" list subscribes once (27 already, 26 not a subscribed code).
+		// saudisubscribe.php: a code from the seed's "vip" list subscribes once (27 already, 1 an unknown code, which the game
+		// shows as a failed verification; 26, a subscription being cancelled, the stand-in has none).
 		Dictionary<string, object> SaudiSubscribe(CRequest r)
 		{
 			CPlayer p = r.m_Player;
@@ -479,7 +509,7 @@ namespace GameServer
 			if (p.m_Vip != 0)
 				return R(27);
 			if (!vip["codes"].AsArray().Any(c => (string)c == r.S("code")))
-				return R(26);
+				return R(1);
 			p.m_Vip = 1;
 			p.m_SubscribedEmblems = (int)vip["emblems"];
 			p.m_Emblem += p.m_SubscribedEmblems;
