@@ -32,6 +32,7 @@ public sealed class GameHost : IDisposable
 			m_Server = GameServer.WebServer.Start();
 			m_Rooms = GameServer.RoomServer.Start(m_Server);
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Server.BaseUrl);
+			Console.Error.WriteLine("web service: " + m_Server.BaseUrl);
 		}
 		// The web service prices a purchase with the game's own shop list.
 		GameServer.WebServer.s_PriceLookup = (id, dur) =>
