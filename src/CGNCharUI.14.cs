@@ -135,6 +135,10 @@ public partial class CGNCharUI : IDisposable
 	public bool ShowMultiInviteUI()
 	{
 		CGNRankingManager rankingmanager = CGNRankingManager.s_Singleton.m_Value;
+		if(rankingmanager == null)
+		{
+			return false;
+		}
 		List<CGNRankingPlayer> multiinvitables = new List<CGNRankingPlayer>();
 		for(int i=0; i<rankingmanager.m_FriendsRankingList.m_RankingPlayers.Count; ++i)
 		{
