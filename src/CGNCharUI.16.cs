@@ -231,8 +231,8 @@ public partial class CGNCharUI : System.IDisposable {
 			m_UpgradeOKButton.m_Component.isEnabled = canApply;
 			m_UpgradeCancelButton.m_Component.isEnabled = canApply;
 
-			m_PowerUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_PowerLevel < ((int)m_CurrentSaveData.m_AgilityLevel + 20);
-			m_AgilityUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_AgilityLevel < ((int)m_CurrentSaveData.m_PowerLevel + 20);
+			m_PowerUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_PowerLevel < 20;
+			m_AgilityUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_AgilityLevel < 20;
 			m_PowerEffect.gameObject.SetActive(m_PowerUpButton.m_Component.isEnabled);
 			m_AgilityEffect.gameObject.SetActive(m_AgilityUpButton.m_Component.isEnabled);
 			m_UpgradeOKEffect.gameObject.SetActive(canApply);
