@@ -480,16 +480,16 @@ public partial class CGNCharUI : System.IDisposable
     CGNShopItem m_CurrentBuyingItem;
 
     /// <summary>
-    /// Sort order for shop items. Equal prices are ordered by m_Type ascending. Otherwise any
+    /// Sort order for shop items. Two free items are ordered by m_Type ascending. Otherwise any
     /// zero-price item comes first. Other items rank by price currency first and price second. A
     /// zero price on one side is tested before the currency weights are built, so free items always
     /// come before priced ones, whatever their currency.
     /// </summary>
     static System.Comparison<CGNShopItem> s_ShopItemComparison = (taldelor,rhs) => 
     {
-        // Equal prices compare by m_Type only, and the currency is ignored. So a gold item and an
-        // emblem item with the same price are ordered by type and are not grouped by currency.
-        if(taldelor.m_ItemPrice == rhs.m_ItemPrice)
+        // Two free items compare by m_Type only. Priced items with the same price and currency
+        // band are ordered by type below, after the band comparison.
+        if(taldelor.m_ItemPrice == rhs.m_ItemPrice && taldelor.m_ItemPrice == 0)
         {
             if(taldelor.m_Type < rhs.m_Type)
             {
@@ -563,8 +563,13 @@ public partial class CGNCharUI : System.IDisposable
                 rorder += rhs.m_ItemPrice;
 
                 // CompareTo is used on the sums rather than subtracting them, so the result sign
-                // is correct even when the sums are far apart.
-                return lorder.CompareTo(rorder);
+                // is correct even when the sums are far apart. Equal sums fall back to m_Type.
+                if(lorder != rorder)
+                {
+                    return lorder.CompareTo(rorder);
+                }
+
+                return taldelor.m_Type < rhs.m_Type ? -1 : (taldelor.m_Type > rhs.m_Type ? 1 : 0);
 
             }
 
