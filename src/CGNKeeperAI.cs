@@ -224,6 +224,7 @@ public class CGNKeeperAI
                 postarget.SetData((Vector3)CGNStageBase.GetRandomPosition((Vector2)(Vector3)postarget,dist));
                 m_Team.m_DefenceTarget = (Vector3)postarget;
                 stage.KeeperReady(m_Team);
+                m_DefencePerformed = true;
             }
             break;
         }
