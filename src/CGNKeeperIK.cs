@@ -136,7 +136,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 		if (m_HeadTarget != null) {
 			Vector3 localPos = m_HeadTarget.localPosition;
 			float lookAtWeight;
-			if (st.m_Computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING) {
+			if (st != null && st.m_Computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING) {
 				if (localPos.z < -0.5) {
 					lookAtWeight = 1.0f;
 				}
