@@ -983,7 +983,7 @@ public class CGNRankingManager : System.IDisposable
 
 		CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 
-		string params1 = string.Format("sessionID={0}&userID={1}&nn={2}&nnfont={3}&msg={4}&url1={5}&url2={6}", TALDELOR.CLHSNetworkPlayerManagerBase.s_MySessionID, TALDELOR.CLHSNetworkPlayerManagerBase.s_MyUserIndex, WWW.EscapeURL(m_AES.AESEncrypt256(savedata.m_NickName)), savedata.m_NickFont, msg, url1, url2);
+		string params1 = string.Format("sessionID={0}&userID={1}&nn={2}&nnfont={3}&msg={4}&url1={5}&url2={6}", TALDELOR.CLHSNetworkPlayerManagerBase.s_MySessionID, TALDELOR.CLHSNetworkPlayerManagerBase.s_MyUserIndex, WWW.EscapeURL(m_AES.AESEncrypt256(savedata.m_NickName)), savedata.m_NickFont, WWW.EscapeURL(msg ?? string.Empty), WWW.EscapeURL(url1 ?? string.Empty), WWW.EscapeURL(url2 ?? string.Empty));
 
 		if (friend != null)
 		{
