@@ -495,6 +495,11 @@ public class CGNStageBase
 	
 	void				_ComputeRankingPoint(CGNTeamStat stat, ref StrScore score, ref StrScore enemyscore)
 	{
+		if (stat == null)
+		{
+			return;
+		}
+
 		if (score.m_RankingPoint > 0)
 		{
 			// Up to here RankingPoint is only the sign (+1, 0, -1); this turns it into a magnitude
@@ -537,6 +542,11 @@ public class CGNStageBase
 	// This section to be executed either only by Host or by Single
 	void				_ApplyPointFactor(CGNTeamStat stat, ref StrScore score)
 	{
+		if (stat == null)
+		{
+			return;
+		}
+
 		score.m_CatchGold = (int)((float)score.m_CatchGold * m_GameSetting.m_GoldFactor);
 		score.m_TouchGoalGold = (int)((float)score.m_TouchGoalGold * m_GameSetting.m_GoldFactor);
 		score.m_TotalGold = (int)((float)score.m_TotalGold * m_GameSetting.m_GoldFactor);
