@@ -155,6 +155,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 			m_TotalLastScore.m_TotalEmblem = totalemblem;
 			m_TotalLastScore.m_TotalGold = totalgold;
 			m_TotalLastScore.m_RankingPoint = rankpoint;
+			m_TotalLastScore.m_GameGold = gamegold;
 			m_TotalLastScore.m_EventPoint = eventpoint;
 		}
 
