@@ -606,7 +606,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 	private void SetupTeamIcon(CScoreBoard board, CGNTeam team)
 	{
 		// Icons are skipped entirely until m_MyKeeper exists, even though the teams are passed in.
-		if(m_MyKeeper == null) return;
+		if(m_MyKeeper == null || team == null) return;
 		
 		////////////////////////////////////////////////////
 		// Portrait
