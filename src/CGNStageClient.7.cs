@@ -460,11 +460,11 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
         this.m_LastKickTeam.m_Status = CGNTeam.EStatus.STATUS_RESULT;
         // Only keepers still idle are moved to RESULT, so a keeper already mid-animation keeps its
         // state.
-        if (this.m_FirstKeeper.m_Status == CGNKeeper.EStatus.STATUS_NONE)
+        if (this.m_FirstKeeper != null && this.m_FirstKeeper.m_Status == CGNKeeper.EStatus.STATUS_NONE)
         {
             this.m_FirstKeeper.m_Status = CGNKeeper.EStatus.STATUS_RESULT;
         }
-        if (this.m_LastKeeper.m_Status == CGNKeeper.EStatus.STATUS_NONE)
+        if (this.m_LastKeeper != null && this.m_LastKeeper.m_Status == CGNKeeper.EStatus.STATUS_NONE)
         {
             this.m_LastKeeper.m_Status = CGNKeeper.EStatus.STATUS_RESULT;
         }
