@@ -2840,9 +2840,9 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 		StringBuilder getParams = this.CreateStoreParam();
 		getParams.AppendFormat("&nn={0}", WWW.EscapeURL(m_AES.AESEncrypt256(savedata.m_NickName)));
 		getParams.AppendFormat("&nnfont={0}", savedata.m_NickFont);
-		getParams.AppendFormat("&title={0}", title);
-		getParams.AppendFormat("&email={0}", email);
-		getParams.AppendFormat("&inquiry={0}", msg);
+		getParams.AppendFormat("&title={0}", WWW.EscapeURL(title));
+		getParams.AppendFormat("&email={0}", WWW.EscapeURL(email));
+		getParams.AppendFormat("&inquiry={0}", WWW.EscapeURL(msg));
 		CLHSNetwork.CWWWPostResult postresult = new CLHSNetwork.CWWWPostResult();
 		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(this.WWWPost(postresult, CGNTeamManager_WebStore.s_URL_SendInquiry, getParams.ToString()), false));
 		string resultGet = postresult.m_ResultStr.Trim();

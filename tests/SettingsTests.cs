@@ -64,6 +64,9 @@ public class SettingsTests
 			Assert.Equal(new[] { "Lost emblems", "me@example.com", "My '10' emblems are gone." }, inquiry.Skip(2));
 			// The e-mail is kept for the next form.
 			Assert.Contains("EmailInput [input] \"me@example.com\"", run.Do("click ConfirmButton", "click CloseButton", "wait 1", "click SettingButton", "wait 1", "click AskButton", "wait 1", "show"));
+			// Free text with form separators reaches the server whole.
+			run.Do("type TitleInput Gold & emblems", "type ContentsInput 1+1=2 & 3", "click AgreeCheck", "click SendButton", "wait 1");
+			Assert.Equal(new[] { "Gold & emblems", "me@example.com", "1+1=2 & 3" }, server.State.m_Inquiries.Last().Skip(2));
 		}
 	}
 
