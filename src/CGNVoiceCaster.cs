@@ -48,6 +48,10 @@ public class CGNVoiceCaster : System.IDisposable
 		m_SoundObject.SetTemplate( templ.m_VoiceTemplate );
 		m_SoundObject.Pause();
 		m_RemainedDelayTime = templ.m_DelayTime;
+		if( m_RemainedDelayTime <= 0.0f )
+		{
+			m_SoundObject.Play();
+		}
 	}
 
 	public	void		Update()
@@ -69,15 +73,16 @@ public class CGNVoiceCaster : System.IDisposable
 		else
 		{
 			// A chained play code fires only once the line has finished; the template is cleared
-			// either way, so Update does nothing until the next SetTemplate.
+			// then, so Update does nothing until the next SetTemplate.
 			if( !m_SoundObject.IsPlaying() )
 			{
-				if( !CLHSIndexedString.IsNullOrEmpty( m_Template.m_NextPlayCode ) )
+				CGNVoiceNodeTemplate templ = m_Template;
+				m_Template = null;
+				if( !CLHSIndexedString.IsNullOrEmpty( templ.m_NextPlayCode ) )
 				{
-					m_Owner.SetPlayCode( m_Template.m_NextPlayCode );
+					m_Owner.SetPlayCode( templ.m_NextPlayCode );
 				}
 			}
-			m_Template = null;
 		}
 	}
 }
