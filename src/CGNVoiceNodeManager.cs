@@ -160,8 +160,8 @@ public class CGNVoiceNodeManager : IDisposable
 				// return for the whole file.
 				int							iPlayerID					= System.Convert.ToInt32( iStrings[1] );
 				string						iAudioFile					= iStrings[2];
-				float						iWeight						= System.Convert.ToSingle( iStrings[3] );
-				float						iDelayTime					= System.Convert.ToSingle( iStrings[4] );
+				float						iWeight						= System.Convert.ToSingle( iStrings[3], System.Globalization.CultureInfo.InvariantCulture );
+				float						iDelayTime					= System.Convert.ToSingle( iStrings[4], System.Globalization.CultureInfo.InvariantCulture );
 
 				CGNVoiceNodeTemplate		iVoiceNodeTemplate			= new CGNVoiceNodeTemplate();
 				iVoiceNodeTemplate.m_CasterID							= iPlayerID;
