@@ -138,6 +138,7 @@ namespace TALDELOR
 		}
 		public void					SetTemplate(CLHS2DObjectTemplate templ)
 		{
+			if (this._Template != templ) this._CurrentAnimation	= null;
 			this._Template	= templ;
 			if (this._Template != null)
 			{
