@@ -218,7 +218,7 @@ namespace TALDELOR
 		public bool _Serialize_DontCall_ ( CLHSSerializerBase ser )
 		{
 			if ( ser.m_IsLoading ) {
-				Clear();
+				InitAllArchievements();
 
 				int achCount = 0;
 				ser.Add( ref achCount );
