@@ -154,8 +154,8 @@ namespace TALDELOR
 		}
 		
 		/// <summary>
-		/// Clearing the static reference here can also remove a newer instance, because it is not
-		/// checked against this.
+		/// The static reference is cleared only while it still points at this instance, so a newer
+		/// instance stays in place.
 		/// </summary>
 		~CLHSErrorManager() 
 		{
@@ -164,7 +164,8 @@ namespace TALDELOR
 			
 			m_MessageFileWriter = null;
 			
-			_ErrorManager = null;
+			if (_ErrorManager == this)
+				_ErrorManager = null;
 		}
 		
         /// <summary>
