@@ -542,10 +542,10 @@ namespace TALDELOR
 			StrTALDELORFixedPoint Cos = CLHSFixedPointMath.Cos(val);
 			StrTALDELORFixedPoint Sin = CLHSFixedPointMath.Sin(val);
 			// Both new components are computed into locals before Set, so result and vec may refer
-			// to the same vector. The x component is taken from result, not from vec.
+			// to the same vector. The x component is taken from vec.
 			StrTALDELORFixedPoint z = vec.z * Cos - vec.y * Sin;
 			StrTALDELORFixedPoint y = vec.z * Sin + vec.y * Cos;
-			result.Set(result.x, y, z);
+			result.Set(vec.x, y, z);
 		}
 	
 		public static void ComputeYRotation(ref StrTALDELORFixedVector3 result, ref StrTALDELORFixedVector3 vec, StrTALDELORFixedPoint val)
@@ -558,10 +558,10 @@ namespace TALDELOR
 			//	-		  -
 			StrTALDELORFixedPoint Cos = CLHSFixedPointMath.Cos(val);
 			StrTALDELORFixedPoint Sin = CLHSFixedPointMath.Sin(val);
-			// The y component is taken from result, not from vec.
+			// The y component is taken from vec.
 			StrTALDELORFixedPoint x = vec.x * Cos - vec.z * Sin;
 			StrTALDELORFixedPoint z = vec.x * Sin + vec.z * Cos;
-			result.Set(x, result.y, z);
+			result.Set(x, vec.y, z);
 		}
 	
 		public static void ComputeZRotation(ref StrTALDELORFixedVector3 result, ref StrTALDELORFixedVector3 vec, StrTALDELORFixedPoint val)
@@ -574,10 +574,10 @@ namespace TALDELOR
 			//	-		  -
 			StrTALDELORFixedPoint Cos = CLHSFixedPointMath.Cos(val);
 			StrTALDELORFixedPoint Sin = CLHSFixedPointMath.Sin(val);
-			// The z component is taken from result, not from vec.
+			// The z component is taken from vec.
 			StrTALDELORFixedPoint y = vec.y * Cos - vec.x * Sin;
 			StrTALDELORFixedPoint x = vec.y * Sin + vec.x * Cos;
-			result.Set(x, y, result.z);
+			result.Set(x, y, vec.z);
 		}
 	}
 }
