@@ -224,8 +224,9 @@ public abstract class CLHSFrameworkBase : CLHSModuleBase {
     /// SceneIsLoaded, and the pending-load marker is cleared so updates resume.
     /// </summary>
     public static void LevelWasLoaded() {
-        if (_CurrentLoadSceneFramework != null) _CurrentLoadSceneFramework.SceneIsLoaded();
+        CLHSFrameworkBase loadframework = _CurrentLoadSceneFramework;
         _CurrentLoadSceneFramework = null;
+        if (loadframework != null) loadframework.SceneIsLoaded();
     }
 
     public static void DrawCommonLoadingTexture() {
