@@ -72,13 +72,13 @@ namespace TALDELOR
 				ser.Add(ref m_StartScale).Add(ref m_EndScale).Add(ref m_ScaleTime);
 				ser.Add(ref m_StartAlpha).Add(ref m_EndAlpha).Add(ref m_AlphaTime);
 				// On load only the texture name is stored. The sprite template is rebuilt from it,
-				// and the load fails if that does not produce one.
+				// and inside the engine the load fails if that does not produce one.
 				if(ser.m_IsLoading==true)
 				{
 					CLHSIndexedString texname=null;
 					ser.Add(ref texname);
 					SetTexture(texname);
-					if(m_SpriteTemplate==null)
+					if(CLHSSerializerBase.s_IsUnity==true && m_SpriteTemplate==null)
 					{
 						TALDELOR.CLHSErrorManager.ShowMessage(TALDELOR.CLHSErrorManager.EType.MSG_ERROR,string.Format("SprTemplate {0} load failed.",texname.GetString()));
 						return false;
