@@ -213,9 +213,9 @@ public class CLHSMail : ILHSSerializable
 			return true;
 		atlas = sprdata[1];
 		sprname = sprdata[2];
-		// Convert.ToSingle uses the current culture, so the decimal separator depends on the
-		// device locale.
-		ratio = Convert.ToSingle(sprdata[3]);
+		// Convert.ToSingle uses the invariant culture here, so the decimal separator does not
+		// depend on the device locale.
+		ratio = Convert.ToSingle(sprdata[3], System.Globalization.CultureInfo.InvariantCulture);
 		return true;
 	}
 
