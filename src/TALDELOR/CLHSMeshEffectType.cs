@@ -123,7 +123,8 @@ namespace TALDELOR
                 m_GameObject.Reset();
 
                 // 렌더러 처리
-                if (m_FadeTime > 0.0f)
+                var t = m_Template as CLHSMeshEffectType.CTemplate;
+                if (m_FadeTime > 0.0f || (t != null && t.m_Time > 0f && m_CurrentTime > t.m_Time))
                 {
                     if (m_aRenderers != null)
                     {
