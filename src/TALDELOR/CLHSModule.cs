@@ -71,8 +71,7 @@ namespace TALDELOR
                 m_SubModules[i].Dispose();
             }
             m_SubModules.Clear();
-            // Removes the entry by name index, so this also removes any other module registered
-            // under the same name.
+            // Removes the entry by name index only when that entry still refers to this module.
             CLHSModuleManager.s_Singleton.ModuleIsDeleted(this);
         }
 
@@ -131,7 +130,9 @@ namespace TALDELOR
 
         public void ModuleIsDeleted(CLHSModuleBase module)
         {
-            m_ModuleMap.Remove(module.m_Name.GetIndex());
+            CLHSModuleBase registered;
+            if (m_ModuleMap.TryGetValue(module.m_Name.GetIndex(), out registered) && registered == module)
+                m_ModuleMap.Remove(module.m_Name.GetIndex());
             IncreaseMasterCounter();
         }
 
