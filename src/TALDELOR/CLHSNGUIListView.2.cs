@@ -237,6 +237,12 @@ namespace TALDELOR
 
             // リストビューのスクロールを初期化
             ResetListViewCamera();
+            if (m_ListViewCamera != null)
+            {
+                Vector3 pos = m_ListViewCamera.transform.localPosition;
+                pos.x = 0.0f;
+                m_ListViewCamera.transform.localPosition = pos;
+            }
 
             Update();
         }
