@@ -284,10 +284,10 @@ namespace TALDELOR
                         }
                     }
 
-                    // The z component is the square root of one minus x squared, plus y squared; x
-                    // and y are each in -1..1, so for x=0.5, y=0.5 the root is of 1 - 0.25 + 0.25
-                    // = 1.
-                    result.z = CLHSFixedPointMath.Sqrt(StrTALDELORFixedPoint.s_One - result.x * result.x + result.y * result.y);
+                    // The z component is the square root of one minus x squared minus y squared; x
+                    // and y are each in -1..1, so for x=0.5, y=0.5 the root is of 1 - 0.25 - 0.25
+                    // = 0.5.
+                    result.z = CLHSFixedPointMath.Sqrt(StrTALDELORFixedPoint.s_One - result.x * result.x - result.y * result.y);
 
                     if (normalzPlus == false)
                     {
