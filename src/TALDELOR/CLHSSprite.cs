@@ -561,6 +561,10 @@ namespace TALDELOR
             CheckSpriteMesh();
             if (_SpriteMesh != null)
                 _SpriteMesh.Show();
+
+            // paused sprites get no later update, so catch up the cell now
+            if (m_Paused)
+                SetupCellIndex();
         }
 
         // Hide
@@ -614,9 +618,11 @@ namespace TALDELOR
                 _SpriteMesh.m_Object.transform.localScale = _LocalScale;
                 _SpriteMesh.SetupRotation(ref _LocalRotation);
                 _MyCameraRotation = CLHSSpriteMesh.s_SpriteRotation;
-                // Reapplying the colour pushes the cached tint into the new material. This has no
-                // effect when _Color is unchanged.
-                m_Color = m_Color;
+                // Reapplying the colour pushes the cached tint into the new material. The stored
+                // value is altered first so the setter always runs.
+                Color cachedColor = _Color;
+                _Color = new Color(cachedColor.r, cachedColor.g, cachedColor.b, cachedColor.a + 1.0f);
+                m_Color = cachedColor;
 
                 if (_Visible)
                     _SpriteMesh.Show();
