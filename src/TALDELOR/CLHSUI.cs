@@ -115,7 +115,7 @@ namespace TALDELOR
 		{
 			// Unregisters from the owner; because the finalizer also calls this, it can run after
 			// an explicit Dispose.
-			m_Owner.RemoveUI( this);
+			if (m_Owner != null) m_Owner.RemoveUI( this);
 		}
 
         public void SendToBack()
