@@ -22,7 +22,8 @@ namespace TALDELOR
 
 		~CLHSUIManager()
 		{
-			_Singleton = null;
+			if (_Singleton == this)
+				_Singleton = null;
 		}
 
 		public void AddModal(CLHSUIDialog dlg)
@@ -47,6 +48,8 @@ namespace TALDELOR
 			if (type == EventType.MouseDown)
 			{
 				s_SelectedUI = GetUI(ref vMousePos);
+				if (m_ModalList.Count > 0 && !m_ModalList.Last.Value.Contains(s_SelectedUI))
+					s_SelectedUI = null;
 				// Pressing anywhere other than the box being edited completes that edit first.
 				if (CLHSUITextBox.s_CurrentEditingTextBox != null
 				    && CLHSUITextBox.s_CurrentEditingTextBox != s_SelectedUI)
