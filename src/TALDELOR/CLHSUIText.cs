@@ -185,9 +185,9 @@ namespace TALDELOR
 				_Vertical = value;
                 // Only the skin's default scrollbar styles are swapped. A custom style is kept for
                 // both orientations.
-                if (value && m_GUIStyle == CLHSUIBase.s_DefaultSkin.horizontalScrollbar)
+                if (value && CLHSUIBase.s_DefaultSkin != null && m_GUIStyle == CLHSUIBase.s_DefaultSkin.horizontalScrollbar)
 				    m_GUIStyle = CLHSUIBase.s_DefaultSkin.verticalScrollbar;
-                else if (!value && m_GUIStyle == CLHSUIBase.s_DefaultSkin.verticalScrollbar)
+                else if (!value && CLHSUIBase.s_DefaultSkin != null && m_GUIStyle == CLHSUIBase.s_DefaultSkin.verticalScrollbar)
 			        m_GUIStyle = CLHSUIBase.s_DefaultSkin.horizontalScrollbar;
 				// Re-apply the fixed thickness for the new orientation.
 				RecomputeRect();
@@ -409,12 +409,14 @@ namespace TALDELOR
 		public void SetItem(int index, GUIContent item)
 		{
 			m_aItems[index] = item;
+			m_aShownItems = null;
 			ResetSelected();
 		}
 		
 		public void SetString(int index, string str)
 		{
 			m_aItems[index] = new GUIContent(str);
+			m_aShownItems = null;
 			ResetSelected();
 		}
 		
@@ -436,9 +438,9 @@ namespace TALDELOR
 		public int GetActualCellHeight()
 		{
 			if (_CellHeight > 0) {	return _CellHeight;	}
-            // Without a fixed height, the cell height is the style's height for the first item, so
-            // an item must exist. With no style it is 20.
-            return (m_GUIStyle != null) ? (int)m_GUIStyle.CalcHeight(m_aItems[0], 1f) : 20;
+            // Without a fixed height, the cell height is the style's height for the first item.
+            // With no style or no item it is 20.
+            return (m_GUIStyle != null && GetItemCount() > 0) ? (int)m_GUIStyle.CalcHeight(m_aItems[0], 1f) : 20;
 		}
 
 		public override void SetRect(Rect rect)
@@ -451,6 +453,7 @@ namespace TALDELOR
 		public override void ProcessGUI()
 		{
 			bool setSelect = false;
+			if (m_aItems == null) return;
 			
 			// Rows needed = ceil(items / columns), capped to the rows that fit. Example: 25 items
 			// in 2 columns need 13 rows. With cells 20 high and a 100 high box, 5 rows fit. That
