@@ -139,10 +139,10 @@ namespace TALDELOR
 			yield return www;
 
 			// Check texture
-			Texture2D texture = www.texture;
+			Texture2D texture = new Texture2D(4, 4);
 			// On a failed download nothing is cached in memory or on disk, so the same URL is
 			// fetched again on its next request.
-			if( texture==null )
+			if( !string.IsNullOrEmpty(www.error) || !texture.LoadImage(www.bytes) )
 			{
 				// Fail over
 				yield break;
