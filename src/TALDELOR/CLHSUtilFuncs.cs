@@ -228,6 +228,7 @@ namespace TALDELOR
                 return;
             }
             T[] components = master.GetComponentsInChildren<T>();
+            System.Collections.Generic.HashSet<GameObject> sentObjects = new System.Collections.Generic.HashSet<GameObject>();
 
             for (int i = 0; i < components.Length; i++)
             {
@@ -236,6 +237,10 @@ namespace TALDELOR
                     continue;
                 }
                 if (!components[i].enabled)
+                {
+                    continue;
+                }
+                if (!sentObjects.Add(components[i].gameObject))
                 {
                     continue;
                 }
