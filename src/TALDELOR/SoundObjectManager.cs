@@ -449,9 +449,9 @@ namespace TALDELOR
             }
             else
             {
-                // A source that was resumed or started elsewhere while marked paused is paused
-                // again here.
-                if (m_Paused)
+                // A looping source that was resumed or started elsewhere while marked paused is
+                // paused again here; a non-looping one is left to finish its current pass.
+                if (m_Paused && m_AudioSource.loop)
                     m_AudioSource.Pause();
             }
 
