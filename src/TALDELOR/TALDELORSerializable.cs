@@ -879,6 +879,7 @@ namespace TALDELOR
 				}
 				
 				FileStream	fs = null;
+				bool		outopened = false;
 
 				try
 				{
@@ -903,6 +904,7 @@ namespace TALDELOR
 					}
 					
 					fs = File.Open( outfullname, FileMode.Create );
+					outopened = true;
 					
 					fs.Write( data, 0, data.Length );
 					
@@ -927,7 +929,10 @@ namespace TALDELOR
 				    }
 				    
 				    File.Delete( fullfname );
-				    File.Delete( outfullname );
+				    if (outopened)
+				    {
+				        File.Delete( outfullname );
+				    }
 				    
 				    return false;
 				}
