@@ -50,9 +50,9 @@ public struct UniWebViewMessage {
 				leftPart += fragment[i];
 			}
 			string[] messageAndArgs = leftPart.Split('?');
-			// Path keeps everything before the first '?', slashes included. Text after a second
+			// Path keeps only the first component before the first '?' and any '/'. Text after a second
 			// '?' is dropped.
-			path = messageAndArgs[0];
+			path = messageAndArgs[0].Split('/')[0];
 			args = new Dictionary<string, string>();
 			if (messageAndArgs.Length > 1) {
 				string[] argList = messageAndArgs[1].Split('&');
