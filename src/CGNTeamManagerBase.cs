@@ -412,7 +412,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
 		if (this.m_CurrentMode == EMode.MODE_GAME)
 		{
-			// In the room the stage waits for its match; the wait is what sends for the boss after 10 s (CGNStageClient.2.cs).
+			// In the room the stage waits for its match; the wait is what sends for the boss after 10 s (CGNStageClient.Round.cs).
 			CGNStageClient waitingstage = CGNStageClient.s_Singleton.m_Value;
 			if (waitingstage != null && waitingstage.m_Status == CGNStageBase.EStatus.STATUS_TEAMSETTING)
 			{
