@@ -485,17 +485,17 @@ public partial class CGNCharUI : System.IDisposable
     /// zero price on one side is tested before the currency weights are built, so free items always
     /// come before priced ones, whatever their currency.
     /// </summary>
-    static System.Comparison<CGNShopItem> s_ShopItemComparison = (taldelor,rhs) => 
+    static System.Comparison<CGNShopItem> s_ShopItemComparison = (lhs,rhs) => 
     {
         // Two free items compare by m_Type only. Priced items with the same price and currency
         // band are ordered by type below, after the band comparison.
-        if(taldelor.m_ItemPrice == rhs.m_ItemPrice && taldelor.m_ItemPrice == 0)
+        if(lhs.m_ItemPrice == rhs.m_ItemPrice && lhs.m_ItemPrice == 0)
         {
-            if(taldelor.m_Type < rhs.m_Type)
+            if(lhs.m_Type < rhs.m_Type)
             {
                 return -1;
             }
-            else if(taldelor.m_Type > rhs.m_Type)
+            else if(lhs.m_Type > rhs.m_Type)
             {
                 return 1;
             }
@@ -507,7 +507,7 @@ public partial class CGNCharUI : System.IDisposable
         {
             // Both prices cannot be zero here, because equal prices were handled above. So at most
             // one of these two checks can match.
-            if(taldelor.m_ItemPrice == 0)
+            if(lhs.m_ItemPrice == 0)
             {
                 return -1;
             }
@@ -524,13 +524,13 @@ public partial class CGNCharUI : System.IDisposable
                 int lorder = 0;
                 int rorder = 0;
 
-                if(taldelor.m_ItemPriceType == "gold")
+                if(lhs.m_ItemPriceType == "gold")
                 {
                     // Gold is the lowest band, so gold-priced items list before emblem-priced
                     // ones.
                     lorder += 0x10000;
                 }
-                else if(taldelor.m_ItemPriceType == "emblem")
+                else if(lhs.m_ItemPriceType == "emblem")
                 {
                     lorder += 0x20000;
                 }
@@ -559,7 +559,7 @@ public partial class CGNCharUI : System.IDisposable
 
                 // Adding the price can overflow int only for prices near int.MaxValue. That would
                 // flip the sign and break the ordering.
-                lorder += taldelor.m_ItemPrice;
+                lorder += lhs.m_ItemPrice;
                 rorder += rhs.m_ItemPrice;
 
                 // CompareTo is used on the sums rather than subtracting them, so the result sign
@@ -569,7 +569,7 @@ public partial class CGNCharUI : System.IDisposable
                     return lorder.CompareTo(rorder);
                 }
 
-                return taldelor.m_Type < rhs.m_Type ? -1 : (taldelor.m_Type > rhs.m_Type ? 1 : 0);
+                return lhs.m_Type < rhs.m_Type ? -1 : (lhs.m_Type > rhs.m_Type ? 1 : 0);
 
             }
 
@@ -581,9 +581,9 @@ public partial class CGNCharUI : System.IDisposable
     /// Owned items sort by m_ChangedOrder ascending. Items with equal values keep no guaranteed
     /// relative order under List.Sort, which is unstable.
     /// </summary>
-    static System.Comparison<CMyItem> s_MyItemComparison = (taldelor,rhs) =>
+    static System.Comparison<CMyItem> s_MyItemComparison = (lhs,rhs) =>
     {
-        return taldelor.m_ChangedOrder.CompareTo(rhs.m_ChangedOrder);
+        return lhs.m_ChangedOrder.CompareTo(rhs.m_ChangedOrder);
     
     };
 
