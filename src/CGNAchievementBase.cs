@@ -36,8 +36,8 @@ public class CGNAchievementMultiPlay100 : CGNAchievementMultiPlayBase
 {
     public CGNAchievementMultiPlay100(CLHSAchievementManager aman) : base(aman, "multi100", "arch_multi100") {
         m_TargetScore = 100; m_RewardGold = 5000;
-        for(int aother=0; aother<m_aRewardOneItems.Length; aother++) 
-            m_aRewardOneItems[aother] = 1;
+        for(int i=0; i<m_aRewardOneItems.Length; i++) 
+            m_aRewardOneItems[i] = 1;
     }
     protected override void _GiveAllAwards()
     {
@@ -56,8 +56,8 @@ public class CGNAchievementRandomPerfectGame : CGNAchievementBase
     {
         m_ResetReachedType = CLHSAchievementBase.EResetReachedType.TYPE_DAY;
         m_TargetScore = 1; 
-        for(int aother=0; aother<m_aRewardOneItems.Length; aother++) 
-            m_aRewardOneItems[aother] = 1;
+        for(int i=0; i<m_aRewardOneItems.Length; i++) 
+            m_aRewardOneItems[i] = 1;
     }
 
     public override bool CheckAchievement(int code, List<object> parameters)
@@ -117,8 +117,8 @@ public class CGNAchievementRandomSerialWin10 : CGNAchievementRandomSerialWinBase
 {
     public CGNAchievementRandomSerialWin10(CLHSAchievementManager aman) : base(aman, "randserwin10", "arch_randserwin10") {
         m_TargetScore = 10; m_RewardGold = 10000;
-        for(int aother=0; aother<m_aRewardOneItems.Length; aother++) 
-            m_aRewardOneItems[aother] = 2;
+        for(int i=0; i<m_aRewardOneItems.Length; i++) 
+            m_aRewardOneItems[i] = 2;
     }
     protected override void _GiveAllAwards()
     {

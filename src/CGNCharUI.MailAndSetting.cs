@@ -199,7 +199,7 @@ public partial class CGNCharUI : System.IDisposable
         ShowMailUI();
     }
 
-    public void MainPreviousClicked( GameObject gobj ) {
+    public void MailPreviousClicked( GameObject gobj ) {
         if ( m_CurrentMailIndex > 0 ) {
             ShowMail( m_CurrentMailIndex - 1 );
         }

@@ -117,10 +117,10 @@ public partial class CGNCharUI : System.IDisposable {
 
     private void CheckBadNames() {
         if (CGNTeam.s_aBadNicknames == null) {
-            TextAsset logging = CLHSUtilFuncs.LoadResource<TextAsset>("ETC/badnick");
+            TextAsset wordlist = CLHSUtilFuncs.LoadResource<TextAsset>("ETC/badnick");
             // The list is loaded once into a static shared by all instances. Lines are split only
             // on CRLF, and empty lines are dropped.
-            CGNTeam.s_aBadNicknames = logging.text.Split((string[])(new string[] { "\r\n" }), StringSplitOptions.RemoveEmptyEntries);
+            CGNTeam.s_aBadNicknames = wordlist.text.Split((string[])(new string[] { "\r\n" }), StringSplitOptions.RemoveEmptyEntries);
 
             for (int i = 0; i < CGNTeam.s_aBadNicknames.Length; ++i) {
                 CGNTeam.s_aBadNicknames[i] = CGNTeam.s_aBadNicknames[i].Trim();
@@ -130,8 +130,8 @@ public partial class CGNCharUI : System.IDisposable {
 
     private void CheckBadRidicule() {
         if (CGNTeam.s_BadRidicules == null) {
-            TextAsset logging = CLHSUtilFuncs.LoadResource<TextAsset>("ETC/badridicule");
-            CGNTeam.s_BadRidicules = logging.text.Split((string[])(new string[] { "\r\n" }), StringSplitOptions.RemoveEmptyEntries);
+            TextAsset wordlist = CLHSUtilFuncs.LoadResource<TextAsset>("ETC/badridicule");
+            CGNTeam.s_BadRidicules = wordlist.text.Split((string[])(new string[] { "\r\n" }), StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < CGNTeam.s_BadRidicules.Length; ++i) {
                 CGNTeam.s_BadRidicules[i] = CGNTeam.s_BadRidicules[i].Trim();
             }
@@ -401,8 +401,8 @@ public partial class CGNCharUI : System.IDisposable {
     }
 
     private void InitItemsList() {
-        GameObject respailm = CLHSUtilFuncs.LoadResource<GameObject>("GUI/CharItemsPanel");
-        m_ItemsViewPanel = (GameObject)UnityEngine.Object.Instantiate(respailm);
+        GameObject itemspanelorigin = CLHSUtilFuncs.LoadResource<GameObject>("GUI/CharItemsPanel");
+        m_ItemsViewPanel = (GameObject)UnityEngine.Object.Instantiate(itemspanelorigin);
         CLHSUtilFuncs.AttachToParentWithoutTransformChange(m_CharPanel, m_ItemsViewPanel);
         CLHSNGUIFuncs.SetUICameraToAllAnchors(m_ItemsViewPanel, m_UICamera.GetComponent<UICamera>());
         CGNCommon.ChangeLangAtlas(m_ItemsViewPanel);
@@ -681,7 +681,7 @@ public partial class CGNCharUI : System.IDisposable {
 
         CGNSaveData oldsavedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 
-        bool notchanged = false;
+        bool equipschanged = false;
 
         // If CheckAndSetEquip reports any part as updated, the whole current equipment is
         // overwritten with the stored save data and nothing is sent.
@@ -703,16 +703,16 @@ public partial class CGNCharUI : System.IDisposable {
                     m_CurrentSaveData.m_aPartItemVariations[j] = oldsavedata.m_aPartItemVariations[j];
                 }
 
-                notchanged = false;
+                equipschanged = false;
                 break;
             }
 
             // Equipment is sent only when some part reports it moved from the item list and no
             // part reported an update.
-            notchanged |= movedfromitemlist;
+            equipschanged |= movedfromitemlist;
         }
 
-        if (notchanged) {
+        if (equipschanged) {
             CGNTeamManagerBase teammanager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 
             CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(

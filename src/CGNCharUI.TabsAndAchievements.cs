@@ -338,9 +338,9 @@ public partial class CGNCharUI : IDisposable
 						ShowProperUI();
 						SetupSkillUIs(m_CurrentSaveData.m_SkillSystem);
 
-						bool force_to_post = false;
+						bool nosendmydata = false;
 
-						CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(CGNRankingManager.s_Singleton.m_Value.SendMyRank(true, force_to_post), false));
+						CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(CGNRankingManager.s_Singleton.m_Value.SendMyRank(true, nosendmydata), false));
 						CGNGame.s_Singleton.m_Value.m_MainTitleFramework.FriendMatchClicked(false);
 
 						if(CLHSBillingBase.IsValid() && CLHSBillingBase.s_Singleton.m_Value.m_UnconfirmedBillingInfos.Count > 0)

@@ -989,11 +989,11 @@ public class CGNKeeper : CGNCharacter
 		{
 			m_JumpTime += time;
 
-			// Named "goalarrived" but true while the ball is still in flight: until the predicted
+			// True while the ball is still in flight: until the predicted
 			// goal time, gravity is one tenth of s_G, so the dive hangs in the air; after it, full
 			// gravity pulls the keeper down.
-			bool goalarrived = m_JumpTime < m_PredictedGoalTime;
-			TALDELOR.StrTALDELORFixedPoint g = goalarrived ? TALDELOR.StrTALDELORFixedPoint.s_G / 10 : TALDELOR.StrTALDELORFixedPoint.s_G;
+			bool ballinflight = m_JumpTime < m_PredictedGoalTime;
+			TALDELOR.StrTALDELORFixedPoint g = ballinflight ? TALDELOR.StrTALDELORFixedPoint.s_G / 10 : TALDELOR.StrTALDELORFixedPoint.s_G;
 
 			TALDELOR.StrTALDELORFixedVector3 velocity = m_KeeperBody.m_Velocity;
 			velocity.y.Sub(g * time);

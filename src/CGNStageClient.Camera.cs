@@ -17,7 +17,7 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 		m_Owner.m_MainCamera.nearClipPlane = 2f;
 		m_Owner.m_MainCamera.fieldOfView = 35.0f;
 		Vector3 cameraposition = m_Owner.m_MainCamera.transform.localPosition;
-		Quaternion cameracode = m_Owner.m_MainCamera.transform.localRotation;
+		Quaternion camerarotation = m_Owner.m_MainCamera.transform.localRotation;
 		
 		Vector3 keeperposition = m_MyKeeper.m_BodyGameObject.transform.localPosition;
 		bool transparent = false;
@@ -42,7 +42,7 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 				// 始まったばかりは背後からキーパーを見る
 				m_Owner.m_MainCamera.fieldOfView = zoomedfov;
 				cameraposition = btkcameraposition;
-				cameracode = Quaternion.Euler(0.0f, 0.0f, 0.0f);
+				camerarotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
 				updaterotation = false;
 				break;
 			case CGNTeam.EStatus.STATUS_KICKSCENE:
@@ -67,7 +67,7 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 			case CGNTeam.EStatus.STATUS_KICKSTANDBY:
 				m_Owner.m_MainCamera.fieldOfView = zoomedfov;
 				cameraposition = btkcameraposition;
-				cameracode = Quaternion.Euler(0.0f, 0.0f, 0.0f);
+				camerarotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
 				updaterotation = false;
 				break;
 			case CGNTeam.EStatus.STATUS_COMPUTE:
@@ -75,7 +75,7 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 			case CGNTeam.EStatus.STATUS_DEFENCEWAITING:
 			case CGNTeam.EStatus.STATUS_RESULSENT:
 				cameraposition = normalcameraposition;
-				cameracode = Quaternion.Euler(0.0f, 0.0f, 0.0f);
+				camerarotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
 				updaterotation = false;
 				if (m_Replaying) {
 					if (!m_LastReplaying) {
@@ -84,7 +84,7 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 						// 6: the camera sits 6 units behind the ball on z.
 						cameraposition.z = (float)m_Computing.m_Ball.m_Position.z - (m_LastReplaying ? 4 : 6);
 					} else {
-						SetupLastReplayCamera(ref cameraposition, ref cameracode, ref normalfov, ref updaterotation);
+						SetupLastReplayCamera(ref cameraposition, ref camerarotation, ref normalfov, ref updaterotation);
 					}
 				}
 				else {
@@ -100,11 +100,11 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 				m_Owner.m_MainCamera.fieldOfView = normalfov;
 				break;
 			case CGNTeam.EStatus.STATUS_RESULT:
-				SetupResultCamera(ref cameraposition, ref cameracode, ref updaterotation, true);
+				SetupResultCamera(ref cameraposition, ref camerarotation, ref updaterotation, true);
 				break;
 			case CGNTeam.EStatus.STATUS_INTRODEFENCE:
 				cameraposition.z = 4;
-				cameracode = Quaternion.Euler(0.0f, 180.0f, 0.0f);
+				camerarotation = Quaternion.Euler(0.0f, 180.0f, 0.0f);
 				updaterotation = false;
 				break;
 			default:
@@ -114,13 +114,13 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 			
 			// The total-result framing overrides whatever the team-status switch chose.
 			if (m_Status == EStatus.STATUS_TOTALRESULT) {
-				SetupResultCamera(ref cameraposition, ref cameracode, ref updaterotation, true);
+				SetupResultCamera(ref cameraposition, ref camerarotation, ref updaterotation, true);
 			}
 
 			// Rotation and x are reset only for phases that left updaterotation true; phases that
 			// set their own view clear it first.
 			if (updaterotation) {
-				cameracode = Quaternion.identity;
+				camerarotation = Quaternion.identity;
 				cameraposition.x = 0;
 			}
 			if (m_MyKeeper.m_Owner.m_Status == CGNTeam.EStatus.STATUS_SETUPKICK) {
@@ -150,7 +150,7 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 						// SetupLastReplayCamera writes the fov through a ref, so it is read from
 						// the camera and written back.
 						float fov = m_Owner.m_MainCamera.fov;
-						SetupLastReplayCamera(ref cameraposition, ref cameracode, ref fov, ref updaterotation);
+						SetupLastReplayCamera(ref cameraposition, ref camerarotation, ref fov, ref updaterotation);
 						m_Owner.m_MainCamera.fov = fov;
 					}
 				}
@@ -161,23 +161,23 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 						// ディフェンス置いている時はそれを見易く場所
 						m_Owner.m_MainCamera.fieldOfView = 9f;
 						cameraposition.Set(0, 12, 34);
-						cameracode = Quaternion.Euler(17, 180, 0);
+						camerarotation = Quaternion.Euler(17, 180, 0);
 						updaterotation = false;
 					}
 					else {
 						cameraposition.Set(0, 1.5f, s_CameraBackMaxZoomZ);
-						cameracode = Quaternion.Euler(2, 180, 0);
+						camerarotation = Quaternion.Euler(2, 180, 0);
 						updaterotation = false;
 					}
 				}
 				transparent = false;
 				break;
 			case CGNTeam.EStatus.STATUS_RESULT:
-				SetupResultCamera(ref cameraposition, ref cameracode, ref updaterotation, false);
+				SetupResultCamera(ref cameraposition, ref camerarotation, ref updaterotation, false);
 				break;
 			case CGNTeam.EStatus.STATUS_INTROKICK:
 				cameraposition.z = s_CameraInitialZ;
-				cameracode = Quaternion.identity;
+				camerarotation = Quaternion.identity;
 				cameraposition.x = 0;
 				updaterotation = false;
 				break;
@@ -186,11 +186,11 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 				break;
 			}
 			if (m_Status == EStatus.STATUS_TOTALRESULT) {
-				SetupResultCamera(ref cameraposition, ref cameracode, ref updaterotation, false);
+				SetupResultCamera(ref cameraposition, ref camerarotation, ref updaterotation, false);
 			}
 
 			if (updaterotation) {
-				cameracode = Quaternion.Euler(0, 180, 0);
+				camerarotation = Quaternion.Euler(0, 180, 0);
 			}
 		}
 		
@@ -204,14 +204,14 @@ public partial class CGNStageClient : CGNStageBase,IDisposable {
 			cameraposition.x += (float)Math.Sin(CGNGame.s_Singleton.m_Value.m_GameTime * 2.0f * Math.PI * 10.0) * m_VibrationForce;
 		}
 		m_Owner.m_MainCamera.transform.localPosition = cameraposition;
-		SetCameraRotation(cameracode);
+		SetCameraRotation(camerarotation);
 		SetupLight();
 	}
 	
 	// 결과 카메라: the goal mouth around the ball, from the kick side (fromkickside) or from behind the goal.
-	void SetupResultCamera(ref Vector3 cameraposition, ref Quaternion cameracode, ref bool updaterotation, bool fromkickside) {
+	void SetupResultCamera(ref Vector3 cameraposition, ref Quaternion camerarotation, ref bool updaterotation, bool fromkickside) {
 		cameraposition.Set((float)m_Computing.m_Ball.m_Position.x / 2, 1.5f, fromkickside ? -8.0f : 8.0f);
-		cameracode = Quaternion.Euler(5.0f, fromkickside ? 0.0f : 180.0f, 0.0f);
+		camerarotation = Quaternion.Euler(5.0f, fromkickside ? 0.0f : 180.0f, 0.0f);
 		updaterotation = false;
 	}
 

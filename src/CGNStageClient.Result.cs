@@ -297,12 +297,12 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 				var achievement = achieveman.GetAchievement( "randperfgame" );
 				// Taken before CheckAchievement so a first-time completion can be detected by
 				// comparing before and after.
-				bool winter0reached = ( achievement.m_CurrentData.m_TargetReachedCount == 0 );
+				bool notreachedbefore = ( achievement.m_CurrentData.m_TargetReachedCount == 0 );
 
 				achieveman.CheckAchievement( (int) CGNAchievementBase.ECode.CODE_WIN,
 					this, (int) standing.m_NumMultiplayGames, (int) standing.m_NumSerialWins );
 
-				if ( winter0reached && achievement.m_CurrentData.m_TargetReachedCount != 0
+				if ( notreachedbefore && achievement.m_CurrentData.m_TargetReachedCount != 0
 					&& CGNCharUI.s_Singleton.m_Value != null )
 				{
 					CGNCharUI.s_Singleton.m_Value.m_ShowPaymentDiscountUI = true;

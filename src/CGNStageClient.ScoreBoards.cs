@@ -560,25 +560,25 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		{
 			var ret = true;
 
-			var prethumnail = !_Update(m_TitleMover,m_Title.m_GameObject,time,m_TitleDelay);
-			ret = prethumnail;
-			var preskill = false;
+			var titleend = !_Update(m_TitleMover,m_Title.m_GameObject,time,m_TitleDelay);
+			ret = titleend;
+			var numberend = false;
 			if (m_NumberLabel != null)
 			{
-				preskill = !_Update(m_NumberMover, m_NumberLabel.m_GameObject, time, m_NumberDelay);
-				ret &= preskill;
+				numberend = !_Update(m_NumberMover, m_NumberLabel.m_GameObject, time, m_NumberDelay);
+				ret &= numberend;
 			}
-			var prestageout = !_Update(m_ScoreMover, m_ScoreLabel.m_GameObject, time, m_ScoreDelay);
-			ret &= prestageout;
+			var scoreend = !_Update(m_ScoreMover, m_ScoreLabel.m_GameObject, time, m_ScoreDelay);
+			ret &= scoreend;
 
-			if (!m_TitleEnd && prethumnail)
+			if (!m_TitleEnd && titleend)
 			{
 				CLHSSoundObject so = null;
 				CLHSSoundObject.PlaySound(ref so, CGNStageClient.s_Singleton.m_Value.m_Owner.m_SoundManager, "sound/game/pop", CGNSaveData.s_EffectVolume * 0.8f, false, false, 0, 0);
 			}
-			m_TitleEnd = prethumnail;
-			m_NumberEnd = preskill;
-			m_ScoreEnd = prestageout;
+			m_TitleEnd = titleend;
+			m_NumberEnd = numberend;
+			m_ScoreEnd = scoreend;
 
 			return !ret;
 		}

@@ -342,21 +342,21 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		//승리자 승리 연출 이펙트
 		if (_stage == 3)
 		{
-			Transform _winefff = CLHSUtilFuncs.FindTransformRecursively(m_MyKeeper.m_BodyGameObject.transform, c_WinEffectName);
+			Transform existingeffect = CLHSUtilFuncs.FindTransformRecursively(m_MyKeeper.m_BodyGameObject.transform, c_WinEffectName);
 			// The win effect is looked up by name first, so it is attached to the keeper only
 			// once.
-			if (_winefff == null)
+			if (existingeffect == null)
 			{
-				GameObject _winefy = (GameObject) UnityEngine.Object.Instantiate(
+				GameObject wineffect = (GameObject) UnityEngine.Object.Instantiate(
 					CLHSUtilFuncs.LoadResource<GameObject>("EFFECT/"+"Effect_win"));
-				_winefy.name = c_WinEffectName;
-				CLHSUtilFuncs.AttachToParentWithoutTransformChange(m_MyKeeper.m_BodyGameObject, _winefy);
+				wineffect.name = c_WinEffectName;
+				CLHSUtilFuncs.AttachToParentWithoutTransformChange(m_MyKeeper.m_BodyGameObject, wineffect);
 
 				Vector3 _pos = (m_MedalStage1.m_Resource.m_GameObject.transform.localPosition + 
 				                m_MedalStage2.m_Resource.m_GameObject.transform.localPosition) / 2.0f;
 				// The effect sits between the two medals, at ground height.
 				_pos.y = 0;
-				_winefy.transform.position = _pos;
+				wineffect.transform.position = _pos;
 			}
 		}
 	}
@@ -622,7 +622,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 						if(_size < _min_size) _size = _min_size;
 						// The outline distance follows the size at one twentieth, so it goes from
 						// 6 to 2.
-						float _eefd = _size/20.0f;
+						float effectdistance = _size/20.0f;
 						
 						// The streak sound plays on only one frame: the first one where the size
 						// reaches the minimum while the label is still larger than it.
@@ -644,7 +644,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 						}
 
 						((UILabel)m_WinLoseLabel.m_Component).fontSize = _size;   // 120 -> 40    
-						((UILabel)m_WinLoseLabel.m_Component).effectDistance = Vector2.one*_eefd; // 6 -> 2
+						((UILabel)m_WinLoseLabel.m_Component).effectDistance = Vector2.one*effectdistance; // 6 -> 2
 					}
 				}
 				

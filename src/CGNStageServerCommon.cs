@@ -139,9 +139,9 @@ static public class CGNStageServerCommon
 
         int kickspeedlevel = 0, kickradiuslevel = 0, keeperspeedlevel = 0;
 
-        CGNSaveData.EGameCounterCode bosslevel, leaguelevel;
-        int defaultmanagerlevel;
-        CGNSaveData.AnalizeGameCounter(out bosslevel, out leaguelevel, out defaultmanagerlevel, usergamecounter);
+        CGNSaveData.EGameCounterCode curcode, nextcode;
+        int counter;
+        CGNSaveData.AnalizeGameCounter(out curcode, out nextcode, out counter, usergamecounter);
         // Every game type except GAME_RANDOM takes the league path. Its stats come from that
         // league's level range, not from the player's level.
         if (gametype != CGNStageBase.EGameType.GAME_RANDOM) {
@@ -157,10 +157,10 @@ static public class CGNStageServerCommon
 			ret.m_SaveData.m_PortraitCode = s_Random.Next(1, 31);;
 			ret.m_SaveData.m_Sex = CGNSaveData.ESex.SEX_MALE;
 			ret.m_SaveData.m_BackNumber = (short)s_Random.Next(0, 100);
-            CGNGameSetting.CGNLeagueSetting leaguesettingonundefined = CGNGameSetting.GetLeagueSetting(gametype);
+            CGNGameSetting.CGNLeagueSetting leaguesetting = CGNGameSetting.GetLeagueSetting(gametype);
 
             int level, power, agility;
-            CGNSaveData.MakeRandomStat(out level, out power, out agility, s_Random, leaguesettingonundefined.m_MinLevel, leaguesettingonundefined.m_MaxLevel);
+            CGNSaveData.MakeRandomStat(out level, out power, out agility, s_Random, leaguesetting.m_MinLevel, leaguesetting.m_MaxLevel);
 			ret.m_SaveData.m_Level = level;
 			ret.m_SaveData.m_PowerLevel = power;
 			ret.m_SaveData.m_AgilityLevel = agility;
@@ -240,7 +240,7 @@ static public class CGNStageServerCommon
 
 		// Random games are graded by the league level taken from the game counter. NONE gives an
 		// ordinary rival; BOSS1 to BOSS3 give the boss rivals.
-		switch (leaguelevel)
+		switch (nextcode)
         {
             case CGNSaveData.EGameCounterCode.NONE:
 		        {
@@ -274,11 +274,11 @@ static public class CGNStageServerCommon
 				        equip_params = 3;
 
 			        int ai_level = 0;
-			        if (defaultmanagerlevel < 6)
+			        if (counter < 6)
 				        ai_level = 0;
-			        else if (defaultmanagerlevel < 9)
+			        else if (counter < 9)
 				        ai_level = 1;
-			        else if (defaultmanagerlevel < 11)
+			        else if (counter < 11)
 				        ai_level = 2;
 			        else
 				        ai_level = 3;
@@ -298,9 +298,9 @@ static public class CGNStageServerCommon
 				        ret.m_SaveData.m_aPartItemVariations[i] = variation;
 			        }
 
-			        if (defaultmanagerlevel >= 12)
+			        if (counter >= 12)
 				        ret.m_AILevel = 3;
-			        else if (defaultmanagerlevel >= 7)
+			        else if (counter >= 7)
 				        ret.m_AILevel = 2;
 			        else
 				        ret.m_AILevel = 1;
@@ -341,19 +341,19 @@ static public class CGNStageServerCommon
 			        // Base skill levels step up with manager level: 0–2, 2–4, 4–6 or 6–8. The
 			        // mob's level then shifts them by -2, -1, 0 or +1, and the clamp keeps the
 			        // result in 0..12.
-			        if (defaultmanagerlevel >= 13)
+			        if (counter >= 13)
 			        {
 				        kickspeedlevel = s_Random.Next(3) + 6;
 				        kickradiuslevel = s_Random.Next(3) + 6;
 				        keeperspeedlevel = s_Random.Next(3) + 6;
 			        }
-			        else if (defaultmanagerlevel >= 9)
+			        else if (counter >= 9)
 			        {
 				        kickspeedlevel = s_Random.Next(3) + 4;
 				        kickradiuslevel = s_Random.Next(3) + 4;
 				        keeperspeedlevel = s_Random.Next(3) + 4;
 			        }
-			        else if (defaultmanagerlevel >= 5)
+			        else if (counter >= 5)
 			        {
 				        kickspeedlevel = s_Random.Next(3) + 2;
 				        kickradiuslevel = s_Random.Next(3) + 2;

@@ -142,8 +142,8 @@ public class CGNStageVirtualServer
 	public void KickSetEnded(CGNTeam team, float x, float y, float power)
 	{
 		CGNStageClient stage = CGNStageClient.s_Singleton.m_Value;
-		// The kick power drives the spread range, the ball speed and the spin. Spin uses the
-		// original stat data, while range and speed use the current data. The aimed point is moved
+		// The kick power drives the spread range, the ball speed and the unbuffed speed. The unbuffed
+		// speed uses the original stat data, while range and speed use the current data. The aimed point is moved
 		// at random within that range before the launch velocity is computed.
 		CGNStageBase.CRoundResult result = stage.m_aResults[stage.m_CurrentInfo.m_CurrentRound - 1][stage.m_CurrentInfo.m_InRoundIndex];
 
@@ -152,14 +152,14 @@ public class CGNStageVirtualServer
 		result.m_KickPower = power;
 		float range = CGNStageBase.GetKickRangeWithPower((float)team.m_Stat.m_Data.m_KickRadius, result.m_KickPower);
 		float speed = CGNStageBase.GetKickSpeedWithPower((float)team.m_Stat.m_Data.m_KickSpeed, result.m_KickPower);
-		StrTALDELORFixedPoint ballspinspeed = StrTALDELORFixedPoint.s_Zero;
-		ballspinspeed.SetData(CGNStageBase.GetKickSpeedWithPower((float)team.m_Stat.m_OriginalData.m_KickSpeed, result.m_KickPower));
+		StrTALDELORFixedPoint nonbuffkickspeed = StrTALDELORFixedPoint.s_Zero;
+		nonbuffkickspeed.SetData(CGNStageBase.GetKickSpeedWithPower((float)team.m_Stat.m_OriginalData.m_KickSpeed, result.m_KickPower));
 		Vector2 kicktarget = CGNStageBase.GetRandomPosition(result.m_KickTarget, range);
-		StrTALDELORFixedVector3 kickupvector = stage.ComputeInitialBallVelocity(kicktarget, speed);
-		StrTALDELORFixedPoint kickstateorigin = StrTALDELORFixedPoint.s_Zero;
-		kickstateorigin.SetData(result.m_KickPower);
+		StrTALDELORFixedVector3 ballvelocity = stage.ComputeInitialBallVelocity(kicktarget, speed);
+		StrTALDELORFixedPoint kickpower = StrTALDELORFixedPoint.s_Zero;
+		kickpower.SetData(result.m_KickPower);
 
-		stage.StartRound(kickupvector, ballspinspeed, kickstateorigin);
+		stage.StartRound(ballvelocity, nonbuffkickspeed, kickpower);
 	}
 	public void DefenceSetEnded(CGNTeam team, StrTALDELORFixedPoint defencetime, float x, float y)
 	{
@@ -239,9 +239,9 @@ public class CGNStageVirtualServer
 
 		stage.ComputePoint(stage.m_FirstKickTeam.m_Stat, stage.m_LastKickTeam.m_Stat);
 
-		int bonustimesworld = 0;
-		int bonustimeshold = 0;
-		int cleardefenceset = 0;
+		int numlottery = 0;
+		int lotterygold = 0;
+		int rematchgold = 0;
 		CGNStageBase.StrScore myscore, enemyscore;
 		if(stage.m_FirstKickTeam == m_MyTeam)
 		{
@@ -301,8 +301,8 @@ public class CGNStageVirtualServer
 				standing.m_NumWin++;
 				enemystanding.m_NumLose++;
 
-				bonustimesworld = 1;
-				bonustimeshold = 10;
+				numlottery = 1;
+				lotterygold = 10;
 
 				myscore.m_TotalEmblem = stage.m_GameSetting.m_EmblemBonus;
 			}
@@ -423,7 +423,7 @@ public class CGNStageVirtualServer
 				savedata.m_RankBoostCounter--;
 			}
 
-			cleardefenceset = stage.m_GameSetting.m_GameGold + CGNGameSetting.s_DefaultGameGoldAddByRematch;
+			rematchgold = stage.m_GameSetting.m_GameGold + CGNGameSetting.s_DefaultGameGoldAddByRematch;
 		}
 
 		stage.SetTotalResult(stage.m_FirstKickTeam.m_NetworkID, stage.m_LastKickTeam.m_NetworkID, 
@@ -431,8 +431,8 @@ public class CGNStageVirtualServer
 			myscore.m_BaseEXP, myscore.m_TouchGoalGold, myscore.m_CatchGold, myscore.m_BonusEXP,
 			myscore.m_BonusGold, myscore.m_TotalEXP, myscore.m_TotalEmblem, myscore.m_TotalGold, myscore.m_RankingPoint, 
 			(int)standing.m_NumSerialWins, (int)standing.m_NumMultiplayGames, (int)standing.m_NumSerialLoses, 
-			bonustimesworld, bonustimeshold, (int)savedata.m_GameCounter,
-			myscore.m_GameGold, 0, cleardefenceset, 0);
+			numlottery, lotterygold, (int)savedata.m_GameCounter,
+			myscore.m_GameGold, 0, rematchgold, 0);
 	}
 
 	public void SendRematch(CGNTeam team, int code)

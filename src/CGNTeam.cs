@@ -645,9 +645,9 @@ public class CGNTeam : CLHSNetworkPlayerBase
             // countdown falls to the random accept time.
             if (stageclient.m_NextMatchFullPower || m_RematchTimer <= m_RematchAcceptTime)
             {
-              // -1 is passed as the consumption for AI rematches, while the local player passes 1.
-              int gameserverconsumption = -1;
-              stageclient.SendRematch(this, gameserverconsumption);
+              // -1 is passed as the rematch code for AI rematches, while the local player passes 1.
+              int rematchcode = -1;
+              stageclient.SendRematch(this, rematchcode);
             }
           }
         }

@@ -140,8 +140,8 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 				ConnectCancelFunc, null);
 		}
 
-		// The game mode string is always "3,".
-		string gamemode = string.Format("{0},", 3);
+		// The version string is always "3,".
+		string version = string.Format("{0},", 3);
 		string myuserid = CLHSNetworkPlayerManagerBase.s_MyUserIndex.ToString();
 
 		// 選擇使用的port號碼
@@ -187,11 +187,11 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 		{
 			// Both branches make the same call. The last argument is true for every store mode,
 			// meaning any mode other than match and character view.
-			ConnectServer(ip, port, myuserid, gamemode, mode != EMode.MODE_CHARVIEW && mode != EMode.MODE_GAME);
+			ConnectServer(ip, port, myuserid, version, mode != EMode.MODE_CHARVIEW && mode != EMode.MODE_GAME);
 		}
 		else
 		{
-			ConnectServer(ip, port, myuserid, gamemode, mode != EMode.MODE_CHARVIEW && mode != EMode.MODE_GAME);
+			ConnectServer(ip, port, myuserid, version, mode != EMode.MODE_CHARVIEW && mode != EMode.MODE_GAME);
 		}
 	}
 
@@ -804,29 +804,29 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 		case (byte)CGNPacket.EPakcetType.PACKET_KICKSETUP:
 			gameround = (int)operationResponse.Parameters[(byte)13];
 			roundindex = (int)operationResponse.Parameters[(byte)14];
-			StrTALDELORFixedVector3 ballpos = StrTALDELORFixedVector3.zero;
-			ballpos.x.SetRawData((int)operationResponse.Parameters[(byte)15]);
-			ballpos.y.SetRawData((int)operationResponse.Parameters[(byte)16]);
-			ballpos.z.SetRawData((int)operationResponse.Parameters[(byte)17]);
-			StrTALDELORFixedPoint ballxvel = StrTALDELORFixedPoint.s_Zero;
-			ballxvel.SetRawData((int)operationResponse.Parameters[(byte)18]);
-			StrTALDELORFixedPoint ballyvel = StrTALDELORFixedPoint.s_Zero;
-			ballyvel.SetRawData((int)operationResponse.Parameters[(byte)19]);
-			basestage.StartRound(ballpos, ballxvel, ballyvel);
+			StrTALDELORFixedVector3 kickvelocity = StrTALDELORFixedVector3.zero;
+			kickvelocity.x.SetRawData((int)operationResponse.Parameters[(byte)15]);
+			kickvelocity.y.SetRawData((int)operationResponse.Parameters[(byte)16]);
+			kickvelocity.z.SetRawData((int)operationResponse.Parameters[(byte)17]);
+			StrTALDELORFixedPoint nonbuffkickspeed = StrTALDELORFixedPoint.s_Zero;
+			nonbuffkickspeed.SetRawData((int)operationResponse.Parameters[(byte)18]);
+			StrTALDELORFixedPoint kickpower = StrTALDELORFixedPoint.s_Zero;
+			kickpower.SetRawData((int)operationResponse.Parameters[(byte)19]);
+			basestage.StartRound(kickvelocity, nonbuffkickspeed, kickpower);
 			break;
 		case (byte)CGNPacket.EPakcetType.PACKET_KICKRELEASED:
 			gameround = (int)operationResponse.Parameters[(byte)13];
 			roundindex = (int)operationResponse.Parameters[(byte)14];
-			StrTALDELORFixedPoint ydeg = StrTALDELORFixedPoint.s_Zero;
-			ydeg.SetRawData((int)operationResponse.Parameters[(byte)15]);
-			StrTALDELORFixedVector2 strike = StrTALDELORFixedVector2.zero;
-			strike.x.SetRawData((int)operationResponse.Parameters[(byte)16]);
-			strike.y.SetRawData((int)operationResponse.Parameters[(byte)17]);
-			StrTALDELORFixedVector3 ballform = StrTALDELORFixedVector3.zero;
-			ballform.x.SetRawData((int)operationResponse.Parameters[(byte)18]);
-			ballform.y.SetRawData((int)operationResponse.Parameters[(byte)19]);
-			ballform.z.SetRawData((int)operationResponse.Parameters[(byte)20]);
-			basestage.DefenceReceived(ydeg, strike, ballform, true);
+			StrTALDELORFixedPoint defencetime = StrTALDELORFixedPoint.s_Zero;
+			defencetime.SetRawData((int)operationResponse.Parameters[(byte)15]);
+			StrTALDELORFixedVector2 defencetarget = StrTALDELORFixedVector2.zero;
+			defencetarget.x.SetRawData((int)operationResponse.Parameters[(byte)16]);
+			defencetarget.y.SetRawData((int)operationResponse.Parameters[(byte)17]);
+			StrTALDELORFixedVector3 predictedballvel = StrTALDELORFixedVector3.zero;
+			predictedballvel.x.SetRawData((int)operationResponse.Parameters[(byte)18]);
+			predictedballvel.y.SetRawData((int)operationResponse.Parameters[(byte)19]);
+			predictedballvel.z.SetRawData((int)operationResponse.Parameters[(byte)20]);
+			basestage.DefenceReceived(defencetime, defencetarget, predictedballvel, true);
 			break;
 		case (byte)CGNPacket.EPakcetType.PACKET_STAGE_TOTALRESULT:
 		{
@@ -840,29 +840,29 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 				basestage.TotalResultIsDropped();
 				break;
 			}
-			long winteam = (long)operationResponse.Parameters[(byte)13];
-			long magoteam = (long)operationResponse.Parameters[(byte)14];
-			int gettrophy = (int)operationResponse.Parameters[(byte)15];
-			int gold = (int)operationResponse.Parameters[(byte)16];
-			int exp = (int)operationResponse.Parameters[(byte)17];
-			int eddgold = (int)operationResponse.Parameters[(byte)18];
-			int eddexp = (int)operationResponse.Parameters[(byte)19];
-			int extravalue = (int)operationResponse.Parameters[(byte)20];
-			int wingold = (int)operationResponse.Parameters[(byte)21];
-			int winexp = (int)operationResponse.Parameters[(byte)22];
-			int unneddgold = (int)operationResponse.Parameters[(byte)23];
-			int unneddexp = (int)operationResponse.Parameters[(byte)24];
-			int emblemgold = (int)operationResponse.Parameters[(byte)25];
-			int emblemexp = (int)operationResponse.Parameters[(byte)26];
-			int manofthematch = (int)operationResponse.Parameters[(byte)27];
-			int mobemblemgold = (int)operationResponse.Parameters[(byte)28];
-			int mobemblemexp = (int)operationResponse.Parameters[(byte)29];
-			int drawgold = (int)operationResponse.Parameters[(byte)30];
-			int drawexp = (int)operationResponse.Parameters[(byte)31];
+			long firstuser = (long)operationResponse.Parameters[(byte)13];
+			long lastuser = (long)operationResponse.Parameters[(byte)14];
+			int firstscore = (int)operationResponse.Parameters[(byte)15];
+			int lastscore = (int)operationResponse.Parameters[(byte)16];
+			int basicexp = (int)operationResponse.Parameters[(byte)17];
+			int touchgoalgold = (int)operationResponse.Parameters[(byte)18];
+			int catchgold = (int)operationResponse.Parameters[(byte)19];
+			int rankpoint = (int)operationResponse.Parameters[(byte)20];
+			int bonusexp = (int)operationResponse.Parameters[(byte)21];
+			int bonusgold = (int)operationResponse.Parameters[(byte)22];
+			int totalexp = (int)operationResponse.Parameters[(byte)23];
+			int totalemblem = (int)operationResponse.Parameters[(byte)24];
+			int totalgold = (int)operationResponse.Parameters[(byte)25];
+			int numlottery = (int)operationResponse.Parameters[(byte)26];
+			int lotterygold = (int)operationResponse.Parameters[(byte)27];
+			int gamecount = (int)operationResponse.Parameters[(byte)28];
+			int gamegold = (int)operationResponse.Parameters[(byte)29];
+			int rematchemblem = (int)operationResponse.Parameters[(byte)30];
+			int rematchgold = (int)operationResponse.Parameters[(byte)31];
 			int expboostcnt = (int)operationResponse.Parameters[(byte)32];
 			int rankboostcnt = (int)operationResponse.Parameters[(byte)33];
 			int fatiguechange = (int)operationResponse.Parameters[(byte)34];
-			int winrankfactor = (int)operationResponse.Parameters[(byte)35];
+			int eventpoint = (int)operationResponse.Parameters[(byte)35];
 			DateTime lastgametime = DateTime.FromBinary((long)operationResponse.Parameters[(byte)103]);
 			CGNSaveData das = CGNGame.s_Singleton.m_Value.m_SaveData;
 			CGNSaveData.CStanding standing = das.GetStanding(basestage.m_GameType);
@@ -884,10 +884,10 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			das.m_LastGameTime = lastgametime;
 
 
-			basestage.SetTotalResult(winteam, magoteam, gettrophy, gold, exp, eddgold, eddexp,
-			                         wingold, winexp, unneddgold, unneddexp, emblemgold, extravalue, (int)standing.m_NumSerialWins,
-			                         (int)standing.m_NumMultiplayGames, (int)standing.m_NumSerialLoses, emblemexp, manofthematch, 
-			                         mobemblemgold, mobemblemexp, drawgold, drawexp, winrankfactor);
+			basestage.SetTotalResult(firstuser, lastuser, firstscore, lastscore, basicexp, touchgoalgold, catchgold,
+			                         bonusexp, bonusgold, totalexp, totalemblem, totalgold, rankpoint, (int)standing.m_NumSerialWins,
+			                         (int)standing.m_NumMultiplayGames, (int)standing.m_NumSerialLoses, numlottery, lotterygold, 
+			                         gamecount, gamegold, rematchemblem, rematchgold, eventpoint);
 			break;
 		}
 		case (byte)CGNPacket.EPakcetType.PACKET_ONETIMEITEM_USED:
@@ -907,8 +907,8 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 		{
 			gameround = (int)operationResponse.Parameters[(byte)13];
 			roundindex = (int)operationResponse.Parameters[(byte)14];
-			int[] usedspostuffid = (int[])operationResponse.Parameters[(byte)88];
-			basestage.SetStageInfoData(gameround, roundindex, usedspostuffid);
+			int[] stageinfodata = (int[])operationResponse.Parameters[(byte)88];
+			basestage.SetStageInfoData(gameround, roundindex, stageinfodata);
 
 			// Either keeper may be null, so each is checked before buffs and items are reapplied.
 			if (basestage.m_FirstKeeper != null)
@@ -935,32 +935,32 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 		case (byte)CGNPacket.EPakcetType.PACKET_COMPUTE_DEFENCESTAGE:
 			gameround = (int)operationResponse.Parameters[(byte)13];
 			roundindex = (int)operationResponse.Parameters[(byte)14];
-			StrTALDELORFixedVector3 balldefpos = StrTALDELORFixedVector3.zero;
-			balldefpos.x.SetRawData((int)operationResponse.Parameters[(byte)15]);
-			balldefpos.y.SetRawData((int)operationResponse.Parameters[(byte)16]);
-			balldefpos.z.SetRawData((int)operationResponse.Parameters[(byte)17]);
-			StrTALDELORFixedPoint balldefxvel = StrTALDELORFixedPoint.s_Zero;
-			balldefxvel.SetRawData((int)operationResponse.Parameters[(byte)18]);
-			StrTALDELORFixedPoint balldefyvel = StrTALDELORFixedPoint.s_Zero;
-			balldefyvel.SetRawData((int)operationResponse.Parameters[(byte)19]);
-			StrTALDELORFixedVector2 defmove = StrTALDELORFixedVector2.zero;
-			defmove.x.SetRawData((int)operationResponse.Parameters[(byte)20]);
-			defmove.y.SetRawData((int)operationResponse.Parameters[(byte)21]);
-			StrTALDELORFixedVector3 spotstuff = StrTALDELORFixedVector3.zero;
-			spotstuff.x.SetRawData((int)operationResponse.Parameters[(byte)22]);
-			spotstuff.y.SetRawData((int)operationResponse.Parameters[(byte)23]);
-			spotstuff.z.SetRawData((int)operationResponse.Parameters[(byte)24]);
-			basestage.Recompute(gameround, roundindex, balldefpos, balldefxvel, balldefyvel, defmove, spotstuff);
+			StrTALDELORFixedVector3 computedkickvel = StrTALDELORFixedVector3.zero;
+			computedkickvel.x.SetRawData((int)operationResponse.Parameters[(byte)15]);
+			computedkickvel.y.SetRawData((int)operationResponse.Parameters[(byte)16]);
+			computedkickvel.z.SetRawData((int)operationResponse.Parameters[(byte)17]);
+			StrTALDELORFixedPoint computednonbuffspeed = StrTALDELORFixedPoint.s_Zero;
+			computednonbuffspeed.SetRawData((int)operationResponse.Parameters[(byte)18]);
+			StrTALDELORFixedPoint computeddefencetime = StrTALDELORFixedPoint.s_Zero;
+			computeddefencetime.SetRawData((int)operationResponse.Parameters[(byte)19]);
+			StrTALDELORFixedVector2 computeddefencetarget = StrTALDELORFixedVector2.zero;
+			computeddefencetarget.x.SetRawData((int)operationResponse.Parameters[(byte)20]);
+			computeddefencetarget.y.SetRawData((int)operationResponse.Parameters[(byte)21]);
+			StrTALDELORFixedVector3 computedpredictedballvel = StrTALDELORFixedVector3.zero;
+			computedpredictedballvel.x.SetRawData((int)operationResponse.Parameters[(byte)22]);
+			computedpredictedballvel.y.SetRawData((int)operationResponse.Parameters[(byte)23]);
+			computedpredictedballvel.z.SetRawData((int)operationResponse.Parameters[(byte)24]);
+			basestage.Recompute(gameround, roundindex, computedkickvel, computednonbuffspeed, computeddefencetime, computeddefencetarget, computedpredictedballvel);
 			break;
 		case (byte)CGNPacket.EPakcetType.PACKET_GAMEGOLD_EXTRACT:
 			// The user index is read again from key 1, which holds the same value read before the
 			// switch.
 			usrindex = (long)operationResponse.Parameters[(byte)1];
-			int remain = (int)operationResponse.Parameters[(byte)13];
-			int extracted = (int)operationResponse.Parameters[(byte)14];
+			int emblem = (int)operationResponse.Parameters[(byte)13];
+			int gold = (int)operationResponse.Parameters[(byte)14];
 			if (usrindex == CLHSNetworkPlayerManagerBase.s_MyUserIndex)
 			{
-				basestage.GameGoldExtracted(remain, extracted);
+				basestage.GameGoldExtracted(emblem, gold);
 			}
 			break;
 		case (byte)CGNPacket.EPakcetType.PACKET_DEFENCESETUP:
@@ -979,23 +979,23 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			usrindex = (long)operationResponse.Parameters[(byte)1];
 			// Unit data can arrive for a user with no team yet, so a team is created and added, as
 			// in the user info reply.
-			CGNTeam othats = (CGNTeam)GetPlayer(usrindex);
-			if (othats == null)
+			CGNTeam otherteam = (CGNTeam)GetPlayer(usrindex);
+			if (otherteam == null)
 			{
-				othats = new CGNTeam(usrindex, CGNStageClient.s_Singleton.m_Value);
-				m_Players.Add(othats);
+				otherteam = new CGNTeam(usrindex, CGNStageClient.s_Singleton.m_Value);
+				m_Players.Add(otherteam);
 			}
 
-			CGNSaveData othas = new CGNSaveData();
-			CGNSaveData.CStanding otherstanding = othas.GetStanding(basestage.m_GameType);
+			CGNSaveData othersavedata = new CGNSaveData();
+			CGNSaveData.CStanding otherstanding = othersavedata.GetStanding(basestage.m_GameType);
 			// Key 68 is passed to SetupMob as read, while the nickname stored in the save data is
 			// decrypted from key 69.
 			string nickname = (string)operationResponse.Parameters[(byte)68];
-			othas.m_NickName = m_AES.AESDecrypt256((string)operationResponse.Parameters[(byte)69]);
-			othas.m_NickFont = (string)operationResponse.Parameters[(byte)70];
-			othas.m_PortraitCode = (int)operationResponse.Parameters[(byte)13];
-			othas.m_Sex = (CGNSaveData.ESex)(int)operationResponse.Parameters[(byte)14];
-			othas.m_BackNumber = (int)operationResponse.Parameters[(byte)15];
+			othersavedata.m_NickName = m_AES.AESDecrypt256((string)operationResponse.Parameters[(byte)69]);
+			othersavedata.m_NickFont = (string)operationResponse.Parameters[(byte)70];
+			othersavedata.m_PortraitCode = (int)operationResponse.Parameters[(byte)13];
+			othersavedata.m_Sex = (CGNSaveData.ESex)(int)operationResponse.Parameters[(byte)14];
+			othersavedata.m_BackNumber = (int)operationResponse.Parameters[(byte)15];
 			otherstanding.m_NumWin = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)16];
 			otherstanding.m_NumLose = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)17];
 			otherstanding.m_NumDraw = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)18];
@@ -1006,30 +1006,30 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			{
 				CGNShopItem.DecodePartEquip(out otheritemindex, out otheritemvariation,
 				                            (int)operationResponse.Parameters[(byte)(20 + equipindex)]);
-				othas.m_aPartItemIndices[equipindex] = otheritemindex;
-				othas.m_aPartItemVariations[equipindex] = otheritemvariation;
+				othersavedata.m_aPartItemIndices[equipindex] = otheritemindex;
+				othersavedata.m_aPartItemVariations[equipindex] = otheritemvariation;
 			}
-			othas.m_Level = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)25];
-			othas.m_PowerLevel = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)26];
-			othas.m_AgilityLevel = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)27];
+			othersavedata.m_Level = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)25];
+			othersavedata.m_PowerLevel = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)26];
+			othersavedata.m_AgilityLevel = (StrTALDELOREncryptedInt)(int)operationResponse.Parameters[(byte)27];
 			int otherstrengkick = (int)operationResponse.Parameters[(byte)28];
 			int otherstrengradius = (int)operationResponse.Parameters[(byte)29];
 			int otherstrengscale = (int)operationResponse.Parameters[(byte)30];
 			int otherstrengkeep = (int)operationResponse.Parameters[(byte)31];
 			int otherstrengjump = (int)operationResponse.Parameters[(byte)32];
-			int otheraichar = (int)operationResponse.Parameters[(byte)33];
-			int otheraifit = (int)operationResponse.Parameters[(byte)34];
-			int otheraimark = (int)operationResponse.Parameters[(byte)35];
+			int otherailevel = (int)operationResponse.Parameters[(byte)33];
+			int otherbonuspower = (int)operationResponse.Parameters[(byte)34];
+			int otherbonusagility = (int)operationResponse.Parameters[(byte)35];
 			int[] otherskilldata = (int[])operationResponse.Parameters[(byte)88];
-			othas.m_SkillSystem.ImportGameDataFromIntArray(otherskilldata);
+			othersavedata.m_SkillSystem.ImportGameDataFromIntArray(otherskilldata);
 			//fixedpay user
 			object otheris_fixedpaysubscribed = false;
 			operationResponse.Parameters.TryGetValue((byte)53,out otheris_fixedpaysubscribed);
 			// Same rule as the user info reply: an absent key 53 sets the object to null and the
 			// flag ends up false.
-			othas.m_FixedPaySubscribed = otheris_fixedpaysubscribed is bool && (bool)otheris_fixedpaysubscribed;
-			othats.SetupMob(nickname, othas, otheraichar, otheraifit, otheraimark);
-			CGNTeamStat otherstat = othats.m_Stat;
+			othersavedata.m_FixedPaySubscribed = otheris_fixedpaysubscribed is bool && (bool)otheris_fixedpaysubscribed;
+			otherteam.SetupMob(nickname, othersavedata, otherailevel, otherbonuspower, otherbonusagility);
+			CGNTeamStat otherstat = otherteam.m_Stat;
 			otherstat.m_OriginalData.m_KickSpeed.SetRawData(otherstrengkick);
 			otherstat.m_OriginalData.m_KickRadius.SetRawData(otherstrengradius);
 			otherstat.m_OriginalData.m_KeeperScale.SetRawData(otherstrengscale);
@@ -1049,7 +1049,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 				break;
 			
 			string ridiculemsg = (string)operationResponse.Parameters[(byte)68];
-			string btnstate = (string)operationResponse.Parameters[(byte)69];
+			string nickfont = (string)operationResponse.Parameters[(byte)69];
 			string defaultridicule = CLHSOutStringManager.s_Singleton.GetOutString("defaultridicule");
 			// An empty message, or one that decrypts to empty, is replaced by the localized
 			// default taunt.
@@ -1057,7 +1057,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			if (string.IsNullOrEmpty(ridiculemsg))
 				ridiculemsg = defaultridicule;
 			
-			basestage.SetRidicule(sender, ridiculemsg, btnstate);
+			basestage.SetRidicule(sender, ridiculemsg, nickfont);
 			break;
 		case (byte)CGNPacket.EPakcetType.PACKET_REQUEST_REMATCH:
 			usrindex = (long)operationResponse.Parameters[(byte)1];

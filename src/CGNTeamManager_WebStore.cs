@@ -1108,13 +1108,13 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 
 	private void ProcessCommonRewardPacket(Dictionary<string, object> data, CGNTeamManagerBase.EMode mode)
 	{
-		int[] daprizes = (int[])data["AGP"];
+		int[] goldemblem = (int[])data["AGP"];
 		int[] itemprizes = (int[])data["AIT"];
 		int[] onetimeitemprizes = (int[])data["AOT"];
 		CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 		CGNShopItemManager iman = CGNShopItemManager.s_Singleton.m_Value;
-		savedata.m_Gold = (int)savedata.m_Gold + daprizes[0];
-		savedata.m_Emblem = (int)savedata.m_Emblem + daprizes[1];
+		savedata.m_Gold = (int)savedata.m_Gold + goldemblem[0];
+		savedata.m_Emblem = (int)savedata.m_Emblem + goldemblem[1];
 		for (int i = 0; i < itemprizes.Length; i++)
 		{
 			int itemidx = itemprizes[i];
@@ -1133,7 +1133,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 		if (CGNCharUI.s_Singleton.m_Value != null)
 		{
 			CGNCharUI.s_Singleton.m_Value.MySaveDataChanged(mode);
-			CGNCharUI.s_Singleton.m_Value.ShowReward(daprizes[0], daprizes[1], itemprizes, onetimeitemprizes);
+			CGNCharUI.s_Singleton.m_Value.ShowReward(goldemblem[0], goldemblem[1], itemprizes, onetimeitemprizes);
 		}
 	}
 

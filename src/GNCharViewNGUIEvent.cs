@@ -928,8 +928,7 @@ public class GNCharViewNGUIEvent : MonoBehaviour
 	{
 		if( CGNCharUI.s_Singleton.m_Value != null )
 		{
-			// Goes to MainPreviousClicked, while the Next button goes to MailNextClicked.
-			CGNCharUI.s_Singleton.m_Value.MainPreviousClicked( UIButton.current.gameObject );
+			CGNCharUI.s_Singleton.m_Value.MailPreviousClicked( UIButton.current.gameObject );
 		}
 	}
 	

@@ -136,22 +136,22 @@ namespace TALDELOR
 			s_LoadedG.SetData(9.8);
 			ser.Add(ref s_LoadedG);
 			
-			int[] float_data = new int[c_ResolutionOf360];
+			int[] tabledata = new int[c_ResolutionOf360];
 
 			// The order of these calls is the file layout. Saving and loading must visit the
 			// tables in the same order and with the same lengths.
-			if( SerializeTable( ser, s_SinTables,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_CosTables,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_TanTables,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_ASinTables,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_ASinTables_1,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_ACosTables,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_ACosTables_1,        float_data ) == false) return false;
-			if( SerializeTable( ser, s_ATan2Tables,        float_data ) == false) return false;
+			if( SerializeTable( ser, s_SinTables,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_CosTables,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_TanTables,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_ASinTables,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_ASinTables_1,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_ACosTables,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_ACosTables_1,        tabledata ) == false) return false;
+			if( SerializeTable( ser, s_ATan2Tables,        tabledata ) == false) return false;
 
-			float_data = new int[c_ResolutionOfSqrt];
+			tabledata = new int[c_ResolutionOfSqrt];
 
-			if( SerializeTable( ser, s_SqrtTables,      float_data ) == false) return false;
+			if( SerializeTable( ser, s_SqrtTables,      tabledata ) == false) return false;
 
 			return true;
 		}
@@ -400,60 +400,59 @@ namespace TALDELOR
 
 		public static bool IsIntersectRectAndCircle(ref StrTALDELORFixedVector2 result, ref StrTALDELORFixedRect rect, ref StrTALDELORFixedRect circleRect, ref StrTALDELORFixedVector2 center, StrTALDELORFixedPoint rad)
 		{
-			// The bounding-rectangle test rejects far-apart shapes first. Despite their names,
-			// vyMin and vyMax hold offsets along x, and vxMin and vxMax hold offsets along y.
+			// The bounding-rectangle test rejects far-apart shapes first.
 			if(!IsIntersectRects(ref result, ref rect, ref circleRect, false)) return false;
-			StrTALDELORFixedPoint vyMin = center.x - rect.x;
-			StrTALDELORFixedPoint vxMin = center.y - rect.y;
-			StrTALDELORFixedPoint vyMax = center.x - rect.xMax;
-			StrTALDELORFixedPoint vxMax = center.y - rect.yMax;
+			StrTALDELORFixedPoint vxMin = center.x - rect.x;
+			StrTALDELORFixedPoint vyMin = center.y - rect.y;
+			StrTALDELORFixedPoint vxMax = center.x - rect.xMax;
+			StrTALDELORFixedPoint vyMax = center.y - rect.yMax;
 			// 사각형에 원이 한쪽에 완벽하게 잠겨있는 경우
-			if(!IsSignSame(vxMin, vxMax))
+			if(!IsSignSame(vyMin, vyMax))
 			{
-				if(!IsSignSame(vyMin, vyMax))
+				if(!IsSignSame(vxMin, vxMax))
 				{
 					// The center is inside the rectangle on both axes, so the center itself is the
 					// contact point.
 					result = center;
 					return true;
 				}
-				StrTALDELORFixedPoint absyMin = Abs(vyMin);
-				StrTALDELORFixedPoint absyMax = Abs(vyMax);
-				if(absyMin <= absyMax)
-				{
-					if(absyMin > rad) return false;
-					result.Set(center.x + (rad + absyMin) / 2, center.y);
-				}
-				else
-				{
-					if(absyMax > rad) return false;
-					result.Set(center.x - (rad + absyMax) / 2, center.y);
-				}
-				return true;
-			}
-			if(!IsSignSame(vyMin, vyMax))
-			{
 				StrTALDELORFixedPoint absxMin = Abs(vxMin);
 				StrTALDELORFixedPoint absxMax = Abs(vxMax);
 				if(absxMin <= absxMax)
 				{
 					if(absxMin > rad) return false;
-					result.Set(center.x, center.y + (rad + absxMin) / 2);
+					result.Set(center.x + (rad + absxMin) / 2, center.y);
 				}
 				else
 				{
 					if(absxMax > rad) return false;
-					result.Set(center.x, center.y - (rad + absxMax) / 2);
+					result.Set(center.x - (rad + absxMax) / 2, center.y);
+				}
+				return true;
+			}
+			if(!IsSignSame(vxMin, vxMax))
+			{
+				StrTALDELORFixedPoint absyMin = Abs(vyMin);
+				StrTALDELORFixedPoint absyMax = Abs(vyMax);
+				if(absyMin <= absyMax)
+				{
+					if(absyMin > rad) return false;
+					result.Set(center.x, center.y + (rad + absyMin) / 2);
+				}
+				else
+				{
+					if(absyMax > rad) return false;
+					result.Set(center.x, center.y - (rad + absyMax) / 2);
 				}
 				return true;
 			}
 
 			// The center lies outside both spans, so the nearest rectangle corner decides the
 			// test, measured by its distance from the center.
-			StrTALDELORFixedPoint absxMin2 = Abs(vxMin);
-			StrTALDELORFixedPoint absxMax2 = Abs(vxMax);
-			StrTALDELORFixedPoint absyMin2 = Abs(vyMin);
-			StrTALDELORFixedPoint absyMax2 = Abs(vyMax);
+			StrTALDELORFixedPoint absxMin2 = Abs(vyMin);
+			StrTALDELORFixedPoint absxMax2 = Abs(vyMax);
+			StrTALDELORFixedPoint absyMin2 = Abs(vxMin);
+			StrTALDELORFixedPoint absyMax2 = Abs(vxMax);
 
 			StrTALDELORFixedPoint minabsxyMin = Min(absxMin2, absxMax2);
 			StrTALDELORFixedPoint minabsxyMax = Min(absyMin2, absyMax2);

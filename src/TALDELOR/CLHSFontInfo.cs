@@ -44,13 +44,13 @@ namespace TALDELOR
                 info = new CLHSFontInfo(name);
                 // The skin is cloned so changes to it do not touch the loaded asset.
                 info.m_GUISkin = (GUISkin)GameObject.Instantiate(skin);
-                GameObject godestroy = (GameObject)GameObject.Instantiate(gobj);
+                GameObject fontobject = (GameObject)GameObject.Instantiate(gobj);
 
                 // The cloned font object is kept across scenes because the cached entry holds its
                 // UIFont.
-                GameObject.DontDestroyOnLoad(godestroy);
+                GameObject.DontDestroyOnLoad(fontobject);
 
-                info.m_NGUIFont = godestroy.GetComponent<UIFont>();
+                info.m_NGUIFont = fontobject.GetComponent<UIFont>();
 
                 s_FontInfos[info.GetID()] = info;
             }

@@ -347,16 +347,16 @@ public abstract class CLHSFrameworkBase : CLHSModuleBase {
                 CLHSSpriteMesh.SetCamera(m_MainCamera);
             }
             
-            bool notupdateall = false;
+            bool updateall = false;
             if (inmodal) {
-                notupdateall = UpdateInModalFramework();
+                updateall = UpdateInModalFramework();
             }
             else {
-                notupdateall = UpdateFramework();
+                updateall = UpdateFramework();
             }
 
             // The managers update only when the framework's update returned true.
-            if (notupdateall) {
+            if (updateall) {
                 m_EffectManager.UpdateAllEffects();
                 m_SpriteManager.UpdateAllSprites();
                 m_SoundManager.UpdateAllSounds();

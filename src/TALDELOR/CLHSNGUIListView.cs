@@ -418,10 +418,10 @@ namespace TALDELOR
             {
                 // Viewport y grows upward, so the lower content edge (bottomright.y) is the
                 // minimum here.
-                float top = Math.Min(0.0f, bottomright.y);
-                float bottom = Math.Max(1.0f, topleft.y);
+                float bottom = Math.Min(0.0f, bottomright.y);
+                float top = Math.Max(1.0f, topleft.y);
                 
-                float barSize = 1.0f / (bottom - top);
+                float barSize = 1.0f / (top - bottom);
                 if (barSize >= 1.0f)
                 {
                     m_VerticalScrollBar.barSize = 1.0f;
@@ -430,7 +430,7 @@ namespace TALDELOR
                 else
                 {
                     m_VerticalScrollBar.barSize = barSize;
-                    m_VerticalScrollBar.value = 1.0f + (top / (bottom - top - 1.0f));
+                    m_VerticalScrollBar.value = 1.0f + (bottom / (top - bottom - 1.0f));
                 }
 
                 m_LastVerticalScrollValue = m_VerticalScrollBar.value;
