@@ -689,9 +689,8 @@ public partial class CGNCharUI : IDisposable
 
          if (m_Max > 0)
          {
-            // Starts at zero so a row with more than half its stock left stays at full alpha. The
-            // multiply by zero leaves the value at 0.
-            float period = 0 * 0.25f;
+            // Starts at zero so a row with more than half its stock left stays at full alpha.
+            float period = 0f;
             // Integer division: with m_Max 10, the fast band is m_Remain 0..2 (10/4 = 2) and the
             // slow band is 3..5 (10/2 = 5).
             if (m_Remain <= m_Max / 4)

@@ -394,7 +394,6 @@ public partial class CGNCharUI : IDisposable
 	/// </summary>
 	public void OutClicked()
 	{
-		bool match_tier = false;
 		bool exists_better = false;
 		for(int i = 0; i < m_CurrentSaveData.m_aPartItemIndices.Length; i++)
 		{
@@ -420,8 +419,6 @@ public partial class CGNCharUI : IDisposable
 				{
 					continue;
 				}
-
-				match_tier = true;
 
 				for(int j = 0; j < m_CurrentSaveData.m_MyItems.Count; j++)
 				{

@@ -526,7 +526,6 @@ public class CGNComputing : IDisposable
 			m_RemainedComputingTime.Add(CLHSTime.s_DeltaTime);
 		}
 
-		StrTALDELORFixedPoint dComputingUnitTime = StrTALDELORFixedPoint.s_G;
 		StrTALDELORFixedPoint dComputingFrameTime = StrTALDELORFixedPoint.s_One;
 		dComputingFrameTime.Div(30);
 		// Fixed 1/30 s ticks keep fixed-point results identical on every run; leftover real time

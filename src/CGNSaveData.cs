@@ -428,8 +428,6 @@ public class CGNSaveData : IDisposable, ILHSSerializable
 		ser.Add( ref s_SocialProfileAllow );
 		ser.Add( ref s_InquiryEmail );
 		
-		CLHSAchievementManager aachman = CGNGame.s_Singleton.m_Value.m_AchievementManager;
-
 		// Each collection is stored as a count followed by its entries. On load the target
 		// collection is cleared first, so the file contents replace what is in memory instead of
 		// being merged into it.

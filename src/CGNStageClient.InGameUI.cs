@@ -337,7 +337,6 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 		m_EmoticonUnlock1Label = CLHSUIComponent<UILabel>.CreateUIComponent(m_EmoticonListPanel.m_GameObject, "Unlock01_Label");
 		m_EmoticonUnlock2Label = CLHSUIComponent<UILabel>.CreateUIComponent(m_EmoticonListPanel.m_GameObject, "Unlock02_Label");
 		
-		var tShopEmoticonManager = CGNShopItemManager.s_Singleton.m_Value;
 		int[] tUnlockCount = new int[3];
 
 		for(int i = 0; i < m_aEmoticonButtons.Length; ++i)
@@ -595,9 +594,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 	//---------------------------------------------------
 	private void ChangeSpriteTexutreWithLang(CLHSSprite sprite, string name)
 	{
-		SystemLanguage tLangId = CLHSCommonDatum.s_CurrentLanguage;
-		// Only the "_eng" texture is ever loaded; the current language that is read has no effect
-		// on the choice.
+		// Only the "_eng" texture is ever loaded, whatever the current language.
 		name = name + "_eng";
 		
 		sprite.m_SpriteMesh.SetTexture(CLHSSpriteTexture.GetOrLoadTexture(name));

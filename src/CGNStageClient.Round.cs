@@ -65,8 +65,6 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
             // the next drag event.
             m_ValidPushedPosition = false;
 
-            Vector2 vvalidpoint = Vector2.zero;
-
             // 공격권일 때 먼저 터치하면 공 밑이어아만 유효하다.
             if (m_Computing.m_CurrentKicker == m_MyKeeper)
             {
@@ -85,9 +83,6 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
             }
             else
             {
-                // vvalidpoint is set here but is not read anywhere in this method.
-                vvalidpoint = m_MyKeeper.m_BodyGameObject.transform.position;
-                vvalidpoint.y = m_MyKeeper.GetHeight() / 2f;
                 m_ValidPushedPosition = true;
             }
 

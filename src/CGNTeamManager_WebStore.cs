@@ -1112,7 +1112,6 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 		int[] itemprizes = (int[])data["AIT"];
 		int[] onetimeitemprizes = (int[])data["AOT"];
 		CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
-		CGNShopItemManager iman = CGNShopItemManager.s_Singleton.m_Value;
 		savedata.m_Gold = (int)savedata.m_Gold + goldemblem[0];
 		savedata.m_Emblem = (int)savedata.m_Emblem + goldemblem[1];
 		for (int i = 0; i < itemprizes.Length; i++)
