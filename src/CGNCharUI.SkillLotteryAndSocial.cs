@@ -18,7 +18,7 @@ public partial class CGNCharUI : IDisposable
 		else
 		{
 			this.m_SkillLotteryResultNumberLabel.m_Component.text = string.Format("{0} / {1}", index + 1, this.m_NumSkillLotteryResults);
-			TALDELOR.CLHSSoundObject value = null;
+			TALDELOR.CLHSSoundObject sound = null;
 			CGNCharUI.StrSkillLotteryResult strSkillLotteryResult = this.m_aSkillLotteryResults[index];
 			int num = 0;
 			while (num < this.m_aSkillLotterySkillEffects.Length)
@@ -42,7 +42,7 @@ public partial class CGNCharUI : IDisposable
 				this.m_SkillLotteryResultNumLabel.m_GameObject.SetActive(true);
 				this.m_SkillLotteryResultNumLabel.m_Component.text = string.Format("x {0}", strSkillLotteryResult.m_Num);
 				this.m_SkillLotteryResultDetailLabel.m_Component.text = this.m_aSkillLotteryResultDetailStrings[5];
-				TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/card_fanfare05", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+				TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/card_fanfare05", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 			}
 			else
 			{
@@ -68,7 +68,7 @@ public partial class CGNCharUI : IDisposable
 					this.m_SkillLotteryResultNumGoldLabel.m_Component.text = string.Format("x {0}", strSkillLotteryResult.m_Gold / CGNCharUI.c_SkillLotteryRank5Gold);
 					this.m_aSkillLotterySkillEffects[4].SetActive(true);
 					this.m_SkillLotteryResultDetailLabel.m_Component.text = this.m_aSkillLotteryResultDetailStrings[4];
-					TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/card_fanfare05", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+					TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/card_fanfare05", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 				}
 				else if (strSkillLotteryResult.m_PotionItemCode > 0)
 				{
@@ -79,7 +79,7 @@ public partial class CGNCharUI : IDisposable
 					this.m_SkillLotteryResultNumLabel.m_Component.text = string.Format("x {0}", strSkillLotteryResult.m_Num);
 					this.m_SkillLotteryResultSkillOutline.m_Component.spriteName = "CardOutline_04";
 					this.m_SkillLotteryResultRankBG.m_Component.spriteName = "Sprite_cardrank";
-					TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/card_fanfare04", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+					TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/card_fanfare04", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 					this.m_SkillLotteryResultRankLabel.m_Component.text = "4";
 					string spriteName = string.Empty;
 					int potionItemCode = strSkillLotteryResult.m_PotionItemCode;
@@ -133,7 +133,7 @@ public partial class CGNCharUI : IDisposable
 						this.m_SkillLotteryResultSkillOutline.m_Component.spriteName = "CardOutline_03";
 						this.m_SkillLotteryResultRankBG.m_Component.spriteName = "Sprite_cardrank_02";
 						this.m_SkillLotteryResultSkill.m_Component.spriteName = "icon_skillLV_02";
-						TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/card_fanfare03", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+						TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/card_fanfare03", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 						// The rank-3 icon size reuses the rank-5 gold constant, so changing that
 						// constant also resizes this icon.
 						this.m_SkillLotteryResultSkill.m_Component.width = CGNCharUI.c_SkillLotteryRank5Gold;
@@ -143,7 +143,7 @@ public partial class CGNCharUI : IDisposable
 						this.m_SkillLotteryResultSkillOutline.m_Component.spriteName = "CardOutline_02";
 						this.m_SkillLotteryResultRankBG.m_Component.spriteName = "Sprite_cardrank_02";
 						this.m_SkillLotteryResultSkill.m_Component.spriteName = "icon_skillLV_03";
-						TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/card_fanfare02", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+						TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/card_fanfare02", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 						this.m_SkillLotteryResultSkill.m_Component.width = 110;
 						this.m_SkillLotteryResultSkill.m_Component.height = 110;
 						break;
@@ -151,7 +151,7 @@ public partial class CGNCharUI : IDisposable
 						this.m_SkillLotteryResultSkillOutline.m_Component.spriteName = "CardOutline_01";
 						this.m_SkillLotteryResultRankBG.m_Component.spriteName = "Sprite_cardrank_01";
 						this.m_SkillLotteryResultSkill.m_Component.spriteName = "icon_skillLV_01";
-						TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/card_fanfare01", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+						TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/card_fanfare01", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 						this.m_SkillLotteryResultSkill.m_Component.width = 120;
 						this.m_SkillLotteryResultSkill.m_Component.height = 120;
 						break;
@@ -330,8 +330,8 @@ public partial class CGNCharUI : IDisposable
 		this.m_SkillLotteryStatusStartTime = CGNGame.s_Singleton.m_Value.m_GameTime;
 		this.m_SkillLotteryAnimation.wrapMode = WrapMode.Once;
 		this.m_SkillLotteryAnimation.Play("Ready");
-		TALDELOR.CLHSSoundObject value = null;
-		TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/card/machine/card_machine_lever", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+		TALDELOR.CLHSSoundObject sound = null;
+		TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/card/machine/card_machine_lever", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 		this.m_CurrentSkillLotteryResultIndex = 0;
 		// Kept for later use; the per-rank counters are not refreshed here.
 		this.m_SkillLotteryRemainInfo = remains;
@@ -356,8 +356,8 @@ public partial class CGNCharUI : IDisposable
 		this.SetEnableSkillLottery(false);
 		this.m_SkillLotteryRollingTime = 0.2f * (float)num;
 		this.m_SkillNumLotteryRoll = num;
-		CGNTeamManagerBase value = TALDELOR.CLHSNetworkPlayerManagerBase.s_Singleton.m_Value as CGNTeamManagerBase;
-		TALDELOR.CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(TALDELOR.CLHSFrameworkBase.FrameworkCoroutine(value.ProcessSkillLottery(this.m_SkillNumLotteryRoll), false));
+		CGNTeamManagerBase teammanager = TALDELOR.CLHSNetworkPlayerManagerBase.s_Singleton.m_Value as CGNTeamManagerBase;
+		TALDELOR.CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(TALDELOR.CLHSFrameworkBase.FrameworkCoroutine(teammanager.ProcessSkillLottery(this.m_SkillNumLotteryRoll), false));
 	}
 
 	public void SkillLotteryCloseClicked()
@@ -375,8 +375,8 @@ public partial class CGNCharUI : IDisposable
 
 	public void SkillLotteryResultClicked(GameObject gobj)
 	{
-		TALDELOR.CLHSSoundObject value = null;
-		TALDELOR.CLHSSoundObject.PlaySound(ref value, this.m_Owner.m_SoundManager, "sound/game/button/maket_etc", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
+		TALDELOR.CLHSSoundObject sound = null;
+		TALDELOR.CLHSSoundObject.PlaySound(ref sound, this.m_Owner.m_SoundManager, "sound/game/button/maket_etc", CGNSaveData.s_EffectVolume, false, false, 0f, 0f);
 		// Advances before showing; stepping past the last card closes the result panel and
 		// re-enables the lottery.
 		this.ShowSkillLotteryResult(++this.m_CurrentSkillLotteryResultIndex);
@@ -595,8 +595,8 @@ public partial class CGNCharUI : IDisposable
 				uid,
 				uidwithPlatform
 			});
-			CGNTeamManagerBase value = TALDELOR.CLHSNetworkPlayerManagerBase.s_Singleton.m_Value as CGNTeamManagerBase;
-			TALDELOR.CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(TALDELOR.CLHSFrameworkBase.FrameworkCoroutine(value.ChangeID(uid, uidwithPlatform), false));
+			CGNTeamManagerBase teammanager = TALDELOR.CLHSNetworkPlayerManagerBase.s_Singleton.m_Value as CGNTeamManagerBase;
+			TALDELOR.CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(TALDELOR.CLHSFrameworkBase.FrameworkCoroutine(teammanager.ChangeID(uid, uidwithPlatform), false));
 		}
 	}
 

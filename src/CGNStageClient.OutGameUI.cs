@@ -34,7 +34,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
         this.m_EmoticonPanel.m_GameObject.SetActive((this.m_Status == CGNStageBase.EStatus.STATUS_RESULT || this.m_Status == CGNStageBase.EStatus.STATUS_TOTALRESULT) && !this.IsScreenChanging());
         if (this.m_EmoticonPanel.m_GameObject.activeSelf)
         {
-            CGNShopItemManager value = CGNShopItemManager.s_Singleton.m_Value;
+            CGNShopItemManager shopitemmanager = CGNShopItemManager.s_Singleton.m_Value;
             int skillUnlockLevel = this.m_MyKeeper.m_Owner.m_Stat.m_SkillUnlockLevel;
             if (!this.m_MyKeeper.m_Owner.m_Stat.m_EmoticonSent)
             {
@@ -56,12 +56,12 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
                 {
                     // Buttons map by index onto the shop's emoticon list, so that list needs at
                     // least as many entries as there are buttons.
-                    CGNEmoticon cGNEmoticon = value.m_aEmoticons[j];
+                    CGNEmoticon emoticon = shopitemmanager.m_aEmoticons[j];
                     bool isEnabled = true;
                     bool activeSelf;
                     // An emoticon needing a higher card-skill unlock than the player has is
                     // hidden, not just disabled.
-                    if (cGNEmoticon.m_ReqCardSkillUnlock > skillUnlockLevel)
+                    if (emoticon.m_ReqCardSkillUnlock > skillUnlockLevel)
                     {
                         activeSelf = false;
                     }
@@ -71,11 +71,11 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
                         // A visible emoticon is greyed out when it belongs to the other role:
                         // defence emoticons while my keeper is kicking, kick emoticons while it is
                         // keeping.
-                        if (this.m_MyKeeper == this.m_Computing.m_CurrentKicker && cGNEmoticon.m_Type == CGNEmoticon.EType.EMOTICON_DEFENCE)
+                        if (this.m_MyKeeper == this.m_Computing.m_CurrentKicker && emoticon.m_Type == CGNEmoticon.EType.EMOTICON_DEFENCE)
                         {
                             isEnabled = false;
                         }
-                        else if (this.m_MyKeeper == this.m_Computing.m_CurrentKeeper && cGNEmoticon.m_Type == CGNEmoticon.EType.EMOTICON_KICK)
+                        else if (this.m_MyKeeper == this.m_Computing.m_CurrentKeeper && emoticon.m_Type == CGNEmoticon.EType.EMOTICON_KICK)
                         {
                             isEnabled = false;
                         }
