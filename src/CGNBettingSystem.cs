@@ -41,7 +41,7 @@ public class CGNBettingSystem : IDisposable
         StringBuilder getparams = new StringBuilder();
         getparams.AppendFormat("sessionID={0}", CLHSNetworkPlayerManagerBase.s_MySessionID);
         getparams.AppendFormat("&userID={0}", CLHSNetworkPlayerManagerBase.s_MyUserIndex);
-        getparams.AppendFormat("&ver={0}", 16777219);
+        getparams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
         return getparams;
     }
 

@@ -128,7 +128,7 @@ public class CGNTeamManager_ClientStore : CGNTeamManagerBase {
         StringBuilder getParams = new StringBuilder();
 
         getParams.AppendFormat("&userID={0}", TALDELOR.CLHSNetworkPlayerManagerBase.s_MyUserIndex);
-        getParams.AppendFormat("&ver={0}", 16777219);
+        getParams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
 
         return getParams;
     }
@@ -185,7 +185,7 @@ public class CGNTeamManager_ClientStore : CGNTeamManagerBase {
 
         StringBuilder getParams = new StringBuilder();
         getParams.AppendFormat("userID={0}", TALDELOR.CLHSCommonDatum.s_UID);
-        getParams.AppendFormat("&ver={0}", 16777219);
+        getParams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
         string md5str;
         getParams.AppendFormat("&encData={0}", WWW.EscapeURL(GetMySaveDataParam(out md5str)));
         getParams.AppendFormat("&md5={0}", md5str);

@@ -245,7 +245,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 		CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 		StringBuilder getParams = new StringBuilder();
 		getParams.AppendFormat("userID={0}", CLHSCommonDatum.s_UID);
-		getParams.AppendFormat("&ver={0}", 16777219);
+		getParams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
 		getParams.AppendFormat("&new={0}", 1);
 		getParams.AppendFormat("&billver={0}", 16777220);
 		CGNGame.s_CustomLoadingProgressMsg = CLHSOutStringManager.s_Singleton.GetOutString("inenterstore");
@@ -486,7 +486,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 		StringBuilder getParams = new StringBuilder();
 		getParams.AppendFormat("sessionID={0}", CLHSNetworkPlayerManagerBase.s_MySessionID);
 		getParams.AppendFormat("&userID={0}", CLHSNetworkPlayerManagerBase.s_MyUserIndex);
-		getParams.AppendFormat("&ver={0}", 16777219);
+		getParams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
 		return getParams;
 	}
 
@@ -1192,7 +1192,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 	{
 		StringBuilder getParams = new StringBuilder();
 		getParams.AppendFormat("userID={0}", oldid);
-		getParams.AppendFormat("&ver={0}", 16777219);
+		getParams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
 		getParams.AppendFormat("&newID={0}", newid);
 		CLHSNetwork.CWWWPostResult postresult = new CLHSNetwork.CWWWPostResult();
 		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(this.WWWPost(postresult, CGNTeamManager_WebStore.s_URL_ChangeID, getParams.ToString()), false));
