@@ -247,7 +247,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 		getParams.AppendFormat("userID={0}", CLHSCommonDatum.s_UID);
 		getParams.AppendFormat("&ver={0}", CGNPacket.c_MinClientVersion);
 		getParams.AppendFormat("&new={0}", 1);
-		getParams.AppendFormat("&billver={0}", 16777220);
+		getParams.AppendFormat("&billver={0}", CGNGame.c_AppBillingVersion);
 		CGNGame.s_CustomLoadingProgressMsg = CLHSOutStringManager.s_Singleton.GetOutString("inenterstore");
 		CLHSNetwork.CWWWPostResult postresult = new CLHSNetwork.CWWWPostResult();
 		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(this.WWWPost(postresult, CGNTeamManager_WebStore.s_URL_BasicInfo, getParams.ToString()), false));
