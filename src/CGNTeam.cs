@@ -653,7 +653,7 @@ public class CGNTeam : CLHSNetworkPlayerBase
         }
         else
         {
-          if (stageclient.m_TotalResultTime > 15 && !m_RematchSent)
+          if (stageclient.m_TotalResultTime > CGNStageClient.c_RematchTimeOut && !m_RematchSent)
           {
             stageclient.RematchTimeout(this);
           }
@@ -681,12 +681,12 @@ public class CGNTeam : CLHSNetworkPlayerBase
           }
           else
           {
-            if (stageclient.m_TotalResultTime > 15 && !m_RematchSent)
+            if (stageclient.m_TotalResultTime > CGNStageClient.c_RematchTimeOut && !m_RematchSent)
             {
               stageclient.RematchTimeout(this);
             }
 
-            viewcounter = (int)(15 - stageclient.m_TotalResultTime);
+            viewcounter = (int)(CGNStageClient.c_RematchTimeOut - stageclient.m_TotalResultTime);
             if (viewcounter < 0) viewcounter = 0;
           }
 
