@@ -524,7 +524,7 @@ public partial class CGNCharUI : System.IDisposable {
                 continue;
 
             // Items needing a level above 39 are never listed.
-            if (item.m_MinLevel > 39)
+            if (item.m_MinLevel > CGNSaveData.c_MaxLevel)
                 continue;
 
             // The icon atlas is loaded before the attribute check below, so skipped items also get

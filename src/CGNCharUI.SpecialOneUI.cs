@@ -52,7 +52,7 @@ public partial class CGNCharUI : IDisposable
             {
                 if (service.m_ServiceType == CGNShopService.EService.SERVICE_EXPBOOSTER)
                 {
-                    if (m_Owner.m_CurrentSaveData.m_Level >= 39)
+                    if (m_Owner.m_CurrentSaveData.m_Level >= CGNSaveData.c_MaxLevel)
                     {
                         output = osm.GetOutString("expboost_cannot_use_maxlevel");
                     }

@@ -130,7 +130,7 @@ public partial class CGNCharUI : System.IDisposable {
 	void SetupExpBar(CLHSUIComponent<UISprite> spr, int level)
 	{
 		// From level 39 up there is no next level, so the bar is shown empty.
-		if(level >= 39)
+		if(level >= CGNSaveData.c_MaxLevel)
 			spr.m_Component.fillAmount = 0.0f;
 		else
 		{
@@ -165,7 +165,7 @@ public partial class CGNCharUI : System.IDisposable {
 		// is at max level or needs more points.
 		if(m_PowerUpButton.m_Component.isEnabled || m_AgilityUpButton.m_Component.isEnabled)
 			detail = "defaultupgradedetail";
-        else if((int)m_CurrentSaveData.m_Level >= 39)
+        else if((int)m_CurrentSaveData.m_Level >= CGNSaveData.c_MaxLevel)
 			detail = "itismaxlevel";
 		else
 			detail = "upgradepointisrequired";

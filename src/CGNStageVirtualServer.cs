@@ -414,7 +414,7 @@ public class CGNStageVirtualServer
 			myscore.m_TotalGold += myscore.m_BonusGold;
 
 			// The experience boost counts down only below level 39.
-			if(savedata.m_EXPBoostCounter > 0 && savedata.m_Level < 39)
+			if(savedata.m_EXPBoostCounter > 0 && savedata.m_Level < CGNSaveData.c_MaxLevel)
 			{
 				savedata.m_EXPBoostCounter--;
 			}
