@@ -211,12 +211,12 @@ public partial class CGNCharUI : System.IDisposable {
 		// Stat levels are kept within 1..20 before any points are counted.
 		if((int)m_CurrentSaveData.m_PowerLevel < 1)
 			m_CurrentSaveData.m_PowerLevel = 1;
-		if((int)m_CurrentSaveData.m_PowerLevel > 20)
-			m_CurrentSaveData.m_PowerLevel = 20;
+		if((int)m_CurrentSaveData.m_PowerLevel > CGNSaveData.c_MaxPower)
+			m_CurrentSaveData.m_PowerLevel = CGNSaveData.c_MaxPower;
 		if((int)m_CurrentSaveData.m_AgilityLevel < 1)
 			m_CurrentSaveData.m_AgilityLevel = 1;
-		if((int)m_CurrentSaveData.m_AgilityLevel > 20)
-			m_CurrentSaveData.m_AgilityLevel = 20;
+		if((int)m_CurrentSaveData.m_AgilityLevel > CGNSaveData.c_MaxAgility)
+			m_CurrentSaveData.m_AgilityLevel = CGNSaveData.c_MaxAgility;
 		if(m_WindowType == EWindowType.WINDOW_UPGRADE)
 		{
             int statPoint;
@@ -231,8 +231,8 @@ public partial class CGNCharUI : System.IDisposable {
 			m_UpgradeOKButton.m_Component.isEnabled = canApply;
 			m_UpgradeCancelButton.m_Component.isEnabled = canApply;
 
-			m_PowerUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_PowerLevel < 20;
-			m_AgilityUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_AgilityLevel < 20;
+			m_PowerUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_PowerLevel < CGNSaveData.c_MaxPower;
+			m_AgilityUpButton.m_Component.isEnabled = statPoint > 0 && (int)m_CurrentSaveData.m_AgilityLevel < CGNSaveData.c_MaxAgility;
 			m_PowerEffect.gameObject.SetActive(m_PowerUpButton.m_Component.isEnabled);
 			m_AgilityEffect.gameObject.SetActive(m_AgilityUpButton.m_Component.isEnabled);
 			m_UpgradeOKEffect.gameObject.SetActive(canApply);
