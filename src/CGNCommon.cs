@@ -85,7 +85,7 @@ public class CGNCommon
 			float maxval1 = CGNSaveData.GetVisualValueOfStat( 20 );
 			float maxval2 = 30.0f;
 			// The skill bonus at 12, minus one, scales the level-20 stat into the item headroom.
-			float maxval3 = CGNSaveData.GetVisualValueOfStat( 20 ) * (float)(skill.GetSkillBonus( 12 ) - 1.0);
+			float maxval3 = CGNSaveData.GetVisualValueOfStat( 20 ) * (float)(skill.GetSkillBonus( CGNSkillBase.c_MaxSkillLevel ) - 1.0);
 			// Adds 3 to the sum, so a value exactly at the level-20 stat plus 30 does not fill the
 			// bar.
 			float maxval = maxval1 + maxval2 + maxval3 + 3.0f;

@@ -311,7 +311,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 					//	獲得している
 					m_aSkillLabels[i].m_GameObject.SetActive( true );
 					// Level 12 and above is shown with the master string instead of a number.
-					m_aSkillLabels[i].m_Component.text = (level < 12) ? level.ToString() : CGNSkillBase.s_MasterLevelString;
+					m_aSkillLabels[i].m_Component.text = (level < CGNSkillBase.c_MaxSkillLevel) ? level.ToString() : CGNSkillBase.s_MasterLevelString;
 					m_aSkillLabelBGs[i].m_GameObject.SetActive( true );
 					if( m_aSkillSprites[i].m_Component.color != Color.white )
 					{

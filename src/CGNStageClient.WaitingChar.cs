@@ -85,7 +85,7 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 
 			// Levels below 12 show as numbers; 12 and above show the master-level string.
 			int fitemuplv = team.m_Stat.GetSkillLevel(CGNSkillBase.ESkillType.SKILL_ITEMUP);
-			m_EquipUpLabel.m_Component.text = (fitemuplv < 12) ? fitemuplv.ToString() : CGNSkillBase.s_MasterLevelString;
+			m_EquipUpLabel.m_Component.text = (fitemuplv < CGNSkillBase.c_MaxSkillLevel) ? fitemuplv.ToString() : CGNSkillBase.s_MasterLevelString;
 
 			// Shown last, after every label and bar is filled for this team.
 			m_SubGroup.SetActive(true);

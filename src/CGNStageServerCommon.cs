@@ -229,11 +229,11 @@ static public class CGNStageServerCommon
                 keeperspeedlevel = s_Random.Next(3) + 11;
             }
 			if (kickspeedlevel < 0) kickspeedlevel = 0;
-			if (kickspeedlevel > 12) kickspeedlevel = 12;
+			if (kickspeedlevel > CGNSkillBase.c_MaxSkillLevel) kickspeedlevel = CGNSkillBase.c_MaxSkillLevel;
 			if (kickradiuslevel < 0) kickradiuslevel = 0;
-			if (kickradiuslevel > 12) kickradiuslevel = 12;
+			if (kickradiuslevel > CGNSkillBase.c_MaxSkillLevel) kickradiuslevel = CGNSkillBase.c_MaxSkillLevel;
 			if (keeperspeedlevel < 0) keeperspeedlevel = 0;
-			if (keeperspeedlevel > 12) keeperspeedlevel = 12;
+			if (keeperspeedlevel > CGNSkillBase.c_MaxSkillLevel) keeperspeedlevel = CGNSkillBase.c_MaxSkillLevel;
 
         }
         else {
@@ -384,11 +384,11 @@ static public class CGNStageServerCommon
 				        ++keeperspeedlevel;
 			        }
 			        if (kickspeedlevel < 0) kickspeedlevel = 0;
-			        if (kickspeedlevel > 12) kickspeedlevel = 12;
+			        if (kickspeedlevel > CGNSkillBase.c_MaxSkillLevel) kickspeedlevel = CGNSkillBase.c_MaxSkillLevel;
 			        if (kickradiuslevel < 0) kickradiuslevel = 0;
-			        if (kickradiuslevel > 12) kickradiuslevel = 12;
+			        if (kickradiuslevel > CGNSkillBase.c_MaxSkillLevel) kickradiuslevel = CGNSkillBase.c_MaxSkillLevel;
 			        if (keeperspeedlevel < 0) keeperspeedlevel = 0;
-			        if (keeperspeedlevel > 12) keeperspeedlevel = 12;
+			        if (keeperspeedlevel > CGNSkillBase.c_MaxSkillLevel) keeperspeedlevel = CGNSkillBase.c_MaxSkillLevel;
 
 		        }
                 break;
@@ -494,7 +494,7 @@ static public class CGNStageServerCommon
 
 			        ret.m_AILevel = 4;
 
-			        kickspeedlevel = kickradiuslevel = keeperspeedlevel = 12;
+			        kickspeedlevel = kickradiuslevel = keeperspeedlevel = CGNSkillBase.c_MaxSkillLevel;
 
 		        }
                 break;

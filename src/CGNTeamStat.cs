@@ -182,7 +182,7 @@ public class CGNTeamStat
 
 			if (devmode)
 			{
-				m_SkillLevel[i] = 12;
+				m_SkillLevel[i] = CGNSkillBase.c_MaxSkillLevel;
 				m_aSkillBonuses[i] = skill.GetMaxSkillBonus();
 			}
 			else
