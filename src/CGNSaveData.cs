@@ -162,7 +162,7 @@ public class CGNSaveData : IDisposable, ILHSSerializable
 
 	public List<uint> m_MyItems = new List<uint>();
 
-	public StrTALDELOREncryptedInt[] m_aOneTimeItems = new StrTALDELOREncryptedInt[4];
+	public StrTALDELOREncryptedInt[] m_aOneTimeItems = new StrTALDELOREncryptedInt[CGNShopItem.c_NumOneTimeItemTypes];
 
 	/// <summary>
 	/// Win and loss record for one game type. Totals clear weekly and the multiplay count clears

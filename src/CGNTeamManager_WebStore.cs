@@ -2214,7 +2214,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 						savedata.m_Gold = (int)data["GD"];
 						savedata.m_SkillSystem.ImportFromIntArray((int[])data["Skill"]);
 						int[] items = (int[])data["IT"];
-						for (int i = 0; i < 4; i++)
+						for (int i = 0; i < CGNShopItem.c_NumOneTimeItemTypes; i++)
 						{
 							savedata.m_aOneTimeItems[i] = items[i];
 						}
@@ -2524,7 +2524,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 					if (result == 0)
 					{
 						savedata.m_Gold = (int)data["gold"];
-						for (int i = 0; i < 4; i++)
+						for (int i = 0; i < CGNShopItem.c_NumOneTimeItemTypes; i++)
 						{
 							savedata.m_aOneTimeItems[i] = (int)savedata.m_aOneTimeItems[i] + num;
 						}
