@@ -331,8 +331,8 @@ public partial class CGNStageClient : CGNStageBase, System.IDisposable
 		
 		// The emoticon arrays hold eleven entries, and GetEmoticon is asked for ids 1 to 11 in
 		// order.
-		m_aEmoticonButtons = new UIButton[11];
-		m_aEmoticonSprites = new CGNEmoticonSprite[11];
+		m_aEmoticonButtons = new UIButton[CGNEmoticon.c_NumEmoticons];
+		m_aEmoticonSprites = new CGNEmoticonSprite[CGNEmoticon.c_NumEmoticons];
 		
 		m_EmoticonUnlock1Label = CLHSUIComponent<UILabel>.CreateUIComponent(m_EmoticonListPanel.m_GameObject, "Unlock01_Label");
 		m_EmoticonUnlock2Label = CLHSUIComponent<UILabel>.CreateUIComponent(m_EmoticonListPanel.m_GameObject, "Unlock02_Label");
