@@ -45,8 +45,8 @@ public class CGNBodyInfoTemplate : TALDELOR.ILHSIDObject, TALDELOR.ILHSSerializa
     
     public string                                   m_BodyMaleMeshFilename;
     public string                                   m_BodyFemaleMeshFilename;
-    public string[]                                 m_aMaleBodySkinTextureNames   = new string[4];
-    public string[]                                 m_aFemaleBodySkinTextureNames = new string[4];
+    public string[]                                 m_aMaleBodySkinTextureNames   = new string[CGNCharacter.c_NumSkinColors];
+    public string[]                                 m_aFemaleBodySkinTextureNames = new string[CGNCharacter.c_NumSkinColors];
     /// <summary>
     /// The defaults are in fixed point: width 0.5, height 1 and edge radius 0.05. A load from file
     /// replaces them.
