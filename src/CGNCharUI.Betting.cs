@@ -359,7 +359,7 @@ public partial class CGNCharUI : IDisposable
 
         // Exactly five bet item slots exist. Bets with more items show only the first five, and
         // the detail and handler loops stop at this array's length.
-        for (int i = 0; i < 5; i++) {
+        for (int i = 0; i < CGNBettingInfo.c_MaxBettingItems; i++) {
             m_aBetItemOneUIs[i] =
                 new CBetItemOneUI(
                 this,

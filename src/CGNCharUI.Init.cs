@@ -10,7 +10,7 @@ public partial class CGNCharUI : IDisposable {
 	public CGNCharViewFramework m_Owner { get; private set; }
 	
 	public CGNCharUI(CGNCharViewFramework owner) {
-		m_aBetItemOneUIs = new CBetItemOneUI[5];
+		m_aBetItemOneUIs = new CBetItemOneUI[CGNBettingInfo.c_MaxBettingItems];
 		m_aBillingOnePanels = new CBillingOnePanel[5];
 		m_aGoldExchangeOnePanels = new CGoldExchangeOnePanel[3];
 		m_aRewardUIs = new CItemRewardUI[4];
