@@ -120,7 +120,7 @@ public partial class CGNCharUI : System.IDisposable {
             TextAsset wordlist = CLHSUtilFuncs.LoadResource<TextAsset>("ETC/badnick");
             // The list is loaded once into a static shared by all instances. Lines are split only
             // on CRLF, and empty lines are dropped.
-            CGNTeam.s_aBadNicknames = wordlist.text.Split((string[])(new string[] { "\r\n" }), StringSplitOptions.RemoveEmptyEntries);
+            CGNTeam.s_aBadNicknames = wordlist.text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             for (int i = 0; i < CGNTeam.s_aBadNicknames.Length; ++i) {
                 CGNTeam.s_aBadNicknames[i] = CGNTeam.s_aBadNicknames[i].Trim();
@@ -131,7 +131,7 @@ public partial class CGNCharUI : System.IDisposable {
     private void CheckBadRidicule() {
         if (CGNTeam.s_BadRidicules == null) {
             TextAsset wordlist = CLHSUtilFuncs.LoadResource<TextAsset>("ETC/badridicule");
-            CGNTeam.s_BadRidicules = wordlist.text.Split((string[])(new string[] { "\r\n" }), StringSplitOptions.RemoveEmptyEntries);
+            CGNTeam.s_BadRidicules = wordlist.text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < CGNTeam.s_BadRidicules.Length; ++i) {
                 CGNTeam.s_BadRidicules[i] = CGNTeam.s_BadRidicules[i].Trim();
             }
@@ -524,7 +524,7 @@ public partial class CGNCharUI : System.IDisposable {
                 continue;
 
             // Items needing a level above 39 are never listed.
-            if (item.m_MinLevel > CGNSaveData.c_MaxLevel)
+            if (item.m_MinLevel > 39)
                 continue;
 
             // The icon atlas is loaded before the attribute check below, so skipped items also get
