@@ -22,7 +22,7 @@ namespace TALDELOR
 		/// </summary>
 		public static DateTime GetCurrentDateTime()
 		{
-			return ((DateTime)System.DateTime.UtcNow).AddHours(s_DateTimeOffset);
+			return System.DateTime.UtcNow.AddHours(s_DateTimeOffset);
 		}
 		
 		public static void FixedUpdate()
