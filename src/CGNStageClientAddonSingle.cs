@@ -72,7 +72,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
       return this.m_VirtualServer.m_MyTeam;
     if (userindex == TALDELOR.CLHSNetworkPlayerManagerBase.s_MyUserIndex + 1L)
       return this.m_VirtualServer.m_EnemyTeam;
-    return (CGNTeam) null;
+    return null;
   }
   
   /// <summary>
@@ -84,7 +84,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
       return this.m_VirtualServer.m_MyTeam;
     if (index == 1)
       return this.m_VirtualServer.m_EnemyTeam;
-    return (CGNTeam) null;
+    return null;
   }
 
   public override CGNTeam GetMyTeam()
