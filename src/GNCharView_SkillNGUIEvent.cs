@@ -39,7 +39,7 @@ public class GNCharView_SkillNGUIEvent : MonoBehaviour {
     {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, (int)1);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 1);
         }
     }
     public void OnLotteryEnter3Click()
@@ -47,14 +47,14 @@ public class GNCharView_SkillNGUIEvent : MonoBehaviour {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
             // The button named 3 sends 5 to the lottery handler, and the button named 10 sends 25.
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, (int)5);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 5);
         }
     }
     public void OnLotteryEnter10Click()
     {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, (int)25);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 25);
         }
     }
     public void OnLotteryCloseClick()
