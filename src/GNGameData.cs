@@ -596,7 +596,7 @@ public class CGNShopItemManager : IDisposable, ILHSSerializable
 	{
 		s_Singleton.Set(this);
 
-		for (int i = 0; i < (int)CGNShopItem.c_NumOneTimeItemTypes; ++i)
+		for (int i = 0; i < CGNShopItem.c_NumOneTimeItemTypes; ++i)
 			m_aOneTimeItems[i] = new CGNShopItem((ushort)(CGNShopItem.c_OneTimeStartID + i));
 
 		// The two booster slots must hold the countable subtype because SetupServices casts them
@@ -664,7 +664,7 @@ public class CGNShopItemManager : IDisposable, ILHSSerializable
 		}
 
 		// 일회용 아이템
-		for (int i = 0; i < (int)CGNShopItem.c_NumOneTimeItemTypes; ++i)
+		for (int i = 0; i < CGNShopItem.c_NumOneTimeItemTypes; ++i)
 			ser.Serialize(ref m_aOneTimeItems[i]);
 
 		// 서비스
@@ -713,7 +713,7 @@ public class CGNShopItemManager : IDisposable, ILHSSerializable
 		}
 		else {
 			int index = id - (int)CGNShopItem.c_OneTimeStartID;
-			if (index >= (int)CGNShopItem.c_NumOneTimeItemTypes) return null;
+			if (index >= CGNShopItem.c_NumOneTimeItemTypes) return null;
 			return m_aOneTimeItems[index];
 		}
 	}
@@ -723,10 +723,10 @@ public class CGNShopItemManager : IDisposable, ILHSSerializable
 		return m_aServices[index];
 	}
 
-	CGNShopItem[]                      m_aOneTimeItems = new CGNShopItem[(int)CGNShopItem.c_NumOneTimeItemTypes];
+	CGNShopItem[]                      m_aOneTimeItems = new CGNShopItem[CGNShopItem.c_NumOneTimeItemTypes];
 	public void                        SetupOneTimeItems()
 	{
-		for (int i = 0; i < (int)CGNShopItem.c_NumOneTimeItemTypes; ++i)
+		for (int i = 0; i < CGNShopItem.c_NumOneTimeItemTypes; ++i)
 			m_aOneTimeItems[i].m_Type = CGNShopItem.EType.ITEM_ONETIME;
 
 		m_aOneTimeItems[(int)CGNShopItem.EOneTime.POTION_KICKBOOSTER].Set("kickbooster", "detail_kickbooster", "GUI/CharUIAtlas", "kick_booster", 0, 100);
