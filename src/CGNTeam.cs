@@ -245,7 +245,7 @@ public class CGNTeam : CLHSNetworkPlayerBase
                  0,
                  0,
                  (int)savedata.m_Fatigue,
-                (bool)savedata.m_FixedPaySubscribed);
+                savedata.m_FixedPaySubscribed);
 
     m_Stat.m_EXPBoostCounter = (int)savedata.m_EXPBoostCounter;
     m_Stat.m_EXPBoostValue   = (int)savedata.m_EXPBoostValue;
@@ -322,7 +322,7 @@ public class CGNTeam : CLHSNetworkPlayerBase
       m_Stat = new CGNTeamStat();
       m_Stat.m_BuffManager.SetStage(m_Stage);
       // Mobs pass no part items and zero fatigue but add the bonus power and agility.
-      m_Stat.Setup((int)savedata.m_Level, (int)savedata.m_PowerLevel, (int)savedata.m_AgilityLevel, null, savedata, bonuspower, bonusagility, 0, (bool)savedata.m_FixedPaySubscribed);
+      m_Stat.Setup((int)savedata.m_Level, (int)savedata.m_PowerLevel, (int)savedata.m_AgilityLevel, null, savedata, bonuspower, bonusagility, 0, savedata.m_FixedPaySubscribed);
       if(mobtemplname == "Boss")
       {
         ridiculekey = "ridicule_boss3";
