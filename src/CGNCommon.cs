@@ -12,7 +12,7 @@ public class CGNCommon
 	};
 	public static EEdition		s_Edition = EEdition.ED_ARAB;
 	// 웹 서비스 주소: GAME_SERVER_URL (e.g. http://127.0.0.1:5123) points every web page and PHP call elsewhere
-	public static string		s_ServerURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://203.0.113.10";
+	public static string		s_ServerURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://203.0.113.10";
 
 
 
