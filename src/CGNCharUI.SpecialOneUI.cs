@@ -100,12 +100,11 @@ public partial class CGNCharUI : IDisposable
             {
                 m_CountGroup.SetActive(m_CheckBox.m_GameObject.activeSelf);
                 m_CountLabel.m_Component.color = Color.green;
-                // The multiplier is integer division by c_SkillLotteryRank5Gold, so a value below
-                // that constant shows as 0 and a remainder is dropped.
+                // The value is a percentage (200 is 2x), as CGNStageBase applies it.
                 m_CountLabel.m_Component.text =
                     string.Format
                     ("{0}{1}({2})",
-                    value / c_SkillLotteryRank5Gold,
+                    value / 100,
                     osm.GetOutString("times"),
                     count.ToString());
             }
