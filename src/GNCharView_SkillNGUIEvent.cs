@@ -46,15 +46,14 @@ public class GNCharView_SkillNGUIEvent : MonoBehaviour {
     {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            // The button named 3 sends 5 to the lottery handler, and the button named 10 sends 25.
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 5);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 3);
         }
     }
     public void OnLotteryEnter10Click()
     {
         if (CGNCharUI.s_Singleton.m_Value != null)
         {
-            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 25);
+            m_Queue.Add(CGNCharUI.s_Singleton.m_Value.SkillLotteryEnterClicked, 10);
         }
     }
     public void OnLotteryCloseClick()

@@ -172,7 +172,7 @@ public class LockerRoomTests
 	}
 
 	[Fact]
-	public void J9_J10_TheSkillTabAndTheLotteryWith1_5And25DrawsCardByCard()
+	public void J9_J10_TheSkillTabAndTheLotteryWith1_3And10DrawsCardByCard()
 	{
 		// A fixed Monday 08:00 of the game's clock picks the machine's draw table, and the player's draws are repeatable.
 		WebServer.s_Now = () => new DateTime(2026, 12, 14, 5, 0, 0, DateTimeKind.Utc);
@@ -190,16 +190,19 @@ public class LockerRoomTests
 				Assert.Contains("RankingLabel \"5\"\n        GoldValue \"100\"", machine);
 				string[] one = Draw(run, "Enter1Button");
 				Assert.Contains("ResultGoldNumberLabel \"x 1\"", Assert.Single(one));
-				Assert.Contains("ResultDrawNumberLabel \"x 5\"", Assert.Single(Draw(run, "Enter3Button")));
+				Assert.Contains("ResultDrawNumberLabel \"x 3\"", Assert.Single(Draw(run, "Enter3Button")));
+				string[] ten = Draw(run, "Enter10Button");
+				Assert.Equal(3, ten.Length);
+				Assert.Contains("RankLabel \"4\"\n    ResultDrawNumberLabel \"x 1\"", ten[0]);
+				Assert.Contains("ResultGoldNumberLabel \"x 2\"", ten[1]);
+				Assert.Contains("ResultGoldNumberLabel \"x 3\"", Draw(run, "Enter10Button")[0]);
 				string[] many = Draw(run, "Enter10Button");
-				Assert.Equal(4, many.Length);
+				Assert.Equal(3, many.Length);
 				Assert.Contains("RankLabel \"2\"", many[0]);
 				Assert.Contains("ResultDetail \"Rank two: the Rank Up skill!\"", many[0]);
-				Assert.Contains("RankLabel \"4\"\n    ResultDrawNumberLabel \"x 1\"", many[1]);
-				Assert.Contains("ResultGoldNumberLabel \"x 5\"", many[2]);
-				Assert.Contains("ResultDrawNumberLabel \"x 18\"\n    Nb_Label \"4 / 4\"\n    ResultDetail \"No luck this time.\"", many[3]);
+				Assert.Contains("ResultDrawNumberLabel \"x 8\"\n    Nb_Label \"3 / 3\"\n    ResultDetail \"No luck this time.\"", many[2]);
 				Assert.Equal(new[] { 0, 1, 0 }, me.m_Skills);
-				Assert.Equal(6000 - 10 + 100 - 5 * 10 - 25 * 9 + 500, me.m_Gold);
+				Assert.Equal(6000 - 10 + 100 - 3 * 10 - 3 * 10 * 9 + 200 + 300 + 100, me.m_Gold);
 				string after = run.Do("click CloseButton", "wait 1", "click skillname_rankup/SkillPanel/SkillButton", "wait 1", "show");
 				Assert.Contains(Purse(me), after);
 				Assert.Contains("skillname_rankup [panel 0]\n        SkillPanel [panel 0]\n          SkillButton [button]\n          SkillLevelLabel \"1\"", after);
