@@ -26,6 +26,7 @@ namespace TALDELOR
   public virtual bool _Serialize_DontCall_ ( CLHSSerializerBase ser )
   {
    ser.Add ( ref m_CurrentEventIndex );
+   ser.Add ( ref m_CurrentLoops );
 
    return true;
   }
