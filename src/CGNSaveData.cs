@@ -187,7 +187,7 @@ public class CGNSaveData : IDisposable, ILHSSerializable
 		public bool _Serialize_DontCall_( CLHSSerializerBase ser )
 		{
 			ser.Add( ref m_NumWin ).Add( ref m_NumLose ).Add( ref m_NumDraw ).Add( ref m_NumAbandon );
-			ser.Add( ref m_NumMultiplayGames ).Add( ref m_NumSerialWins ).Add( ref m_NumSerialLoses );
+			ser.Add( ref m_NumMultiplayGames ).Add( ref m_NumSerialWins ).Add( ref m_NumSerialLoses ).Add( ref m_EventPoint );
 			return true;
 		}
 
