@@ -138,7 +138,7 @@ namespace TALDELOR
                     {
                         m_ComboBox.m_ListBox.SetString(i, m_Parameter.m_EnumStrings[i]);
                     }
-                    // The combo box is not given the parameter's current selection here.
+                    m_ComboBox.m_ListBox.m_SelectedIndex = m_Parameter.GetEnumData();
                     m_ComboBox.SetListBoxHeight(0);
                     m_ComboBox.OnSelectChanged += OnComboBoxChanged;
                     break;
@@ -322,20 +322,24 @@ namespace TALDELOR
         private void OnEditCompleted(CLHSUIBase ui)
         {
             if (m_BeingSet) return;
-            switch (m_Parameter.m_Type)
+            // Text that does not parse or is out of range leaves the parameter as it was, and
+            // OnChanged does not fire.
+            try
             {
-                case CLHSTunableParameter.EParamType.TYPE_INT:
-                    // Convert throws FormatException on text that does not parse and
-                    // OverflowException on out-of-range values; either one escapes this handler
-                    // before the parameter changes or OnChanged fires.
-                    m_Parameter.SetIntData(Convert.ToInt32(m_aTextBoxes[0].m_Text)); break;
-                case CLHSTunableParameter.EParamType.TYPE_FLOAT:
-                    m_Parameter.SetFloatData(Convert.ToSingle(m_aTextBoxes[0].m_Text)); break;
-                case CLHSTunableParameter.EParamType.TYPE_DOUBLE:
-                    m_Parameter.SetDoubleData(Convert.ToDouble(m_aTextBoxes[0].m_Text)); break;
-                case CLHSTunableParameter.EParamType.TYPE_STRING:
-                    m_Parameter.SetStringData(m_aTextBoxes[0].m_Text); break;
+                switch (m_Parameter.m_Type)
+                {
+                    case CLHSTunableParameter.EParamType.TYPE_INT:
+                        m_Parameter.SetIntData(Convert.ToInt32(m_aTextBoxes[0].m_Text)); break;
+                    case CLHSTunableParameter.EParamType.TYPE_FLOAT:
+                        m_Parameter.SetFloatData(Convert.ToSingle(m_aTextBoxes[0].m_Text)); break;
+                    case CLHSTunableParameter.EParamType.TYPE_DOUBLE:
+                        m_Parameter.SetDoubleData(Convert.ToDouble(m_aTextBoxes[0].m_Text)); break;
+                    case CLHSTunableParameter.EParamType.TYPE_STRING:
+                        m_Parameter.SetStringData(m_aTextBoxes[0].m_Text); break;
+                }
             }
+            catch (FormatException) { return; }
+            catch (OverflowException) { return; }
             SendChangedEvent();
 
         }
@@ -350,24 +354,36 @@ namespace TALDELOR
         private void OnVector2Changed(CLHSUIBase ui)
         {
             if (m_BeingSet) return;
-            Vector2 data = new Vector2(Convert.ToSingle(m_aTextBoxes[0].m_Text), Convert.ToSingle(m_aTextBoxes[1].m_Text));
+            Vector2 data;
+            try { data = new Vector2(Convert.ToSingle(m_aTextBoxes[0].m_Text), Convert.ToSingle(m_aTextBoxes[1].m_Text)); }
+            catch (FormatException) { return; }
+            catch (OverflowException) { return; }
             m_Parameter.SetVector2Data(data);
             SendChangedEvent();
         }
         private void OnVector3Changed(CLHSUIBase ui)
         {
             if (m_BeingSet) return;
-            Vector3 data = new Vector3(Convert.ToSingle(m_aTextBoxes[0].m_Text), Convert.ToSingle(m_aTextBoxes[1].m_Text), Convert.ToSingle(m_aTextBoxes[2].m_Text));
+            Vector3 data;
+            try { data = new Vector3(Convert.ToSingle(m_aTextBoxes[0].m_Text), Convert.ToSingle(m_aTextBoxes[1].m_Text), Convert.ToSingle(m_aTextBoxes[2].m_Text)); }
+            catch (FormatException) { return; }
+            catch (OverflowException) { return; }
             m_Parameter.SetVector3Data(data);
             SendChangedEvent();
         }
         private void OnColorChanged(CLHSUIBase ui)
         {
             if (m_BeingSet) return;
-            Color data = new Color(Convert.ToSingle(m_aTextBoxes[0].m_Text), 
-                                   Convert.ToSingle(m_aTextBoxes[1].m_Text),
-                                   Convert.ToSingle(m_aTextBoxes[2].m_Text),
-                                   Convert.ToSingle(m_aTextBoxes[3].m_Text));
+            Color data;
+            try
+            {
+                data = new Color(Convert.ToSingle(m_aTextBoxes[0].m_Text), 
+                                 Convert.ToSingle(m_aTextBoxes[1].m_Text),
+                                 Convert.ToSingle(m_aTextBoxes[2].m_Text),
+                                 Convert.ToSingle(m_aTextBoxes[3].m_Text));
+            }
+            catch (FormatException) { return; }
+            catch (OverflowException) { return; }
             m_Parameter.SetColorData(data);
             SendChangedEvent();
         }
