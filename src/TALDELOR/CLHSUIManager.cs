@@ -65,10 +65,12 @@ namespace TALDELOR
 				}
 			}
 
-			// While a modal is open, a selection outside the top-most modal is dropped, so only
-			// that dialog's controls stay enabled.
+			// While a modal is open, a selection or hover outside the top-most modal is dropped, so
+			// only that dialog's controls stay enabled.
 			if (m_ModalList.Count > 0 && !m_ModalList.Last.Value.Contains(s_SelectedUI))
 				s_SelectedUI = null;
+			if (m_ModalList.Count > 0 && !m_ModalList.Last.Value.Contains(s_HoveringUI))
+				s_HoveringUI = null;
 
 			ProcessChildren();
 		}
