@@ -305,8 +305,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 		CGNSaveData das = CGNGame.s_Singleton.m_Value.m_SaveData;
 		CGNStageClient stgClient = CGNStageClient.s_Singleton.m_Value;
 		m_CustomRoomProperties[CGNPacket.s_RoomPropertyLevel] = das.GetLevel();
-		// Here only the three leagues are mapped. Every other game type writes 0 over the league
-		// set in SelectRoom.
+		// The league is mapped as in SelectRoom, so the new room is found by the same game type.
 		int league = 0;
 		switch(stgClient.m_GameType)
 		{
@@ -318,6 +317,12 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			break;	
 		case CGNStageBase.EGameType.GAME_LEAGUE3:
 			league = 3;
+			break;
+		case CGNStageBase.EGameType.GAME_ROYALRUMBLE:
+			league = 101;
+			break;
+		case CGNStageBase.EGameType.GAME_MAXMATCH:
+			league = 102;
 			break;
 		}
 		m_CustomRoomProperties[CGNPacket.s_RoomPropertyLeague] = league;
@@ -547,6 +552,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			case (byte)CGNRuleManager.EPacketID.INITSETTING:
 			case (byte)CGNRuleManager.EPacketID.RESETUPGRADE:
 			case (byte)CGNRuleManager.EPacketID.CHANGEBACKNUMBER:
+			case (byte)CGNRuleManager.EPacketID.RESETSEX:
 				ProcessStoreResponse(operationResponse);
 				break;
 			case (byte)CGNPacket.EPakcetType.PACKET_USERINFO:

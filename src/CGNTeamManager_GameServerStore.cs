@@ -381,6 +381,19 @@ public class CGNTeamManager_GameServerStore : CGNTeamManagerBase
 					}
 				}
 				break;
+				
+			case (byte)CGNRuleManager.EPacketID.RESETSEX:
+				{
+					DestroyConnectingMessageBox();
+					CGNPacket.EReturnCode _retcode = (CGNPacket.EReturnCode)((int)operationResponse.Parameters[(byte)CLHSPacket.EParameterCode.COMMON_CHECKSESSION_RETURNCODE]);
+					// The reply carries no values: on success the sex is cleared, so the next
+					// locker room visit asks for it again.
+					if (_retcode == CGNPacket.EReturnCode.SUCCESS)
+					{
+						CGNGame.s_Singleton.m_Value.m_SaveData.m_Sex = CGNSaveData.ESex.SEX_NONE;
+					}
+				}
+				break;
 		}
 		return true;
 	}

@@ -131,6 +131,11 @@ public class NetworkMatchTests
 			Assert.True(player.m_Gold < gold);
 			Assert.Contains("CharGoldText \"" + player.m_Gold + "\"", bought);
 			Assert.Contains("Num \"3\"", bought);
+			// The title's debug reset of the sex, through the same store: the reply clears it here too.
+			((System.Collections.IEnumerator)((dynamic)store).ResetSex()).MoveNext();
+			run.Do("wait 3");
+			Assert.Equal(0, (int)player.m_Sex);
+			Assert.Equal(0, Convert.ToInt32(run.Get("Game", "CGNGame", "s_Singleton.m_Value.m_SaveData.m_Sex")));
 		}
 	}
 
